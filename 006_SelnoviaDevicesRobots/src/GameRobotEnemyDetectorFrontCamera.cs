@@ -1,0 +1,17 @@
+using System.Xml.Schema;
+using Selnovia.Core;
+
+namespace Selnovia.Devices.Robots
+{
+    /// <summary>
+    /// Same behaviour as GameRobotPositionDetector; only the type string is overridden.
+    /// </summary>
+    public class GameRobotEnemyDetectorFrontCamera : GameRobotPositionDetector
+    {
+        public GameRobotEnemyDetectorFrontCamera(GameRobot robot)
+            : base(robot)
+        {
+            _type = "EnemyDetectorFrontCamera";
+        }
+    }
+}

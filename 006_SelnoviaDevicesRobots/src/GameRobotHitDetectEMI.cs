@@ -1,0 +1,19 @@
+using System.Xml.Schema;
+using Selnovia.Core;
+
+namespace Selnovia.Devices.Robots
+{
+    /// <summary>
+    /// EMI hit detection module of a game robot
+    /// </summary>
+    public class GameRobotHitDetectEMI : GameRobotHitDetection
+    {
+        /// <summary>
+        /// Behaves exactly like GameRobotHitDetection via the base constructor.
+        /// </summary>
+        public GameRobotHitDetectEMI(GameRobot robot)
+            : base(robot)        
+        {
+        }
+    }
+}

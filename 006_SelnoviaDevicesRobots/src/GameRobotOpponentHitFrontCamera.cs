@@ -1,0 +1,16 @@
+using System.Xml.Schema;
+using Selnovia.Core;
+
+namespace Selnovia.Devices.Robots
+{
+    /// <summary>
+    /// Same behaviour as GameRobotOpponentHit, including its own OpponentHit slot.
+    /// </summary>
+    public class GameRobotOpponentHitFrontCamera : GameRobotOpponentHit
+    {
+        public GameRobotOpponentHitFrontCamera(GameRobot robot)
+            : base(robot)
+        {
+        }
+    }
+}

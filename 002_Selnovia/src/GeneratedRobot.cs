@@ -1,7 +1,6 @@
 using Selnovia;
 using Selnovia.Devices;
 using Selnovia.Devices.Robots;
-using Selnovia.Monitor;
 
 namespace Selnovia
 {

@@ -926,6 +926,16 @@ namespace Selnovia
             _input[inputIndex].IsConnected = true;
         }
         /// <summary>
+        /// Short forms of the index reads: they return only data written since the last read.
+        /// </summary>
+        public object readInputNoLock(int index) { return readInputNoLock(index, true); }
+        public object readInput(int index) { return readInput(index, true); }
+        public bool readInput(ref bool input, int index) { return readInput(ref input, index, true); }
+        public bool readInput(ref double input, int index) { return readInput(ref input, index, true); }
+        public bool readInput(ref string input, int index) { return readInput(ref input, index, true); }
+        public bool readInput(SixDOF input, int index) { return readInput(input, index, true); }
+        public void setDebugText(ref string debugText, int index) { setDebugText(ref debugText, index, ""); }
+        /// <summary>
         /// Returns the lock object of a given input.
         /// </summary>
         /// <param name="index"></param>

@@ -68,7 +68,7 @@ namespace Selnovia.Devices.Robots
                         this._positionData.Yaw = this._CreateRobot.DeltaPosition[1];
                         this._positionData.X = Math.Cos(this._positionData.Yaw) * this._CreateRobot.DeltaPosition[0];
                         this._positionData.Y = Math.Sin(this._positionData.Yaw) * this._CreateRobot.DeltaPosition[0];
-                        this._output[0].setData((CVar)this._positionData);
+                        this._output[0].setData(this._positionData);
                     }
 
 
@@ -159,7 +159,7 @@ namespace Selnovia.Devices.Robots
                     this._accumPosData1.X = this._accumPosData1.X + this._positionData.X;
                     this._accumPosData1.Y = this._accumPosData1.Y + this._positionData.Y;
                     this._accumPosData1.Yaw = this._accumPosData1.Yaw + this._positionData.Yaw;
-                    this._output[2].setData((CVar)this._accumPosData1);
+                    this._output[2].setData(this._accumPosData1);
                 }
 
                 lock (_output[3].Lock)
@@ -167,7 +167,7 @@ namespace Selnovia.Devices.Robots
                     this._accumPosData2.X = this._accumPosData2.X + this._positionData.X;
                     this._accumPosData2.Y = this._accumPosData2.Y + this._positionData.Y;
                     this._accumPosData2.Yaw = this._accumPosData2.Yaw + this._positionData.Yaw;
-                    this._output[3].setData((CVar)this._accumPosData2);
+                    this._output[3].setData(this._accumPosData2);
                 }
 
                 lock (_output[4].Lock)
@@ -175,7 +175,7 @@ namespace Selnovia.Devices.Robots
                     this._accumPosData3.X = this._accumPosData3.X + this._positionData.X;
                     this._accumPosData3.Y = this._accumPosData3.Y + this._positionData.Y;
                     this._accumPosData3.Yaw = this._accumPosData3.Yaw + this._positionData.Yaw;
-                    this._output[4].setData((CVar)this._accumPosData3);
+                    this._output[4].setData(this._accumPosData3);
                 }
 
                 lock (_output[5].Lock)
@@ -183,7 +183,7 @@ namespace Selnovia.Devices.Robots
                     this._accumPosData4.X = this._accumPosData4.X + this._positionData.X;
                     this._accumPosData4.Y = this._accumPosData4.Y + this._positionData.Y;
                     this._accumPosData4.Yaw = this._accumPosData4.Yaw + this._positionData.Yaw;
-                    this._output[5].setData((CVar)this._accumPosData4);
+                    this._output[5].setData(this._accumPosData4);
                 }
             }
 

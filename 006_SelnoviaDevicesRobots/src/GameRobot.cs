@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Schema;
-using Selnovia.Core;
 
 namespace Selnovia.Devices.Robots
 {

@@ -1,4 +1,3 @@
-using Selnovia.Core;
 
 namespace Selnovia.Devices.Robots
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Schema;
-using Selnovia.Core;
 
 namespace Selnovia.Devices.Robots
 {

@@ -1,5 +1,4 @@
 using System.Xml.Schema;
-using Selnovia.Core;
 
 namespace Selnovia.Devices.Robots
 {

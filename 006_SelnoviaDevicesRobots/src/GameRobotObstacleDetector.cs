@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using Selnovia.Core;
 
 namespace Selnovia.Devices.Robots
 {

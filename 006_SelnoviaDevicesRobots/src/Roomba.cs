@@ -10,6 +10,8 @@ using Selnovia.IO.Ports;
 /// </summary>
 public class Roomba : Robot
 {
+  public enum Opcodes : byte { START = 128, POWERDOWN = 133, DRIVE = 137, MOTORS = 138, LEDS = 139, SENSORS = 142 }
+
   private object _thisLock = new object();
   private SerialPort _serialPort;
   private Double _scanRate;

@@ -1,8 +1,5 @@
 using System;
 using System.Threading;
-using CogInt = Selnovia.CogInt;
-using CLRRobots;
-using Selnovia.Components;
 using Selnovia.Devices;
 
 namespace Selnovia.Devices.Robots
@@ -40,7 +37,7 @@ namespace Selnovia.Devices.Robots
 			// The buffer holds width x height x 3 values, one per colour channel; 320 x 240 gives
 			// 230400.
 			_simRobot.Camera.Add(new CIntArray(_width*_height*3));
-			_image = new Image(_width, _height, ImageDepth.Bits8, 3);
+			_image = new Image(_width, _height, ImageDepth.IPL_DEPTH_8U, 3);
 		}
 
 		public override void activate()

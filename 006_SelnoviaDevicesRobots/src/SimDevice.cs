@@ -3,7 +3,6 @@ namespace Selnovia.Devices.Robots
 using System;
 using System.Collections.Generic;
 
-using Selnovia.Device.DatatypeConverter;
 
 
 /// <summary>

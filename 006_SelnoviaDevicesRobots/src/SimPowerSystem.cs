@@ -1,7 +1,5 @@
 using System;
 using System.Threading;
-using CogInt = Selnovia.CogInt;
-using CLRRobots;
 using Selnovia.Devices;
 
 namespace Selnovia.Devices.Robots

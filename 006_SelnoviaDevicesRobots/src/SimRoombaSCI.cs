@@ -3,7 +3,6 @@ using System.Threading;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
 using System.IO.Ports;
-using Selnovia.Core;
 
 namespace Selnovia.Devices.Robots
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using CogInt = Selnovia.CogInt;
-using CLRRobots;
-using Selnovia.Components;
 using Selnovia.Devices;
 
 namespace Selnovia.Devices.Robots

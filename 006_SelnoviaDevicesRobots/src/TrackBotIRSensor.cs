@@ -1,5 +1,4 @@
 using System;
-using Selnovia.Core;
 
 namespace Selnovia.Devices.Robots
 {

@@ -1,8 +1,6 @@
 using System;
 using Selnovia;
-using Selnovia.Core;
 using System.Diagnostics;
-using IL;
 using System.IO;
 
 namespace Selnovia.Modules

@@ -1,6 +1,5 @@
 using System;
 using Selnovia;
-using Selnovia.Core;
 
 namespace Selnovia.Modules
 {

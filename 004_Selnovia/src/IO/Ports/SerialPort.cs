@@ -197,9 +197,9 @@ namespace Selnovia.IO.Ports
 
         public void Close()
         {
-            Termois.tcflush(hComm, Termois.TCIFLUSH);
+            Termois.tcflush(hComm, (int)Termois.LineControl.TCIFLUSH);
             // Restores the settings saved by Init so the device is left as it was found.
-            Termois.tcsetattr(hComm, Termois.TCSANOW, ref oldio);
+            Termois.tcsetattr(hComm, (int)Termois.Attributes.TCSANOW, ref oldio);
             Unistd.close(hComm);
             isOpen = false;
 
@@ -239,7 +239,7 @@ namespace Selnovia.IO.Ports
             // characters.
             newio.c_lflag = 0;
 
-            Termois.tcsetattr(hComm, Termois.TCSANOW, ref newio);
+            Termois.tcsetattr(hComm, (int)Termois.Attributes.TCSANOW, ref newio);
         }
 
         public long Read(byte[] buffer, int offset, int count)

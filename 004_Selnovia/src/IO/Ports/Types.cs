@@ -78,5 +78,17 @@ namespace Selnovia.IO.Ports
 		public unsafe struct fd_set {
 			public fixed int fds_bits[FD_SIZE];
 		}
+
+		public static unsafe void FD_SET(int fd, ref fd_set set) {
+			fixed (int * bits = set.fds_bits) {
+				bits[fd / __DARWIN_NFDBITS] |= 1 << (fd % __DARWIN_NFDBITS);
+			}
+		}
+
+		public static unsafe bool FD_ISSET(int fd, ref fd_set set) {
+			fixed (int * bits = set.fds_bits) {
+				return (bits[fd / __DARWIN_NFDBITS] & (1 << (fd % __DARWIN_NFDBITS))) != 0;
+			}
+		}
 	}
 }

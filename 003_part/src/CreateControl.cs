@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Runtime;
 
 
-using Selnovia.Core;
 using Selnovia.Devices.Robots;
 
 public class CreateControl : iRobotConsumerRobot {

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Selnovia.Core;
 using Selnovia.Devices.Robots;
 
 

@@ -109,6 +109,34 @@ public class SimXML {
 
     }
 
+    //load a project written by saveProject: sets the project name and environment
+    //and returns one RobotData per Robot node
+    public List<RobotData> loadProject(string fileName) {
+        List<RobotData> robots = new List<RobotData>();
+        XmlDocument doc = new XmlDocument();
+        doc.Load(fileName);
+
+        XmlElement projectElement = doc.DocumentElement;
+        _projectName = projectElement.GetAttribute("Name");
+        _environment = int.Parse(projectElement.GetAttribute("Environment"));
+
+        foreach (XmlElement robot in projectElement.GetElementsByTagName("Robot")) {
+            RobotData data = new RobotData();
+            data.Name = robot.GetAttribute("Name");
+            data.Type = (RobotType) int.Parse(robot.GetAttribute("Type"));
+            data.Code = robot.GetAttribute("Code");
+            // Parsed with the current culture, as saveProject wrote them.
+            data.x = float.Parse(robot.GetAttribute("X"));
+            data.y = float.Parse(robot.GetAttribute("Y"));
+            data.z = float.Parse(robot.GetAttribute("Z"));
+            data.rotation = new Quaternion(float.Parse(robot.GetAttribute("RotX")), float.Parse(robot.GetAttribute("RotY")),
+                                           float.Parse(robot.GetAttribute("RotZ")), float.Parse(robot.GetAttribute("RotW")));
+            data.colour = int.Parse(robot.GetAttribute("Colour"));
+            robots.Add(data);
+        }
+        return robots;
+    }
+
     public string getProjectName() {
         return _projectName;
     }

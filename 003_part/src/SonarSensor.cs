@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Selnovia;
-using Selnovia.Robots;
 
 public class SonarSensor : MonoBehaviour {
 

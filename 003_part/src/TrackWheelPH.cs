@@ -1,6 +1,5 @@
 using UnityEngine;
 using Selnovia;
-using Selnovia.Robots;
 using System.Net.Sockets;
 
 public class TrackWheelPH : MonoBehaviour {

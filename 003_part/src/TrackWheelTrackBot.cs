@@ -1,6 +1,5 @@
 using UnityEngine;
 using Selnovia;
-using Selnovia.Robots;
 
 /**
  * This script controls a track wheel for the TrackBot model.

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net.Sockets;
 using System.Collections.Generic; 
 using Selnovia;
-using Selnovia.Robots;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Selnovia;
-using Selnovia.Robots;
 
 /// <summary>
 /// Shared sensor flags that a controller fills in and a HUD subclass draws.

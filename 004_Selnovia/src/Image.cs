@@ -95,6 +95,23 @@ namespace Selnovia
 			this._image = (CV.cvCreateImage(new CvSize(_width, _height), (int)_depth, _channels));
 		}
 
+		/// <summary>
+		/// Wraps a native image that OpenCV owns (a captured frame), so it is never released here;
+		/// the shape is read from the IplImage header (nChannels at offset 8, depth at 16).
+		/// </summary>
+		public Image(IntPtr image)
+		{
+			_releaseImage = false;
+			this._image = image;
+			if (image == IntPtr.Zero)
+				return;
+			CvSize size = CV.cvGetSize(image);
+			this._width = size.width;
+			this._height = size.height;
+			this._channels = System.Runtime.InteropServices.Marshal.ReadInt32(image, 8);
+			this._depth = (ImageDepth)(uint)System.Runtime.InteropServices.Marshal.ReadInt32(image, 16);
+		}
+
 		public IntPtr IplImagePtr
 		{
 			get {return _image;}

@@ -1376,7 +1376,7 @@ namespace Selnovia.Devices.Robots
                     }
                 }
             }
-            setDebugText(ref _debugText, 2, "");
+            setDebugText(ref _debugText, 0, "");
         }
         #endregion
 

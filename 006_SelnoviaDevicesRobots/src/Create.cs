@@ -279,12 +279,11 @@ namespace Selnovia.Devices.Robots
         // Sends LED status to Create:
         public void setLEDS(bool play, bool advance)
         {
-            // Opcode 139: byte 1 holds the LED bits (advance = 8, play = 2). Bytes 3 and 4 are
-            // filled but not sent, because only 4 bytes go out. Byte 2 is whatever the last
-            // command left there.
+            // Opcode 139: byte 1 holds the LED bits (advance = 8, play = 2), byte 2 the power
+            // LED colour and byte 3 its intensity.
             this._command[0] = 139;
-            this._command[3] = 0;
-            this._command[4] = 255;
+            this._command[2] = 0;
+            this._command[3] = 255;
 
             int sum = 0;
             sum = sum + ((advance == false) ? 0 : 8);
@@ -401,9 +400,8 @@ namespace Selnovia.Devices.Robots
         //sets low power digital outputs
         private void setDigtalOutLSD(bool digitalOutputLSD0, bool digitalOutputLSD1, bool digitalOutputLSD2)
         {
-            // This uses the same opcode 147 as setDigtalOut, so in updateIO it overwrites the
-            // outputs setDigtalOut just sent.
-            this._command[0] = 147;
+            // Opcode 138 drives the low side drivers with the bits in byte 1 (1, 2, 4).
+            this._command[0] = 138;
             this._command[1] = 0;
             this._command[1] += (byte)((digitalOutputLSD0 == false) ? 0 : 1);
             this._command[1] += (byte)((digitalOutputLSD1 == false) ? 0 : 2);

@@ -297,14 +297,13 @@ public class Roomba : Robot
   
   /// <summary>
   /// Opcode 139 sends the LED bit field in byte 1 (spot 8, clean 4, max 2, dirt 1; e.g. clean and
-  /// dirt give 5), with bytes 2 and 3 after it. Byte 2 is not set here, so it holds whatever the
-  /// previous command left in the shared buffer. Byte 4 is set but not sent.
+  /// dirt give 5), then the power LED colour (byte 2) and intensity (byte 3).
   /// </summary>
   private void setLEDS(Boolean spot, Boolean clean, Boolean max, Boolean dirt)
   {
     _command[0] = 139;
-    _command[3] = 0;
-    _command[4] = 255;
+    _command[2] = 0;
+    _command[3] = 255;
     
     int choiceMatrix = 0;
     choiceMatrix = choiceMatrix + (spot  ? 8:0);
@@ -408,17 +407,17 @@ public class Roomba : Robot
     
     if (routine == 1) 
     {
-      _command[0] = 134;
+      _command[0] = 135;
       try { _serialPort.Write(_command, 0, 1); } catch {Console.WriteLine(" Serial Write error:: Serial Port not communicating"); }
     }
     else if (routine == 2) 
     {
-      _command[0] = 135;
+      _command[0] = 136;
       try { _serialPort.Write(_command, 0, 1); } catch {Console.WriteLine(" Serial Write error:: Serial Port not communicating"); }
     }
     else if (routine == 3) 
     {
-      _command[0] = 136;
+      _command[0] = 134;
       try { _serialPort.Write(_command, 0, 1); } catch {Console.WriteLine(" Serial Write error:: Serial Port not communicating"); }
     }
   }

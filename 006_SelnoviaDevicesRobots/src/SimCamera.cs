@@ -15,6 +15,7 @@ namespace Selnovia.Devices.Robots
 		private Sim _simRobot;
 		private Image _image;
 		private int[] _imageData;
+		private Pixel _pixel = new Pixel();
 		private string _debugText;
 		private CDouble _prob = new CDouble(100.0); // probability passed into probability system on output
 		private CDouble _zeroProb = new CDouble(0.0); // probability passed into probability system on inputs of other sensor processes
@@ -63,9 +64,16 @@ namespace Selnovia.Devices.Robots
 				
 				lock(_output[0].Lock)
 				{
-					// Raw frame data is fetched into _imageData, but the Image object itself is
-					// what gets published.
+					// The simulator's frame (red, green, blue per pixel, row by row) is copied
+					// into the Image that gets published.
 					_imageData = _simRobot.Camera[_sensorNumber].Data;
+					for (int y = 0; y < _image.Height; y++)
+						for (int x = 0; x < _image.Width; x++)
+						{
+							int i = (y * _image.Width + x) * 3;
+							_pixel.Red = _imageData[i]; _pixel.Green = _imageData[i + 1]; _pixel.Blue = _imageData[i + 2];
+							_image.setPixel(x, y, _pixel);
+						}
 					_output[0].setData(_image);
 				}
 				_output[1].setData(_prob);

@@ -78,11 +78,12 @@ public class SimCreateSCI : SlotModule {
 
   public override void activate() {
     try {
-      // The socket is expected to deliver a whole 5-byte command per call; read errors are
-      // ignored.
+      // The socket is expected to deliver a whole 5-byte command per call; a read error or
+      // timeout ends this scan.
       _serialPort.Read(_command, 0, 5);
     }
     catch {    
+      return;
     }
     // 128 starts the interface; every other command is acted on only while _SCIRun is true.
     if (_command[0] == 128) {
@@ -275,10 +276,8 @@ public class SimCreateSCI : SlotModule {
     velroll = (velr + vell) / 2.0;
     velTheta = (velr - vell)/ 0.258;
 
-    // The PI/2 offset makes the direction of motion here differ from drive(), which uses relYaw
-    // directly.
-    _simRobot.MotionSystem2D[0].X = velroll * Math.Cos(velTheta + (Math.PI/2));
-    _simRobot.MotionSystem2D[0].Y = velroll * Math.Sin(velTheta + (Math.PI/2));
+    _simRobot.MotionSystem2D[0].X = velroll * Math.Cos(velTheta);
+    _simRobot.MotionSystem2D[0].Y = velroll * Math.Sin(velTheta);
     _simRobot.MotionSystem2D[0].Yaw = velTheta; 
   }
   #endregion directdrive

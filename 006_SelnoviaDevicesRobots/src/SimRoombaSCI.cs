@@ -74,12 +74,12 @@ namespace Selnovia.Devices.Robots
 			// check for received commands
 			try
 			{
-				// A failed or timed-out read is swallowed, so _command keeps the previous bytes
-				// and the last command is dispatched again on this scan.
+				// A failed or timed-out read ends this scan, so no command is dispatched again.
 				_serialPort.Read(_command, 0, 5);
 			}
 			catch
 			{
+				return;
 			}  	
 			// START only sets the run flag; every other opcode is ignored until START has been
 			// seen, and again after POWERDOWN clears the flag.

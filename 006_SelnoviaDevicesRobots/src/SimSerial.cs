@@ -217,7 +217,7 @@ namespace Selnovia.Devices.Robots
 		
 		public void ConnectTXLine(MemoryStream stream)
 		{
-			stream = outStream;
+			outStream = stream;
 		}
 
 		/// <summary>

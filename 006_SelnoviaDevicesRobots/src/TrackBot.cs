@@ -85,6 +85,7 @@ namespace Selnovia.Devices.Robots
 			} 
 			running = true;
 			this._serialThread = new System.Threading.Thread (new ThreadStart (this.asyncSerial));
+			this._serialThread.IsBackground = true;
 			this._serialThread.Start ();
 			
 			// Gives the reader thread time to start before commands whose replies it must parse.
@@ -352,6 +353,7 @@ namespace Selnovia.Devices.Robots
 			// when they change.
 			this.setDriveSpeed (_driveSpeed [0], _driveSpeed [1]);
 			this.setBeeper (this._beeper);
+			this.setLEDS (_ledControl [0], _ledControl [1], _ledControl [2], _ledControl [3]);
 		}
 
 		public override string Name {
@@ -364,6 +366,7 @@ namespace Selnovia.Devices.Robots
 			this.setDriveSpeed (0.0, 0.0);
 			System.Threading.Thread.Sleep (5);
 			this.setBeeper (false);
+			this.setLEDS (0, 0, 0, 0);
 			
 			
 		}
@@ -403,21 +406,25 @@ namespace Selnovia.Devices.Robots
 			}
 		}
 		
+		// One command per LED: "!CN", F(wd) or A(ft), P(ort) or S(tbd), then its state as a digit.
 		private void setLEDS (int fwdPort, int fwdStbd, int aftPort, int aftStbd)
 		{
-			_command [0] = 0x21; //!
-			_command [1] = 0x43; //C
-			_command [2] = 0x4E; //N
-			_command [3] = 0x46; //F
-			_command [4] = 0x50; //P
-			_command [5] = 0x42; //B
-			_command [6] = 0x0D; //13 cr
-      
-      try {
-        this._serialPort.ThreadedWrite (this._command, 0, 7);
-			} catch {
-				System.Console.WriteLine (" Serial Write error:: Serial Port not communicating" );
-			} 
+			int[] states = { fwdPort, fwdStbd, aftPort, aftStbd };
+			for (int i = 0; i < states.Length; i++) {
+				_command [0] = 0x21; //!
+				_command [1] = 0x43; //C
+				_command [2] = 0x4E; //N
+				_command [3] = (i < 2 ? (byte)0x46 : (byte)0x41); //F or A
+				_command [4] = (i % 2 == 0 ? (byte)0x50 : (byte)0x53); //P or S
+				_command [5] = (byte)(states [i] + 0x30);
+				_command [6] = 0x0D; //13 cr
+
+				try {
+					this._serialPort.ThreadedWrite (this._command, 0, 7);
+				} catch {
+					System.Console.WriteLine (" Serial Write error:: Serial Port not communicating" );
+				} 
+			}
 		}
 		
 		public void setDriveSpeed (double distSpeed, double angleSpeed)
@@ -531,16 +538,35 @@ namespace Selnovia.Devices.Robots
 			}
 			
 			else { //alter one or the other wheel speed to cause a non-zero turn radius
-			    // Combined drive and turn values send no command, so the tracks keep the last
-			    // speed.
+			    // Each track gets the straight-drive value (10 per m/s) minus (port) or plus
+			    // (starboard) the turn-in-place value (17 per rad/s).
 			    speedSetByte = (int) (distSpeed * 10);
-				
+				int turnSetByte = (int) (17 * angleSpeed);
+				setTrackSpeed (0x50, speedSetByte - turnSetByte); //P
+				setTrackSpeed (0x53, speedSetByte + turnSetByte); //S
+			}
+			
+		}
+		
+		// "!M", P(ort) or S(tbd), sign and two digits, clamped to plus or minus 10.
+		private void setTrackSpeed (byte track, int speedSetByte)
+		{
 				speedSetByte = Math.Min (10, speedSetByte);
 				speedSetByte = Math.Max (-10, speedSetByte);
-				
-				double ratio = (distSpeed / angleSpeed);
-				
-			}
+				this._command [0] = 0x21; //!
+				this._command [1] = 0x4D; //M
+				this._command [2] = track;
+				this._command [3] = (speedSetByte < 0 ? (byte)0x2D : (byte)0x2B); //- or +
+				speedSetByte = Math.Abs (speedSetByte);
+				this._command [4] = (speedSetByte == 10 ? (byte)0x31 : (byte)0x30);
+				this._command [5] = (byte)((speedSetByte % 10) + 0x30);
+				this._command [6] = 0x0D; //13 cr
+
+				try {
+					this._serialPort.ThreadedWrite (this._command, 0, 7);
+				} catch {
+					System.Console.WriteLine (" Serial Write error:: Serial Port not communicating");
+				}
 			
 		}
 	

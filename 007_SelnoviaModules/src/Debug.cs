@@ -533,8 +533,9 @@ namespace Selnovia.Modules
                 // The default file is opened in the constructor, so a writer exists even if
                 // configure is never called. configure closes this stream and opens the chosen
                 // file.
+                bool newFile = !File.Exists(_fileName); // if it is a new file add a message
                 _fs = new FileStream(_fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                if (!File.Exists(_fileName)) // if it is a new file add a message
+                if (newFile)
                 {
                     using (_writer = new StreamWriter(_fs))
                     {
@@ -548,19 +549,13 @@ namespace Selnovia.Modules
                 _displayText = displayText;
                 _fileName = fileName;
                 _fs.Close();
+                bool newFile = !File.Exists(_fileName); // if it is a new file add a message
                 _fs = new FileStream(_fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-
-                if (!File.Exists(_fileName)) // if it is a new file add a message
-                {
-                    using (_writer = new StreamWriter(_fs))
-                    {
-                        _writer.WriteLine("Log file created {0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
-                    }
-                }
-
-                // The writer is created again because the using block above, when it runs,
-                // disposes both the writer and the stream.
                 _writer = new StreamWriter(_fs);
+                if (newFile)
+                {
+                    _writer.WriteLine("Log file created {0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
+                }
             }
             public override void activate()
             {
@@ -599,8 +594,9 @@ namespace Selnovia.Modules
 
                 _fileName = "debug.log"; // default file is debug.log
 
+                bool newFile = !File.Exists(_fileName); // if it is a new file add a message
                 _fs = new FileStream(_fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                if (!File.Exists(_fileName)) // if it is a new file add a message
+                if (newFile)
                 {
                     using (_writer = new StreamWriter(_fs))
                     {
@@ -614,17 +610,13 @@ namespace Selnovia.Modules
                 _displayText = displayText;
                 _fileName = fileName;
                 _fs.Close();
+                bool newFile = !File.Exists(_fileName); // if it is a new file add a message
                 _fs = new FileStream(_fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-
-                if (!File.Exists(_fileName)) // if it is a new file add a message
-                {
-                    using (_writer = new StreamWriter(_fs))
-                    {
-                        _writer.WriteLine("Log file created {0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
-                    }
-                }
-
                 _writer = new StreamWriter(_fs);
+                if (newFile)
+                {
+                    _writer.WriteLine("Log file created {0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
+                }
             }
             public override void activate()
             {
@@ -677,10 +669,11 @@ namespace Selnovia.Modules
                 {
                     // FileMode.Create truncates an existing file, unlike the display blocks, which
                     // append.
+                    bool newFile = !File.Exists(_fileName);
                     _fs = new FileStream(_fileName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
                     _writer = new StreamWriter(_fs);
 
-                    if (!File.Exists(_fileName)) // if it is a new file add a message
+                    if (newFile) // if it is a new file add a message
                     {
                         _writer.WriteLine("Log file created {0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
                     }

@@ -90,7 +90,7 @@ namespace Selnovia.Modules.ComputerVision
                             image1 = new Image((Image)_data);
                             image2 = new Image((Image)_data);
                             CvSize size = CV.cvGetSize(((Image)_data).IplImagePtr);
-                            gray = new Image(size.width, size.height, ImageDepth.Depth8, 1);
+                            gray = new Image(size.width, size.height, ImageDepth.IPL_DEPTH_8U, 1);
                             prevGray = new Image(gray);
                             pyramid = new Image(gray);
                             prevPyramid = new Image(gray);
@@ -122,10 +122,9 @@ namespace Selnovia.Modules.ComputerVision
                     }
                 }
             }
-            // Because the point arrays are swapped after each step, prevPoints holds the newest
-            // points here and currPoints holds the points from the step before.
-            writeOutput(0, (object)this.currPoints);
-            writeOutput(1, (object)this.prevPoints);
+            // The point arrays are swapped after each step, so prevPoints holds the newest points.
+            writeOutput(0, (object)this.prevPoints);
+            writeOutput(1, (object)this.currPoints);
             writeOutput(2, (object)this.outputImage);
 
             setDebugText(ref this._debugText, 3, "");
@@ -142,12 +141,12 @@ namespace Selnovia.Modules.ComputerVision
                 gray.copyFrom(frame);
             }
 
-            CvSize subPixWinSize;
+            CvSize subPixWinSize = new CvSize();
             subPixWinSize.width = gray.Width;
             subPixWinSize.height = gray.Height;
 
-            Image eigImage = new Image(subPixWinSize.width, subPixWinSize.height, ImageDepth.Depth32, 1);
-            Image tempImage = new Image(subPixWinSize.width, subPixWinSize.height, ImageDepth.Depth32, 1);
+            Image eigImage = new Image(subPixWinSize.width, subPixWinSize.height, ImageDepth.IPL_DEPTH_32F, 1);
+            Image tempImage = new Image(subPixWinSize.width, subPixWinSize.height, ImageDepth.IPL_DEPTH_32F, 1);
 
             double qualityLevel = 0.01;
             double minDistance = 10;
@@ -168,7 +167,7 @@ namespace Selnovia.Modules.ComputerVision
             CV.cvFindCornerSubPix(gray.IplImagePtr, currPoints, count,
                                   new CvSize(this.winSize, this.winSize),
                                   new CvSize(-1, -1),
-                                  new CvTermCriteria((int)OpenCV.TermCriteria.Iterations | (int)OpenCV.TermCriteria.Epsilon, 20, 0.03));
+                                  new CvTermCriteria((int)TermCriteria.CV_TERMCRIT_ITER | (int)TermCriteria.CV_TERMCRIT_EPS, 20, 0.03));
         }
         private void LKStepAlg(Image frame)
         {
@@ -203,7 +202,7 @@ namespace Selnovia.Modules.ComputerVision
                                             3,
                                             status,
                                             IntPtr.Zero,
-                                            new CvTermCriteria((int)OpenCV.TermCriteria.Iterations | (int)OpenCV.TermCriteria.Epsilon, 20, 0.03), flags);
+                                            new CvTermCriteria((int)TermCriteria.CV_TERMCRIT_ITER | (int)TermCriteria.CV_TERMCRIT_EPS, 20, 0.03), flags);
 
                 // Bit 1 tells OpenCV that the pyramid for the previous image is already built, so
                 // it can be reused after the buffer swap.

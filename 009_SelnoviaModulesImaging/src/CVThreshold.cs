@@ -53,7 +53,7 @@ namespace Selnovia.Modules.Imaging
 
 						// Binary threshold: pixels above the threshold become the max value (255),
 						// the rest become 0; 128 means 129 and up turn white.
-						CV.cvThreshold( ((Image)tmp).IplImagePtr, image.IplImagePtr, _thresholdValue, _maxValue, (int)ThresholdType.CV_THRESH_BINARY );
+						CV.cvThreshold( ((Image)tmp).IplImagePtr, image.IplImagePtr, _thresholdValue, _maxValue, (int)Thresh.CV_THRESH_BINARY );
 						writeOutput(0,image);
 					}
 				}

@@ -538,7 +538,7 @@ namespace Selnovia
 					} else if (list.Contains(bCast)) {
 						int ret = bCast.ReceiveFrom (data, MAX_SIZE, SocketFlags.None, ref remoteEP);
 						if (ret > 0) {
-							Console.WriteLine (data.ToString ());
+							Console.WriteLine (System.Text.Encoding.ASCII.GetString (data, 0, ret));
 							message = System.Text.Encoding.ASCII.GetBytes (nameReply.ToString ());
 							bCast.SendTo (message, remoteEP);
 						}
@@ -553,7 +553,7 @@ namespace Selnovia
 				Console.WriteLine ("Exception 0x{0}: {1}", "D1BE", e.Message);
 			} finally {
 				// Stop listening for new clients.
-				server.Close ();
+				if (server != null) server.Close ();
 			}
 		}
 		

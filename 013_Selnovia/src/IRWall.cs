@@ -4,6 +4,8 @@ namespace Selnovia {
     /// Wall following
     /// </summary>
     public partial class IRWall : SlotModule  {
+    	CBool FWDPort, PortFWD, PortAft, FWDStar, StarFWD, StarAft;
+    	CDouble X, Yaw;
     	
     	public IRWall() {
     		FWDPort = new CBool();

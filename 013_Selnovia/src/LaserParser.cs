@@ -4,6 +4,9 @@ namespace Selnovia
 {
     public class LaserParser : SlotModule
     {
+        RangeData LaserData;
+        CDouble X, yaw;
+
         public LaserParser()
         {
             LaserData = new RangeData();
@@ -22,7 +25,7 @@ namespace Selnovia
             // written again.
             if (LaserData.ScanData.Size > 1)
             {
-                double[] arrayNumber = LaserData.ScanData.Data;
+                float[] arrayNumber = LaserData.ScanData.Data;
 
                 // Logic state requests in the assignment.
                 if (arrayNumber[90] > 0.5 && arrayNumber[45] > 0.5 && arrayNumber[0] > 0.2 && arrayNumber[135] > 0.5 && arrayNumber[180] > 0.2)

@@ -158,7 +158,7 @@ namespace Selnovia.Modules.Controller
 			
 			readInput(_opticalSensor, 2, true);
 			
-			if ((int)_opticalSensor < 150)
+			if (_input[2] != null && (int)_opticalSensor < 150)
 			{
 				_currSweep = 0;
 				// Flipping direction while on the line means the next sweep begins on the other

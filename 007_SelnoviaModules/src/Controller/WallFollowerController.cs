@@ -168,7 +168,7 @@ namespace Selnovia.Modules.Controller
 					// turns for up to 10 more cycles before falling back to the straight search.
 					_lostWallCount = 0;
 					
-					if(readInput(_leftBumperSensor, 3, false) && (bool)_leftBumperSensor)
+					if(readInput(_leftBumperSensor, 3, false) && (bool)_leftBumperSensor && readInput(_rightBumperSensor, 4, false) && (bool)_rightBumperSensor)
 					{
 						_scratch += "WF: wall sensor, both bumpers activated \n";
 						

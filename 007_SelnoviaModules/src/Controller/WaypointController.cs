@@ -24,7 +24,7 @@ namespace Selnovia.Modules.Controller
 		
 		private CInt _eStop = new CInt((int)0);
 		private CInt _executionCommand = new CInt((int)0);
-		private CBool[] _moduleCommand = new CBool[6];
+		private CBool[] _moduleCommand = { new CBool(), new CBool(), new CBool(), new CBool(), new CBool(), new CBool() };
 		private SixDOF _navCommand = new SixDOF();
 		
         private string _debugText = "";
@@ -143,7 +143,7 @@ namespace Selnovia.Modules.Controller
 						break;
 				}
 			}
-			else if (!_enableProcessing && !_input[1].IsConnected)
+			else if (!_enableProcessing && (_input[1] == null || !_input[1].IsConnected))
 			{
 				_enableProcessing = true;
 			}
@@ -156,8 +156,7 @@ namespace Selnovia.Modules.Controller
 
 			if (readInput(_waypoint, 3, true))
 			{
-				// A copy is queued because _waypoint is refilled by the next read and later
-				// overwritten by dequeued items.
+				// A copy is queued because _waypoint is refilled by the next read.
 				_waypointQueue.Enqueue(new SixDOF(_waypoint));
 			}
 
@@ -190,14 +189,16 @@ namespace Selnovia.Modules.Controller
                 _done = false;
                 while(!_done)
                 {
-				    if (_waypointQueue.Count > 0 && ((SixDOFArray)_waypointQueue.Peek())[0][0] <= _currentWaypointID)
+				    // Only command arrays are dispatched here; the poses that input 3 queues go out
+				    // through the finished signal below.
+				    if (_waypointQueue.Count > 0 && _waypointQueue.Peek() is SixDOFArray && ((SixDOFArray)_waypointQueue.Peek())[0][0] <= _currentWaypointID)
 				    {
                         _done = true;
 					    _tempCommand = (SixDOFArray)_waypointQueue.Peek();
 					    
-					    // Element [0][6] must be below 0.001 before the head is sent; otherwise it
+					    // Element [0][5] must be below 0.001 before the head is sent; otherwise it
 					    // stays queued.
-					    if (_tempCommand[0][6] < 0.001)
+					    if (_tempCommand[0][5] < 0.001)
 					    {
 						    if (readInput(ref _scratchInt, (int)_tempCommand[0][1], true) && _scratchInt == 1)
 						    {
@@ -209,8 +210,8 @@ namespace Selnovia.Modules.Controller
 								    if (_tempCommand.Size > 0)
 								    {
 									    _navCommand.copyFrom(_tempCommand[1]);
-									    lock (_output[_scratchInt].Lock)
-                                            _output[_scratchInt].setData(_navCommand);
+									    lock (_output[(int)_tempCommand[0][1]].Lock)
+                                            _output[(int)_tempCommand[0][1]].setData(_navCommand);
 				                        _scratchDOFArray = new SixDOFArray(1);
 				                        _scratchDOFArray[0] = _tempCommand[0];
                                         _processingList.Add(_scratchDOFArray);
@@ -220,10 +221,10 @@ namespace Selnovia.Modules.Controller
 							    }
 							    else if (_tempCommand.Size == 0)
 							    {
-								    _moduleCommand[_scratchInt - 1].Data = (bool)(CBool)_tempCommand[0][2];
+								    _moduleCommand[(int)_tempCommand[0][1] - 1].Data = (bool)(CBool)_tempCommand[0][2];
 
-									lock (_output[_scratchInt].Lock)
-										_output[_scratchInt].setData(_moduleCommand[_scratchInt - 1]);
+									lock (_output[(int)_tempCommand[0][1]].Lock)
+										_output[(int)_tempCommand[0][1]].setData(_moduleCommand[(int)_tempCommand[0][1] - 1]);
 
 				                    _scratchDOFArray = new SixDOFArray(1);
 				                    _scratchDOFArray[0] = _tempCommand[0];
@@ -252,10 +253,10 @@ namespace Selnovia.Modules.Controller
 				}
 
 
-				_waypoint.copyFrom((SixDOF)_waypointQueue.Dequeue());
-
+				// Each queued pose is its own copy, so it is published as it is; _waypoint is
+				// refilled by the next read on input 3.
 				lock (_output[2].Lock)
-					_output[2].setData(_waypoint);
+					_output[2].setData(_waypointQueue.Dequeue());
 			}
 		}
 

@@ -50,9 +50,7 @@ namespace Selnovia.Modules.Localization {
                         // defaults to 100 in every component.
                         _prob.set( 100.0, 100.0, 100.0, 100.0, 100.0, 100.0 );
                     }
-                    // _pos and _prob are the same objects on every read, so each queued entry
-                    // refers to the same SixDOF instance; with several inputs the queue holds
-                    // repeated references to the last value read.
+                    // _pos and _prob are refilled on every read, so writeGlobalInput queues a copy.
                     writeGlobalInput( _pos, _prob );
                 }
             }
@@ -103,7 +101,7 @@ namespace Selnovia.Modules.Localization {
          *  This function queues a global position reading for the next localization step.
          */
         public override void writeGlobalInput(SixDOF pos, SixDOF prob) {
-            _globalInputPos.Add( pos );
+            _globalInputPos.Add( new SixDOF(pos) );
         }
         /**
          * @param pos previous position

@@ -255,7 +255,7 @@ namespace Selnovia.Modules.Mathematics
 
             _index = 0;
             // find the first non-null input and set _result to it:
-            while (!readInput(ref _data, _index, false) && _index < 3)
+            while (!readInput(ref _data, _index, false) && _index < 4)
                 _index++;
             if (_index < 4)
             {
@@ -282,14 +282,14 @@ namespace Selnovia.Modules.Mathematics
                 _result.Data = 0;
                 lock (_output[1].Lock)
                 {
-                    _output[1].setData(1);
+                    _output[1].setData(new CBool(true));
                 }
             }
             else
             {
                 lock (_output[1].Lock)
                 {
-                    _output[1].setData(0);
+                    _output[1].setData(new CBool(false));
                 }
             }
 
@@ -363,7 +363,7 @@ namespace Selnovia.Modules.Mathematics
                 {
                     lock (_output[_index].Lock)
                     {
-                        _output[_index].setData(0);
+                        _output[_index].setData(new CDouble(0));
                     }
                 }
                 _index++;

@@ -64,7 +64,7 @@ namespace Selnovia.Modules.MotionController
         public void configure(string name, double distSpeed, double angleSpeed)
         {
             _name = name;
-            _speed.Y = distSpeed;
+            _speed.X = distSpeed;
             _speed.Yaw = angleSpeed;
         }
 
@@ -104,7 +104,7 @@ namespace Selnovia.Modules.MotionController
             if (readInput(_posChange, 2, true))
             {
                 // The speed on input 3 is optional. If it is absent, the last speed is reused,
-                // which starts at 0.05 for Y and yaw.
+                // which starts at 0.05 for X and yaw.
                 readInput(_speed, 3, true);
                 if (readInput(_feedback, 6, true))
                 {

@@ -32,6 +32,7 @@ namespace Selnovia.Modules.MotionController
 
         public override void activate()
         {
+            _scratch = "";
             readInput(EnemyDetected, 0, false);
             readInput(EnemyPosition, 1, false);
             readInput(CurrentPosition, 2, false);
@@ -62,7 +63,7 @@ namespace Selnovia.Modules.MotionController
                     headingToEnemy -= 2 * Math.PI;
                 }
 
-                _scratch += "Heading to enemy is " + EnemyPosition.ToString() + " but my heading is "+CurrentPosition.Yaw + "\n";
+                _scratch += "Heading to enemy is " + headingToEnemy + " but my heading is "+CurrentPosition.Yaw + "\n";
 
                 // A heading above the current yaw gives a negative yaw rate, and one below gives a
                 // positive rate.

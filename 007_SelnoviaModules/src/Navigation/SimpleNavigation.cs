@@ -340,10 +340,9 @@ namespace Selnovia.Modules.Navigation
             {
                 _motionQueue.Clear();
 
-                // _last shares the same object as _next, and copyFrom below overwrites that
-                // object. Without a motion-clear input, _curr shares it too, so _dX and _dY become
-                // 0.
-                _last = _next;
+                // _last keeps its own copy of the previous target; without a motion-clear input
+                // the robot is taken to be there.
+                _last.copyFrom(_next);
                 
                 if (_input[4] == null)
                 {
@@ -400,9 +399,7 @@ namespace Selnovia.Modules.Navigation
                     
                     _distance = System.Math.Sqrt(_dX * _dX + _dY * _dY);
                     _speed = _distance / 5;
-                    // The clamp uses the constant 0.2, so the drive speed is always 0.2 whatever
-                    // the distance.
-                    _speed = clamp(.2, _minSpeed, _maxSpeed);
+                    _speed = clamp(_speed, _minSpeed, _maxSpeed);
                     
                     _motionQueue.Enqueue(new double[] { 0x64, _distance, 0, _speed});
                 }

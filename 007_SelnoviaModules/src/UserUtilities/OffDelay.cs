@@ -98,8 +98,6 @@ namespace Selnovia.Modules.UserUtilities
         {
             for (int i = 0; i < 4; i++)
             {
-                _result[i].Data = 0;
-
                 // Calculate the current timespan
                 _timeSpan[i] = Math.Abs(_previousTime[i] - DateTime.Now.Ticks * 0.0000001);
                 // Ticks are 100 ns units, so multiplying by 0.0000001 gives seconds. On the first
@@ -110,6 +108,7 @@ namespace Selnovia.Modules.UserUtilities
                 // Read the current state of our input
                 if (readInput(ref _scratch, i, true))
                 {
+                    _result[i].Data = 0;
                     if (_scratch == false)
                     {
                         // if state changed from 1 to 0 start the countdown
@@ -129,16 +128,14 @@ namespace Selnovia.Modules.UserUtilities
                         // while the countdown is running, keep output at 1
                         if (_countdown[i] > 0)
                         {
-                            // Assigning a literal replaces the CDouble instance in the array
-                            // instead of setting Data, as line 100 does.
-                            _result[i] = 1;
+                            _result[i].Data = 1;
 
                         }
                     }
                     // input is 1
                     else
                     {
-                        _result[i] = 1;// set output to 1
+                        _result[i].Data = 1;// set output to 1
                     }
 
                     // This is only updated when the read succeeds, so edge detection compares

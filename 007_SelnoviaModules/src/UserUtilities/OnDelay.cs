@@ -60,8 +60,6 @@ namespace Selnovia.Modules.UserUtilities
 		{
 			for (int i = 0; i < 4; i++)
 			{
-				_result[i].Data = 0;
-				
 				// Ticks are 100 ns, so 0.0000001 converts them to seconds; the time since the last
 				// activation is measured even when no input arrives, so only intervals with a
 				// reading count down.
@@ -70,6 +68,7 @@ namespace Selnovia.Modules.UserUtilities
 				
 				if (readInput(ref _scratch, i, true))
 				{
+					_result[i].Data = 0;
 					if (_scratch)
 					{
 						if (_previousInput[i] == false)
@@ -86,7 +85,7 @@ namespace Selnovia.Modules.UserUtilities
 						
 						if(_countdown[i] <= 0)
 						{
-							_result[i] = (CDouble)1;
+							_result[i].Data = 1;
 						}
 					}
 					// A false reading resets the edge detection, so the next true restarts the

@@ -44,7 +44,7 @@ namespace Selnovia.IO.Ports
       O_ACCMODE = 0x0003,
       FREAD = 0x0001,
       FWRITE = 0x0002,
-      O_NONBLOCK = 0x0004,	// NoDelay
+      O_NONBLOCK = 0x0800,	// NoDelay (Linux value)
       O_APPEND = 0x0008,	// Append
       O_SYNC = 0x0080,	// Synchronous writes
       O_SHLOCK = 0x0010,	// open with shared file lock

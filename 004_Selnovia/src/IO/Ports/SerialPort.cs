@@ -135,13 +135,13 @@ namespace Selnovia.IO.Ports
         public int ReadTimeout
         {
             // Converts microseconds to milliseconds; 500000 µs reads back as 500.
-            get { return (readTimeout.tv_usec / 1000); }
+            get { return (int)(readTimeout.tv_usec / 1000); }
             set { readTimeout.tv_usec = (value * 1000); }
         }
 
         public int WriteTimeout
         {
-            get { return (writeTimeout.tv_usec / 1000); }
+            get { return (int)(writeTimeout.tv_usec / 1000); }
             set { writeTimeout.tv_usec = (value * 1000); }
         }
 
@@ -216,8 +216,8 @@ namespace Selnovia.IO.Ports
 
             Termois.tcgetattr(hComm, ref oldio);
 
-            // Assign the new configuration: CLOCAL | CREAD | CS8
-            newio.c_cflag = 0x8B00;
+            // Assign the new configuration: CLOCAL | CREAD | CS8 (Linux values)
+            newio.c_cflag = 0x8B0;
 
 
 
@@ -231,8 +231,8 @@ namespace Selnovia.IO.Ports
             // For future reference, to retrieve the serial port's settings, use tcgetattr
             // in this format tcgetattr( portDescriptor, &gotParameters );
 
-            // IGNPAR | ICRNL
-            newio.c_iflag = 0x104;
+            // IGNPAR (no ICRNL: binary packets carry 0x0D)
+            newio.c_iflag = 0x4;
             // No Local Output
             newio.c_oflag = 0;
             // Clearing local flags gives raw mode: no echo, no line buffering, no signal
@@ -255,8 +255,9 @@ namespace Selnovia.IO.Ports
 			Types.fd_set set = new Types.fd_set();
 			Types.FD_SET(hComm,ref set);
 			// Waits up to the read timeout; if the descriptor is not ready afterward the read is
-			// reported as a timeout.
-			Unistd.select(hComm+1,ref set,0,0,ref readTimeout);
+			// reported as a timeout. A copy is passed: Linux's select counts the timeval down.
+			Unistd.timeVal timeout = readTimeout;
+			Unistd.select(hComm+1,ref set,0,0,ref timeout);
 			if (!Types.FD_ISSET(hComm,ref set))
 				throw new TimeoutException();
 			numread = Unistd.read(hComm, readBuffer, (ulong)count);

@@ -15,7 +15,7 @@ namespace Selnovia.IO.Ports
     {
         /// <summary>
         /// Field order and sizes must match the native termios structure exactly, because it is
-        /// marshalled by ref to libc. c_cc is 20 bytes, matching NCCS, and the speeds are 64-bit.
+        /// marshalled by ref to libc. This is glibc's layout: c_line, c_cc of 32 bytes, 32-bit speeds.
         /// </summary>
         public struct termios
         {
@@ -23,18 +23,19 @@ namespace Selnovia.IO.Ports
             public uint c_oflag;    /* output flags */
             public uint c_cflag;    /* control flags */
             public uint c_lflag;    /* local flags */
+            public byte c_line;     /* line discipline */
             /// <summary>
-            /// The explicit Size makes this one-byte struct take 20 bytes in the layout, standing
+            /// The explicit Size makes this one-byte struct take 32 bytes in the layout, standing
             /// in for a fixed char array.
             /// </summary>
-            [StructLayout(LayoutKind.Sequential, Size = 20)]
+            [StructLayout(LayoutKind.Sequential, Size = 32)]
             public struct h
             {
                 public byte FixedElementField;
             }
             public h c_cc;
-            public long c_ispeed;   /* input speed */
-            public long c_ospeed;   /* output speed */
+            public uint c_ispeed;   /* input speed */
+            public uint c_ospeed;   /* output speed */
         }
 
         [Flags]
@@ -178,9 +179,9 @@ namespace Selnovia.IO.Ports
             /// the last four are actions for tcflow. Their numbers collide, so the names are not
             /// interchangeable.
             /// </summary>
-            TCIFLUSH = 1,
-            TCOFLUSH = 2,
-            TCIOFLUSH = 3,
+            TCIFLUSH = 0,
+            TCOFLUSH = 1,
+            TCIOFLUSH = 2,
             TCOOFF = 1,
             TCOON = 2,
             TCIOFF = 3,

@@ -27,9 +27,9 @@ namespace Selnovia.IO.Ports
 		
 		[StructLayout(LayoutKind.Sequential)]
 		public struct timeVal {
-			// These if for the timeVal struct, may or may not be compilable into a real Timeval
-			public int tv_sec;			/* seconds */
-			public int tv_usec;			/* microseconds */
+			// Linux's struct timeval: two longs on x86_64 and arm64
+			public long tv_sec;			/* seconds */
+			public long tv_usec;			/* microseconds */
 		}
 		
 		[DllImport("/usr/lib/libc", EntryPoint="select")]

@@ -63,7 +63,7 @@ using System.Threading;
 					{
 						_data = readInputNoLock(0,true);
 						// A zero confidence is skipped and the previous confidence is kept.
-						if(_data != null && _data != _zeroProb)
+						if(_data != null && _zeroProb != (_data as CVar).ToDouble())
 						{
 							_prob = (CDouble)(_data as CVar).ToDouble();
 							
@@ -89,7 +89,7 @@ using System.Threading;
 			}
 			}
 			catch(Exception ex)
-					{Console.WriteLine("Error in laser scanner activate: " + ex);}
+					{Console.WriteLine("Error in compass activate: " + ex);}
 		}
 		
 		/// <summary>

@@ -61,7 +61,7 @@ using System.Threading;
 						_data = readInputNoLock(0,true);
 						// A zero confidence on the input is ignored and the previous value is
 						// kept.
-						if(_data != null && _data != _zeroProb)
+						if(_data != null && _zeroProb != (_data as CVar).ToDouble())
 						{
 							_prob = (CDouble)(_data as CVar).ToDouble();
 							

@@ -73,7 +73,7 @@ using System.Threading;
 						_data = readInputNoLock(0,true);
 						// A confidence of zero on the input is ignored, so the last nonzero
 						// confidence (starting at 100) stays in force.
-						if(_data != null && _data != _zeroProb)
+						if(_data != null && _zeroProb != (_data as CVar).ToDouble())
 						{
 							_prob = (CDouble)(_data as CVar).ToDouble();
 							
@@ -114,7 +114,7 @@ using System.Threading;
 							}
 						_sensorNumber = sensorNumber;
 						_ID = ID;
-						if(_scanResolution >= 0.0 && _scanResolution <= 0.5)
+						if(resolution >= 0.0 && resolution <= 0.5)
 							{
 								_scanResolution = resolution;
 							}	

@@ -59,7 +59,7 @@ using System.Threading;
 						_data = readInputNoLock(0,true);
 						// Zero confidence from the input is skipped, so the last nonzero value is
 						// kept.
-						if(_data != null && _data != _zeroProb)
+						if(_data != null && _zeroProb != (_data as CVar).ToDouble())
 						{
 							_prob = (CDouble)(_data as CVar).ToDouble();
 							

@@ -1,0 +1,20 @@
+namespace Selnovia.Modules.Imaging
+{
+	/// <summary>
+	/// What every image filter module implements.
+	/// </summary>
+	public interface ISlotModule
+	{
+		void activate();
+		void cleanUp();
+	}
+
+	/// <summary>
+	/// OpenCV's colour conversion codes used by the filters.
+	/// </summary>
+	public enum ColourSpace
+	{
+		CV_BGR2GRAY = 6,
+		CV_GRAY2BGR = 8
+	}
+}

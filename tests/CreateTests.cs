@@ -1,0 +1,93 @@
+using System.Collections.Concurrent;
+using System.Threading;
+using Selnovia;
+using Selnovia.Devices.Robots;
+using Stubs;
+using Xunit;
+
+public class CreateTests
+{
+    /// <summary>An Interface whose output 0 carries value into a module's input.</summary>
+    static Interface Feed(SlotModule module, int input, object value)
+    {
+        var source = new Interface();
+        source.configure(1);
+        module.connectInput(input, source, 0);
+        source.writeOutput(0, value);
+        return source;
+    }
+
+    /// <summary>Waits for the stand-in to act on what the last scan wrote.</summary>
+    static void Settle() { Thread.Sleep(100); }
+
+    [Fact]
+    public void ScanDecodesSensorGroupOntoModulesAndSendsDrive()
+    {
+        // 13 mm travelled puts a 0x0D byte in the packet.
+        using (var device = new CreateDevice { BumpLeft = true, Wall = true, CliffRight = true, CargoDigital = 4, CargoAnalog = 512, Distance = 13 })
+        {
+            var log = new ConcurrentQueue<string>();
+            device.Logged += log.Enqueue;
+            device.Start();
+            var create = new Create();
+            var bumper = new CreateBumperSensor(create);
+            var wall = new CreateWallSensor(create);
+            var cliff = new CreateCliffSensor(create);
+            var digital = new CreateDigitalInputSensor(create);
+            var analog = new CreateAnalogInputSensor(create);
+            var position = new CreateRobotPosition2D(create);
+            var motion = new CreateMotionSystem2D(create);
+            cliff.configure(0.1, 3, -2);
+            digital.configure(0.1, 2, -2);
+            Feed(motion, 1, new SixDOF { X = 0.2 });
+            create.configure(device.Path, 57600, 0.1);
+            Assert.Equal(CreateDevice.Modes.Full, device.Mode);
+
+            motion.activate();
+            create.activate();
+            foreach (var m in new SlotModule[] { bumper, wall, cliff, digital, analog, position }) m.activate();
+            create.cleanUp();
+            Settle();
+
+            Assert.True(create.DataInteg);
+            Assert.True(((CVar)bumper.readOutput(0)).ToBool());
+            Assert.Equal(100, ((CVar)bumper.readOutput(1)).ToDouble());
+            Assert.True(((CVar)wall.readOutput(0)).ToBool());
+            Assert.True(((CVar)cliff.readOutput(0)).ToBool());
+            Assert.True(((CVar)digital.readOutput(0)).ToBool());
+            Assert.Equal(512, ((CVar)analog.readOutput(0)).ToDouble());
+            Assert.Equal(0.013, ((SixDOF)position.readOutput(0)).X, 6);
+            Assert.Contains("137 0 200 128 0  drive 200 mm/s radius straight", log);
+        }
+    }
+
+    [Fact]
+    public void DigitalOutputsLowSideDriversAndLedsEachReachTheirOwnCommand()
+    {
+        using (var device = new CreateDevice())
+        {
+            device.Start();
+            var create = new Create();
+            var output = new CreateDigitalOutput(create);
+            var lowSide = new CreateDigitalOutputLSD(create);
+            var led = new CreateLED(create);
+            output.configure(0.1, 1, -2);
+            lowSide.configure(0.1, 2, -2);
+            led.configure(0.1, 1, -2);
+            foreach (var m in new SlotModule[] { output, lowSide, led }) Feed(m, 1, new CBool(true));
+            create.configure(device.Path, 57600, 0.1);
+
+            foreach (var m in new SlotModule[] { output, lowSide, led }) m.activate();
+            create.activate();
+            Settle();
+
+            Assert.Equal(2, device.DigitalOutputs);
+            Assert.Equal(4, device.LowSideDrivers);
+            Assert.Equal(new byte[] { 8, 0, 255 }, new[] { device.Leds, device.PowerColour, device.PowerIntensity });
+
+            create.cleanUp();
+            Settle();
+            Assert.Equal(0, device.DigitalOutputs + device.LowSideDrivers + device.Leds);
+        }
+    }
+}

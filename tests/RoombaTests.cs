@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using Selnovia;
+using Selnovia.Devices.Robots;
+using Stubs;
+using Xunit;
+
+public class RoombaTests
+{
+    /// <summary>A pty peer that records what the driver writes and never answers.</summary>
+    class Wire : PtyDevice
+    {
+        public readonly List<byte> Bytes = new List<byte>();
+        protected override void Received(byte b) { lock (Bytes) Bytes.Add(b); }
+        public byte[] WaitFor(int count)
+        {
+            for (int i = 0; i < 100 && Bytes.Count < count; i++) Thread.Sleep(20);
+            lock (Bytes) return Bytes.ToArray();
+        }
+    }
+
+    /// <summary>One scan of the driver, failed if it does not return; gives its milliseconds.</summary>
+    static async Task<long> Scan(Roomba roomba)
+    {
+        var run = Task.Run(() => { var clock = Stopwatch.StartNew(); roomba.activate(); return clock.ElapsedMilliseconds; });
+        Assert.True(await Task.WhenAny(run, Task.Delay(5000)) == run, "a scan hangs");
+        return await run;
+    }
+
+    [Fact]
+    public async Task ConfigureAndOneScanDecodeBumpWallCliffAndDistance()
+    {
+        // 13 mm travelled puts a 0x0D byte in the packet.
+        using (var device = new RoombaDevice { BumpLeft = true, Wall = true, CliffFrontRight = true, Distance = 13 })
+        {
+            device.Start();
+            var roomba = new Roomba();
+            var bumper = new RoombaBumperSensor(roomba);
+            var wall = new RoombaWallSensor(roomba);
+            var cliff = new RoombaCliffSensor(roomba);
+            var position = new RoombaRobotPosition2D(roomba);
+            bumper.configure(0.05, 0, -2);
+            cliff.configure(0.05, 2, -2);
+            roomba.configure(device.Path, 57600, 0.05);
+            Assert.Equal(RoombaDevice.Modes.Full, device.Mode);
+
+            await Scan(roomba);
+            bumper.activate(); wall.activate(); cliff.activate(); position.activate();
+            roomba.cleanUp();
+
+            Assert.True(roomba.DataInteg);
+            Assert.True(((CVar)bumper.readOutput(0)).ToBool());
+            Assert.True(((CVar)wall.readOutput(0)).ToBool());
+            Assert.True(((CVar)cliff.readOutput(0)).ToBool());
+            Assert.Equal(0.013, ((SixDOF)position.readOutput(0)).X, 6);
+        }
+    }
+
+    [Fact]
+    public async Task ScanSendsDriveMotorsCleanAndLedBytes()
+    {
+        using (var wire = new Wire())
+        {
+            wire.Start();
+            var roomba = new Roomba();
+            roomba.configure(wire.Path, 57600, 0.1);
+            roomba.DriveSpeed = new[] { -0.2, 0.5 };   // -200 mm/s on a -400 mm radius
+            roomba.CleanMotors = 7;
+            roomba.CleanRoutine = 1;                   // clean: opcode 135
+            roomba.CleanLED = true;
+            await Scan(roomba);
+
+            Assert.Equal(new byte[] { 128, 130, 132, 142, 0, 137, 0xFF, 0x38, 0xFE, 0x70, 138, 7, 135, 139, 4, 0, 255 }, wire.WaitFor(17));
+            roomba.cleanUp();
+        }
+    }
+
+    [Fact]
+    public async Task ScanAgainstASilentDeviceTimesOutEachTime()
+    {
+        using (var wire = new Wire())
+        {
+            wire.Start();
+            var roomba = new Roomba();
+            roomba.configure(wire.Path, 57600, 0.1);
+            for (int scan = 0; scan < 2; scan++)
+            {
+                Thread.Sleep(110);
+                Assert.InRange(await Scan(roomba), 450, 5000);   // the 500 ms read timeout, on every scan
+                Assert.False(roomba.DataInteg);
+            }
+            roomba.cleanUp();
+        }
+    }
+}

@@ -36,14 +36,18 @@ public class RuntimeTests
             psi.EnvironmentVariables["TERM"] = "xterm";
             proc = Process.Start(psi);
             new Thread(() => { int c; while ((c = proc.StandardOutput.Read()) >= 0) lock (output) output.Append((char)c); }) { IsBackground = true }.Start();
-            Type("Configure runtime settings?", "c");
-            Type("Enter runtime title: ", "Test runtime\r");
-            Type("Accept local or remote connections: ", "l");
-            Type("Enter PORT number: ", "none\r");
-            Type("Please enter a valid PORT number: ", Port + "\r");
-            if (takenPort != 0) return;
-            Type("Waiting for connections on port " + Port, "\r");
-            WaitFor("Program Stopped"); // ENTER runs the still empty download folder once
+            try
+            {
+                Type("Configure runtime settings?", "c");
+                Type("Enter runtime title: ", "Test runtime\r");
+                Type("Accept local or remote connections: ", "l");
+                Type("Enter PORT number: ", "none\r");
+                Type("Please enter a valid PORT number: ", Port + "\r");
+                if (takenPort != 0) return;
+                Type("Waiting for connections on port " + Port, "\r");
+                WaitFor("Program Stopped"); // ENTER runs the still empty download folder once
+            }
+            catch { Dispose(); throw; }
         }
 
         public string Folder => Directory.GetDirectories(Path.Combine(Temp, "Selnovia")).Single();

@@ -13,6 +13,25 @@ public class Cameras : MonoBehaviour
 	private Texture2D inText;
 	private Texture2D outText;
 	
+	// The scene's cameras by name (the first-person one is the current robot's, looked up when it is
+	// chosen), the zoom cursor and its textures; the 3d camera shows first.
+	void Start ()
+	{
+		cameras = new GameObject[numCameras];
+		cameras[0] = GameObject.Find ("Main Camera");
+		cameras[1] = GameObject.Find ("TopOrtho");
+		cameras[3] = GameObject.Find ("FollowCamera");
+		cameraLabels = new string[] { "3D", "Overview", "First Person", "Ship" };
+		labelRect = new Rect (10, Screen.height - 60, 300, 50);
+		cursor = GameObject.Find ("ZoomCursor");
+		inText = (Texture2D)Resources.Load ("GUI/zoomCursor");
+		outText = (Texture2D)Resources.Load ("GUI/zoomOutCursor");
+		currentCamera = 0;
+		cameras[0].camera.enabled = true;
+		cameras[1].camera.enabled = false;
+		cameras[3].camera.enabled = false;
+	}
+	
 	// Called when the level has loaded
 	void OnLevelWasLoaded (int level) 
 	{

@@ -23,6 +23,16 @@ public class CodeBlockThumb : MonoBehaviour
 	// Create module text 
 	Rect nameLabelRect;
 
+	// After ConfigScript has set codeType and yPos: the cameras, the setup screen, and the label (the folder's name)
+	void Start()
+	{
+		orthoCam = GameObject.Find("TopOrtho");
+		dragOrthoCam = orthoCam;
+		config = (ConfigScript) GameObject.Find("ConfigScriptPlaceholder").GetComponent(typeof(ConfigScript));
+		codeLabel = System.IO.Path.GetFileName(codeType);
+		nameLabelRect = new Rect(70, yPos, 140, 20);
+	}
+
 	// Highlights the shell or trashcan under the dragged block
 	void Update()
 	{

@@ -90,6 +90,30 @@ public class ConfigScript : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// Lays out the screen and its dialogs, finds the room pieces and the trash (shown in their
+	/// room 0 and first-tab states), and starts with no project name.
+	/// </summary>
+	void Start () {
+		float w = Screen.width, h = Screen.height;
+		newButtonRect = new Rect(10, 10, 80, 30); loadButtonRect = new Rect(100, 10, 80, 30); saveButtonRect = new Rect(190, 10, 80, 30);
+		optionsButtonRect = new Rect(280, 10, 80, 30); quitButtonRect = new Rect(370, 10, 80, 30); startButtonRect = new Rect(w - 110, h - 50, 100, 40);
+		roomButtonRect = new Rect(w - 210, 60, 160, 120); roomUpButtonRect = new Rect(w - 45, 60, 35, 55); roomDownButtonRect = new Rect(w - 45, 125, 35, 55);
+		codeToolbarRect = new Rect(10, 50, 200, 25); codeUpButtonRect = new Rect(215, 80, 35, 35); codeDownButtonRect = new Rect(215, h - 90, 35, 35);
+		codeToolbarLabels = new string[] {"Samples", "Simbots"};
+		windowRect = new Rect(w / 2 - 153, h / 2 - 100, 306, 200); windowLargeRect = new Rect(w / 2 - 153, h / 2 - 210, 306, 420);
+		windowLabelRect = new Rect(20, 30, 266, 100); windowOkButtonRect = new Rect(20, 150, 120, 30); windowCancelButtonRect = new Rect(166, 150, 120, 30);
+		windowButtonLargeRect = new Rect(10, 380, 286, 30); windowActivateButtonRect = new Rect(10, 40, 286, 30); windowPurchaseButtonRect = new Rect(10, 80, 286, 30);
+		windowTryButtonRect = new Rect(10, 120, 286, 30); serialFieldRect = new Rect(20, 140, 266, 20); windowSerialButtonRect = new Rect(10, 170, 286, 30);
+		furniture = GameObject.Find("Furniture"); bfRoom = GameObject.Find("BFRoom"); hexagon = GameObject.Find("Hexagon"); startPoint = GameObject.Find("StartPoint");
+		trashIcon = GameObject.Find("TrashIcon"); trashCollider = GameObject.Find("TrashCollider");
+		trashIcon.active = false;
+		trashCollider.active = false;
+		updateRoomDisplay();
+		projectName = "";
+		textFieldString = "";
+	}
+
+	/// <summary>
 	/// Shows code-block folders from codeBlockStartPos up to at most six entries. Example: with 9
 	/// folders and start 3, entries 3 to 8 are shown. Each thumb moves down 30 plus 66 per earlier
 	/// thumb, and yPos runs 80, 146, 212 and so on.
@@ -225,7 +249,7 @@ public class ConfigScript : MonoBehaviour {
 
 	void OnGUI() {
 		if (displayError) {
-			windowRect = GUI.Window(0, windowLargeRect, errorWindowDisplay, "Error");
+			windowLargeRect = GUI.Window(0, windowLargeRect, errorWindowDisplay, "Error");
 		}
 
 		if (showSaveFileDialog) {
@@ -241,19 +265,19 @@ public class ConfigScript : MonoBehaviour {
 		}
 		
 		if (showOptionsDialog) {
-			windowRect = GUI.Window(0, windowLargeRect, optionsWindowDisplay, "Options");
+			windowLargeRect = GUI.Window(0, windowLargeRect, optionsWindowDisplay, "Options");
 		}
 		
 		if (showActivateDialog) {
-			windowRect = GUI.Window(0, windowLargeRect, activateWindowDisplay, "Options");
+			windowLargeRect = GUI.Window(0, windowLargeRect, activateWindowDisplay, "Options");
 		}
 		
 		if (showActivateResultsDialog) {
-			windowRect = GUI.Window(0, windowLargeRect, activateResultsWindowDisplay, "Options");
+			windowLargeRect = GUI.Window(0, windowLargeRect, activateResultsWindowDisplay, "Options");
 		}
 		
 		if (showTryDialog) {		
-			windowRect = GUI.Window(0, windowLargeRect, tryWindowDisplay, "Product Evaluation");
+			windowLargeRect = GUI.Window(0, windowLargeRect, tryWindowDisplay, "Product Evaluation");
 		}
 				
 		codeToolbarIndex = GUI.Toolbar(codeToolbarRect, codeToolbarIndex, codeToolbarLabels);

@@ -136,7 +136,8 @@ public class IRSensor : MonoBehaviour
 					ray = new Ray(point, vec);
 				
 					
-					Physics.Raycast(ray, out temp, 20.0f);
+					// A ray that hits nothing reads as far as it reaches.
+					if (!Physics.Raycast(ray, out temp, 20.0f)) temp.distance = 20.0F;
 			
 					// hitDistance only shrinks, or is filled in while it is still zero; nothing
 					// here resets it, so it keeps the shortest reading seen so far.

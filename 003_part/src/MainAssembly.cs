@@ -131,6 +131,8 @@ public class MainAssembly : MonoBehaviour
 		protectionMessages.Add ("Maximum canvas size exceeded: The maximum canvas size is 1000x1000 in the demo version");
 		protectionMessages.Add ("Maximum scriptes exceeded: Only 2 scripting modules are allowed in the demo version");
 		protectionMessages.Add ("Script length exceeded: Scripting modules have a maximum length of 1500 characters in the demo version");
+		// The licence state, in its unactivated start (Unknown); its engine file is looked for in the working folder.
+		collisionObject = new CollisionDetector("", protectionMessages);
 
 
 		robots = new List<RobotData>();

@@ -74,6 +74,61 @@ public class MainUnity : MonoBehaviour
 		robots = new List<GameObject> ();
 		displayGui = true;
 	}
+
+	// Puts MainAssembly's robots into the room, one per record and in its order (so robots[i] is
+	// mainCode.robots[i]), from the template of their type, and makes the first one current.
+	void Start ()
+	{
+		mainPlaceholder = GameObject.Find ("MainAssemblyScriptPlaceholder");
+		mainCode = (MainAssembly)mainPlaceholder.GetComponent (typeof(MainAssembly));
+		cameraScript = (Cameras)GetComponent (typeof(Cameras));
+		roombaHUD = GameObject.Find ("RoombaHUD");
+		createHUD = GameObject.Find ("CreateHUD");
+		packBotHUD = GameObject.Find ("PackBotHUD");
+		trackBotHUD = GameObject.Find ("TrackBotHUD");
+		playTexture = Resources.Load ("GUI/play") as Texture;
+		stopTexture = Resources.Load ("GUI/stop") as Texture;
+
+		buttonRect = new Rect (10, 10, 40, 40);
+		stopButtonRect = new Rect (55, 10, 40, 40);
+		playAllButtonRect = new Rect (10, 55, 40, 40);
+		stopAllButtonRect = new Rect (55, 55, 40, 40);
+		returnButtonRect = new Rect (Screen.width - 130, 10, 120, 30);
+		prefsButtonRect = new Rect (Screen.width - 130, 45, 120, 30);
+		windowRect = new Rect (Screen.width / 2 - 200, Screen.height / 2 - 150, 400, 300);
+		windowLabelRect = new Rect (10, 25, 380, 220);
+		windowButtonRect = new Rect (150, 260, 100, 30);
+		soundToggleRect = new Rect (20, 30, 360, 25);
+		laserToggleRect = new Rect (20, 60, 360, 25);
+		sonarToggleRect = new Rect (20, 90, 360, 25);
+		irToggleRect = new Rect (20, 120, 360, 25);
+		haloToggleRect = new Rect (20, 150, 360, 25);
+		localToggleRect = new Rect (20, 180, 360, 25);
+
+		foreach (RobotData data in mainCode.robots) {
+			// templates holds one robot per type, in RobotType's order from Roomba.
+			GameObject robot = (GameObject)Instantiate (templates [(int)data.Type - 1], new Vector3 (data.x, data.y, data.z), data.rotation);
+			robot.name = data.Name;
+			Robot2D code = (Robot2D)robot.GetComponent (typeof(Robot2D));
+			code.programCode = data.Code;
+			code.type = data.Type;
+			Texture2D colour = mainCode.colorTextures [data.colour];
+			if (code is PackBotControl) {
+				((PackBotControl)code).changeColour (colour);
+			} else if (code is TrackBotControl) {
+				((TrackBotControl)code).changeColour (colour);
+			} else {
+				robot.renderer.material.mainTexture = colour;
+			}
+			robots.Add (robot);
+		}
+		if (robots.Count > 0) {
+			gCurrentRobot = robots [0];
+			currentRobotCode = (Robot2D)gCurrentRobot.GetComponent (typeof(Robot2D));
+			currentRobotCode.setCurrent (true);
+			setHUD ();
+		}
+	}
 	
 	// Update is called once per frame
 	void Update ()

@@ -112,6 +112,7 @@ public class PackBotControl : Robot2D
 		// Assumes at least one SICK scanner in the children; only the first one is used.
 		temp = this.gameObject.GetComponentsInChildren(typeof(SICKScanner));
 		laserScanner = (SICKScanner) temp[0];
+		numModelLaserScanners = 1;
 		
 		temp = this.gameObject.GetComponentsInChildren(typeof(IRSensor));
 		numModelIRSensors = temp.Length;
@@ -271,8 +272,6 @@ public class PackBotControl : Robot2D
 		numPosition2D = simBot.RobotPosition2DCount();
 		
 		maxArmJoints = Mathf.Min(numSimArmJoints, numModelArmJoints);
-		// numModelLaserScanners is never assigned, so this is always zero and scan data is never
-		// sent.
 		maxLaserScanners = Mathf.Min(numSimLaserScanners, numModelLaserScanners);
 		maxIRSensors = Mathf.Min(numSimIRSensors, numModelIRSensors);
 			
@@ -392,7 +391,7 @@ public class PackBotControl : Robot2D
 			simBot.SetTeleOp(0, joyStickValues);
 			
 			// set all the analog inputs
-			lock (simBot) {
+			using (simLock.Hold(simBot)) {
 				for(int i = 0; i < maxArmJoints; i++)
 				{
 					jointVal.Data = (double) degreesToRadians(jointPosition[i]);
@@ -430,11 +429,9 @@ public class PackBotControl : Robot2D
 		simXChange = localChange.z * -1.0f;
 		simYChange = localChange.x;      
 		simZChange = localChange.y;
-		// Cos and Sin are given degrees here, and the value is converted to radians only
-		// afterwards.
+		yawChange = degreesToRadians(yawChange);
 		float X = simXChange * ((float) Math.Cos(yawChange));
 		float Y = simXChange * ((float) Math.Sin(yawChange));
-		yawChange = degreesToRadians(yawChange);
 				
 		// Position is accumulated onto the commanded motion values, not onto the last reported
 		// position.
@@ -442,7 +439,7 @@ public class PackBotControl : Robot2D
 		virtualPos.Y = ((float) simBot.GetMotionSystem2D(0).Y) + Y;
 		virtualPos.Yaw = ((float) simBot.GetMotionSystem2D(0).Yaw) + yawChange;
 		if(numPosition2D > 0) {
-			lock(simBot) {		
+			using(simLock.Hold(simBot)) {		
 				simBot.SetRobotPosition2D(0, virtualPos);
 			}
 		}

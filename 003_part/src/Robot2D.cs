@@ -34,10 +34,12 @@ public class Robot2D : MonoBehaviour
   public string programCode; 
   
   protected static long domainID;
+  private long robotDomainID;
   private AppDomain robotDomain;
   private RobotLoader loader;
   Thread robotThread;
   protected Sim simBot;
+  protected SimLock simLock;
   public float scanRate;
   
   protected bool displayHighlight;
@@ -57,6 +59,7 @@ public class Robot2D : MonoBehaviour
   	requestedSpeed = 0.0f; 
   	robotPaused = false;
   	dataInProgress = false;
+  	robotDomainID = domainID;
   	OperatingSystem os = Environment.OSVersion;
 		platformID = os.Platform; 
 	}
@@ -82,8 +85,8 @@ public class Robot2D : MonoBehaviour
 		ads.DisallowCodeDownload = true;
 		// Use the same configuration as the current AppDomain.
 		ads.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-		string adName = "RobotDomain" + domainID.ToString();
-		// The name includes domainID so that each robot's domain is distinct.
+		string adName = "RobotDomain" + robotDomainID.ToString();
+		// The name includes the domainID taken in Awake so that each robot's domain is distinct.
 		robotDomain = AppDomain.CreateDomain(adName, null, ads);
 		robotDomain.AppendPrivatePath(Environment.CurrentDirectory);
 		if(platformID == PlatformID.Unix) {
@@ -97,6 +100,8 @@ public class Robot2D : MonoBehaviour
 			AppDomain.CurrentDomain.AppendPrivatePath("C:\\Program Files\\Selnovia\\runtime");
 		}
 		
+		// A lock on simBot would lock only this domain's proxy; simLock takes the program's Sim.Lock in its domain.
+		simLock = (SimLock)robotDomain.CreateInstanceFromAndUnwrap(typeof(SimLock).Assembly.Location, typeof(SimLock).FullName);
 		StartCoroutine(LoadRobot());
 		yield return 0;
 	}
@@ -299,4 +304,15 @@ public class Robot2D : MonoBehaviour
 		}
 		halo.SetActiveRecursively(status);
 	}
+}
+
+/// <summary>
+/// Made in a robot's domain: holds its program's Sim.Lock for the frame code (using simLock.Hold(simBot)).
+/// </summary>
+public class SimLock : MarshalByRefObject, IDisposable
+{
+	object held;
+	public IDisposable Hold(Sim sim) { Monitor.Enter(held = sim.Lock); return this; }
+	public void Dispose() { Monitor.Exit(held); }
+	public override object InitializeLifetimeService() { return null; }
 }

@@ -34,11 +34,11 @@ public class RobotData
 	}
 	
 	/// <summary>
-	/// The copy leaves codeName and platformID at their defaults, so CodeName is null until Code is
-	/// set again.
+	/// The copy leaves codeName at its default, so CodeName is null until Code is set again.
 	/// </summary>
 	public RobotData(RobotData robotIn)
 	{
+		platformID = robotIn.platformID;
 		name = robotIn.name;
 		type = robotIn.type;
 		code = robotIn.code;

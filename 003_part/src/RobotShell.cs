@@ -65,6 +65,24 @@ public partial class RobotShell : MonoBehaviour {
 		robotName = "Not set";
 	}
 	
+	//lays out the edit box and opens it at the robot with its values (after the placer has set type and name)
+	void Start () {
+		mainBoxWidth = 200;
+		mainBoxHeight = 215;
+		boxRect = new Rect(0, 0, mainBoxWidth, mainBoxHeight);
+		nameLabelRect = new Rect(10, 25, 60, 20); nameFieldRect = new Rect(75, 25, 115, 20);
+		codeLabelRect = new Rect(10, 50, 60, 20); codeFieldRect = new Rect(75, 50, 115, 20);
+		xLabelRect = new Rect(10, 75, 60, 20); xFieldRect = new Rect(75, 75, 115, 20);
+		yLabelRect = new Rect(10, 100, 60, 20); yFieldRect = new Rect(75, 100, 115, 20);
+		zLabelRect = new Rect(10, 125, 60, 20); zFieldRect = new Rect(75, 125, 115, 20);
+		rotLabelRect = new Rect(10, 150, 60, 20); rotFieldRect = new Rect(75, 150, 115, 20);
+		buttonRect = new Rect(10, 180, 85, 25); colorRect = new Rect(105, 180, 85, 25); closeRect = new Rect(178, 2, 20, 20);
+		// In colorTextures order: red, the model's own blue, green, yellow, black, white
+		robotColors = new string[] {"Red", "Blue", "Green", "Yellow", "Black", "White"};
+		adjustBoxPosition();
+		populateFields();
+	}
+	
     void Update () {
 		
     }

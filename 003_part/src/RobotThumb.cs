@@ -42,6 +42,8 @@ public class RobotThumb : MonoBehaviour {
 	}
 	
 	void OnMouseDown () {
+		// A refused press must not leave the last accepted one's flag for the release.
+		ok = false;
 
 		//check if this pack is allowed to be placed.  if so, do the click + hitscan
 		long collisionStatus = mainCode.collisionObject.getCollisionStatus();

@@ -90,7 +90,7 @@ public class SICKScanner : MonoBehaviour {
 			//this aligns the six rays based on the current sensor's angle.  test by rotating
 			//the sensor with i = 0 ... should point to the right
             Quaternion rayRotate =  transform.rotation * 
-                                    Quaternion.Euler(0f, 180.0f*Mathf.Deg2Rad - angleStep*i, 0f);
+                                    Quaternion.Euler(0f, (180.0f*Mathf.Deg2Rad - angleStep*i) * Mathf.Rad2Deg, 0f);
 			
             Vector3 rayDir = rayRotate * Vector3.forward;
 			
@@ -112,7 +112,7 @@ public class SICKScanner : MonoBehaviour {
             for (int i = 0; i <= numLines; i++) {
 
                 Quaternion rayRotate =  transform.rotation * 
-                                    Quaternion.Euler(0f, 180.0f*Mathf.Deg2Rad - angleStep*i, 0f);
+                                    Quaternion.Euler(0f, (180.0f*Mathf.Deg2Rad - angleStep*i) * Mathf.Rad2Deg, 0f);
                 Vector3 rayDir = rayRotate * Vector3.forward;
                 rayD = new Ray(transform.position, rayDir);
                 //cast an actual ray

@@ -304,7 +304,7 @@ public class iRobotConsumerRobot : Robot2D {
 		if (local)
 		{
 			rotationCalibration = localRotCalibration;
-			speedCalibration = localRotCalibration; 
+			speedCalibration = localSpeedCalibration; 
 		}
 		else
 		{
@@ -604,16 +604,16 @@ public class iRobotConsumerRobot : Robot2D {
         simYChange = worldLocalChange.x;
         simZChange = worldLocalChange.y;
             	
+		/** change back from degrees to radians **/
+		yawChange = degreesToRadians(yawChange);
 		float xChangeOld = simXChange * Mathf.Cos(yawChange);
 		float yChangeOld = simXChange * Mathf.Sin(yawChange);
 
-		/** change back from degrees to radians **/
-		yawChange = degreesToRadians(yawChange);
 		if (numPosition2D > 0)
 		{
 			// The read of the last position and the write of the new one are locked together so
 			// the accumulated position is updated as one step.
-			lock(simBot)
+			using(simLock.Hold(simBot))
 			{
 				virtualPos.X = (float)simBot.GetRobotPosition2D(0).X + xChangeOld;
 	        	virtualPos.Y = (float)simBot.GetRobotPosition2D(0).Y + yChangeOld;

@@ -107,6 +107,43 @@ public class TrackBotControl : Robot2D {
 		base.Awake();
 	}
 	
+	// The model's tracks, IR and cliff sensors (each at its id), LEDs and beeper, as PackBotControl
+	// takes its own; then the program's domain is loaded.
+	void Start () {
+		displayGui = true;
+		localRotCalibration = 0.5f;
+		localSpeedCalibration = 0.6f;
+		autoRotCalibration = 5.0f;
+		autoSpeedCalibration = 150.0f;
+		initialThrust = 1000.0f;
+		wheelTorque = 150.0f;
+		topSpeed = 3.89f;
+		maxAnimationSpeed = 3.0f;
+		animationDirection = -1;
+		leftTrackWheels = leftTrack.GetComponentsInChildren(typeof(WheelCollider));
+		rightTrackWheels = rightTrack.GetComponentsInChildren(typeof(WheelCollider));
+		Component[] irs = gameObject.GetComponentsInChildren(typeof(IRSensor));
+		irSensor = new IRSensor[irs.Length];
+		foreach(IRSensor s in irs) irSensor[s.id] = s;
+		Component[] cliffs = gameObject.GetComponentsInChildren(typeof(CliffSensor));
+		cliffSensor = new CliffSensor[cliffs.Length];
+		foreach(CliffSensor s in cliffs) cliffSensor[s.id] = s;
+		numModelIRSensors = irSensor.Length;
+		numModelCliffSensors = cliffSensor.Length;
+		numModelLEDs = ledNav.Length;
+		numModelBeepers = 1;
+		// Off, then red, green and white for set points 1 to 3.
+		ledColour = new Color[] { new Color(0, 0, 0, 1), new Color(1, 0, 0, 1), new Color(0, 1, 0, 1), Color.white };
+		prevX = transform.position.x;
+		prevY = transform.position.y;
+		prevZ = transform.position.z;
+		prevYaw = transform.rotation;
+		virtualPos = new SixDOF();
+		updateSettings(local, false, false);
+		base.Start();
+		StartCoroutine(LoadDomain());
+	}
+	
 	void OnApplicationQuit(){
 		if(robotStarted){
 			robotStarted = false;
@@ -445,12 +482,9 @@ public class TrackBotControl : Robot2D {
 		simYChange = localChanges.x;
 		simZChange = localChanges.y;
 			
-		// yawChange is still in degrees here but Math.Cos and Math.Sin take radians. It is
-		// converted only afterwards.
+		yawChange = degreesToRadians(yawChange);
 		float xPlusChange = (float)(simXChange*Math.Cos(yawChange));
 		float yPlusChange = (float)(simXChange*Math.Sin(yawChange));
-
-		yawChange = degreesToRadians(yawChange);
 		
 		virtualPos.X = (float)simBot.GetMotionSystem2D(0).X + xPlusChange;
 		virtualPos.Y = (float)simBot.GetMotionSystem2D(0).Y + yPlusChange;

@@ -571,8 +571,8 @@ public class Sim : Robot
   
 } // End Class
 
-// Internal device class
-public class IMUClass
+// Internal device class; by reference across domains, as the simulator hands its readings to the program
+public class IMUClass : MarshalByRefObject
 {
   /// <summary>
   /// Both parts start as fresh SixDOF instances, so Velocity and Acceleration are never null unless

@@ -179,12 +179,14 @@ namespace UnityEngine
                 foreach (WheelCollider w in onGround)
                 {
                     now[Key(w, w.hit.collider)] = new Collider[] { w, w.hit.collider };
-                    // A wheel pushes and brakes no harder than its share of the body's weight allows (friction 1).
+                    // The brake holds the wheel against its motor too; together they push no harder than the
+                    // wheel's share of the body's weight allows (friction 1).
                     float grip = gravity.magnitude * dt / onGround.Length;
                     Vector3 f = w.transform.forward, r = w.transform.right;
-                    v += f * Mathf.Clamp(w.motorTorque / w.radius / rb.mass * dt, -grip, grip);
-                    float brake = Mathf.Min(w.brakeTorque / w.radius / rb.mass * dt, grip);
-                    v -= f * Mathf.Clamp(Vector3.Dot(v, f), -brake, brake) + r * Vector3.Dot(v, r);
+                    float along = Vector3.Dot(v, f), u = along + w.motorTorque / w.radius / rb.mass * dt;
+                    float brake = w.brakeTorque / w.radius / rb.mass * dt;
+                    u -= Mathf.Clamp(u, -brake, brake);
+                    v += f * Mathf.Clamp(u - along, -grip, grip) - r * Vector3.Dot(v, r);
                 }
                 if (onGround.Length > 0 && v.y < 0) v.y = 0;
                 v *= 1 / (1 + rb.drag * dt);

@@ -12,8 +12,12 @@ using Robot2D = Simulator::Robot2D;
 using BumpSensor = Simulator::BumpSensor;
 using Example = Simulator::SimulatorExample.Program;
 
+// The engine stand-in is one per process: these run alone, after the tests that run in parallel.
+[CollectionDefinition("SimulatorRoom", DisableParallelization = true)]
+public class SimulatorRoomCollection { }
+
 // Job S2 through the simulator example's room: a Roomba runs its code block's program in its own domain.
-[Collection("Engine")]
+[Collection("SimulatorRoom")]
 public class SimulatorRoomTests
 {
     static readonly string Build = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(SimulatorRoomTests).Assembly.Location), "..", "..", "build"));

@@ -1,27 +1,140 @@
 extern alias Simulator;
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Selnovia.Devices.Robots;
 using UnityEngine;
 using Xunit;
+using Example = Simulator::SimulatorExample.Program;
+using MainUnity = Simulator::MainUnity;
+using RobotData = Simulator::RobotData;
+using Robot2D = Simulator::Robot2D;
 using Setup = Simulator::SimulatorExample.Setup;
+using WheelDropSensor = Simulator::WheelDropSensor;
 
+// Jobs S1 and S3 through the simulator example's setup screen (scene 1), unactivated, in the working folder
+// (applicationdata/dlls/010_Selnovia and userdata/Projects are made there and removed after).
 [Collection("Engine")]
-public class SimulatorSetupTests
+public class SimulatorSetupTests : IDisposable
 {
-    [Fact]
-    public void Probe()
+    static readonly Vector3 Spot = new Vector3(1, 0, -9); // where a Roomba is dropped
+    readonly string[] made = new[] { "applicationdata", "userdata" }.Where(d => !Directory.Exists(d)).ToArray();
+
+    public SimulatorSetupTests()
     {
-        Engine.Reset(); Setup.Folder(); Engine.LevelLoader = Setup.Load; Application.LoadLevel(1); Engine.Run(2);
-        object cfg = GameObject.Find("ConfigScriptPlaceholder").GetComponent("ConfigScript");
-        Func<string, Rect> r = n => (Rect)cfg.GetType().GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cfg);
-        Console.WriteLine("cwd " + Environment.CurrentDirectory + " before: windowRect " + r("windowRect").height + " large " + r("windowLargeRect").height);
-        Setup.Click("Save"); Engine.Frame();  // no robots: error
-        Console.WriteLine("shown " + string.Join("|", Engine.Shown));
-        Console.WriteLine("after error: windowRect " + r("windowRect").height);
+        Setup.Folder();
+        SetupScreen();
+        Setup.Drag(GameObject.Find("RoombaThumb"), Spot);
+        Setup.Drag(Setup.CodeBlock("010_Selnovia"), Spot);
+    }
+
+    public void Dispose()
+    {
+        Application.Quit();
+        Engine.Frame();
+        Engine.Reset();
+        File.Delete("userdata/Projects/s1test.xml");
+        foreach (string d in made) Directory.Delete(d, true);
+    }
+
+    // A fresh setup screen, its robot list empty.
+    static void SetupScreen()
+    {
+        Engine.Reset();
+        Engine.LevelLoader = Setup.Load;
+        Application.LoadLevel(1);
+        Engine.Run(2);
+    }
+
+    static void Refused(string message)
+    {
+        Engine.Frame();
+        Assert.Contains(Engine.Shown, s => s.StartsWith(message));
         Setup.Click("Close");
-        Setup.Click("Options"); Setup.Click("Cancel");
-        Console.WriteLine("after options: windowRect " + r("windowRect").height);
+    }
+
+    [Fact]
+    public void S1_ProjectSavedAndLoadedIntoAFreshList_OthersRefused()
+    {
+        Engine.Type("Name: ", "Wally"); // in the robot's edit box: name, x and the rotation (real angle)
+        Engine.Type("x: ", "2");
+        Engine.Type("rotation: ", "45");
+        Setup.Click("Update");
+        Setup.Click("Save");
+        Engine.Type("Project Name:", "s1test");
+        Setup.Click("Save");
+
+        Setup.Drag(GameObject.Find("RoombaThumb"), new Vector3(3, 0, -8));
+        Refused("The number of simulated robots is limited to one in the demo version");
+        Setup.Drag(GameObject.Find("CreateThumb"), new Vector3(3, 0, -8));
+        Refused("This robot is not available in the demo version");
+        Setup.Click("GUI/Arrow_up");
+        Setup.Click("GUI/Arrow_up");
+        Setup.Click("Start");
+        Refused("This environment is not available in the demo version");
+        Setup.Click("Options");
+        Setup.Click("Enter Serial Number and Activate");
+        Engine.Type("Enter serial number to activate this product", "1234-5678");
+        Setup.Click("Activate");
+        Setup.Click("Close");
+        Assert.Contains("This software failed to activate ", Engine.Shown);
+        Assert.Equal(new[] { "Wally" }, Setup.Robots().Select(r => r.Name));
+        Assert.NotNull(GameObject.Find("ConfigScriptPlaceholder")); // no room loaded
+
+        SetupScreen();
+        Setup.Click("Open");
+        Setup.Click("s1test");
+        RobotData loaded = Setup.Robots().Single();
+        Transform shell = ((GameObject)loaded.obj).transform;
+        Assert.Equal(new object[] { "Wally", Simulator::RobotType.Roomba, "applicationdata/dlls/010_Selnovia", new Vector3(2, 0, -9), 225.0 },
+            new object[] { loaded.Name, loaded.Type, loaded.Code, shell.position, Math.Round(shell.eulerAngles.y, 3) });
+        Setup.Drag(Setup.CodeBlock("010_Selnovia"), new Vector3(2, 0, -9)); // given again to the loaded robot
+        Assert.Equal("010_Selnovia", Setup.Robots().Single().CodeName);
+    }
+
+    [Fact]
+    public void S3_PlayPauseResumeStopReachTheProgram_HudShowsTheRobot()
+    {
+        if (!Directory.Exists("/Library/Selnovia/runtime")) // the README's install step
+        {
+            Directory.CreateDirectory("/Library/Selnovia");
+            Process.Start("ln", "-sfn " + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "build", "bin")) + " /Library/Selnovia/runtime").WaitForExit();
+        }
+        Setup.Click("Start");
+        Example.Run(0.5f);
+        var robot = (Robot2D)MainUnity.gCurrentRobot.GetComponent(typeof(Robot2D));
+        Setup.Click("GUI/play");
+        Example.Run(1);
+        var sim = (Sim)typeof(Robot2D).GetField("simBot", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(robot);
+        Func<double> speed = () => (double)sim.GetMotionSystem2D(0).X;
+        Assert.True(robot.robotStarted);
+
+        Setup.Click("GUI/pause");
+        Example.Run(0.3f);
+        sim.GetMotionSystem2D(0).X = 0.0123; // the program's I/O loop overwrites it only while it runs
+        Example.Run(0.5f);
+        Assert.Equal(0.0123, speed());
+        Setup.Click("GUI/play");
+        Example.Run(0.5f);
+        Assert.NotEqual(0.0123, speed());
+        Setup.Click("GUI/stop");
+        Example.Run(0.3f);
+        sim.GetMotionSystem2D(0).X = 0.0123;
+        Example.Run(0.5f);
+        Assert.Equal(0.0123, speed());
+        Assert.False(robot.robotStarted);
+
+        // The HUD shows the Roomba's wheel-drop sensors: on the floor, then lifted off it.
+        Transform hud = GameObject.Find("RoombaHUD").transform;
+        Func<bool[]> drops = () => robot.gameObject.GetComponentsInChildren(typeof(WheelDropSensor)).Cast<WheelDropSensor>().OrderBy(s => s.id).Select(s => (bool)s.getStatus()).ToArray();
+        Func<bool[]> shown = () => new[] { "HUD_wheelCaster", "HUD_wheelLeft", "HUD_wheelRight" }.Select(n => hud.Find(n).gameObject.active).ToArray();
+        Assert.Equal(new[] { false, false, false }, drops());
+        Assert.Equal(drops(), shown());
+        robot.transform.position += new Vector3(0, 2, 0);
+        Example.Run(0.4f);
+        Assert.Equal(new[] { true, true, true }, drops());
+        Assert.Equal(drops(), shown());
     }
 }

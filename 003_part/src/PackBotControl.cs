@@ -154,10 +154,8 @@ public class PackBotControl : Robot2D
 		simYChange = 0.0f;
 		simZChange = 0.0f;
 		prevX = transform.position.x;
-		// Y and Z are swapped here, but setSimbotData stores them unswapped, so only the first
-		// delta mixes the axes.
-		prevY = transform.position.z;
-		prevZ = transform.position.y;
+		prevY = transform.position.y;
+		prevZ = transform.position.z;
 		prevYaw = transform.rotation;
 		virtualPos = new SixDOF();
   				

@@ -293,8 +293,8 @@ public class iRobotConsumerRobot : Robot2D {
 		simZChange = 0;
 	
 		prevX = transform.position.x;
-		prevY = transform.position.z;
-		prevZ = transform.position.y;
+		prevY = transform.position.y;
+		prevZ = transform.position.z;
 		prevYaw = transform.rotation;
 		
 		virtualPos = new SixDOF();

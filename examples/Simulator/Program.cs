@@ -28,7 +28,6 @@ namespace SimulatorExample
             Run(1, Print);
             Application.Quit();
             Engine.Frame();
-            Console.WriteLine("quit: " + string.Join(" | ", Engine.Shown));
         }
 
         /// <summary>The object the setup screen keeps across scenes, with MainAssembly's robot list.</summary>

@@ -6,6 +6,7 @@
 // stop, back to setup and the project opened again. The simulator's folder is the working folder:
 // applicationdata/dlls/010_Selnovia (010's main.dll, copied there) and userdata/Projects.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -71,7 +72,8 @@ namespace SimulatorExample
             File.Copy(program, Path.Combine(block, "main.dll"), true);
         }
 
-        /// <summary>Presses the mouse on an object and lets go over a point of the floor, a frame each.</summary>
+        /// <summary>Presses the mouse on an object and lets go over a point of the floor, a frame each (the pointer
+        /// is at that point from the press on: nothing moves it here).</summary>
         public static void Drag(GameObject from, Vector3 to)
         {
             Vector3 p = GameObject.Find("TopOrtho").camera.WorldToScreenPoint(to);
@@ -84,11 +86,18 @@ namespace SimulatorExample
         /// <summary>Clicks a GUI button (by its text, a texture's name) in the next frame.</summary>
         public static void Click(string label) { Engine.Click(label); Engine.Frame(); }
 
-        static MainAssembly Assembly() { return (MainAssembly)GameObject.Find("MainAssemblyScriptPlaceholder").GetComponent(typeof(MainAssembly)); }
+        /// <summary>MainAssembly's robot list.</summary>
+        public static List<RobotData> Robots() { return ((MainAssembly)GameObject.Find("MainAssemblyScriptPlaceholder").GetComponent(typeof(MainAssembly))).robots; }
+
+        /// <summary>The thumb of a code block (by its folder's name) in the setup screen's list.</summary>
+        public static GameObject CodeBlock(string name)
+        {
+            return GameObject.FindGameObjectsWithTag("CodeBlock").First(t => Path.GetFileName(((CodeBlockThumb)t.GetComponent(typeof(CodeBlockThumb))).codeType) == name);
+        }
 
         static void Print(string what)
         {
-            Console.WriteLine(what + ": " + string.Join("; ", Assembly().robots.Select(r => string.Format("{0} {1} code={2} at ({3:F2}, {4:F2}) yaw {5:F0}",
+            Console.WriteLine(what + ": " + string.Join("; ", Robots().Select(r => string.Format("{0} {1} code={2} at ({3:F2}, {4:F2}) yaw {5:F0}",
                 r.Name, r.Type, r.Code, r.x, r.z, r.rotation.eulerAngles.y))));
         }
 
@@ -106,8 +115,7 @@ namespace SimulatorExample
             Application.LoadLevel(1);
             Engine.Run(2);
             Drag(GameObject.Find("RoombaThumb"), new Vector3(0, 0, -10));
-            GameObject thumb = GameObject.FindGameObjectsWithTag("CodeBlock").First(t => ((CodeBlockThumb)t.GetComponent(typeof(CodeBlockThumb))).codeType.EndsWith("010_Selnovia"));
-            Drag(thumb, new Vector3(0, 0, -10));
+            Drag(CodeBlock("010_Selnovia"), new Vector3(0, 0, -10));
             Engine.Type("Name: ", "Wally");
             Engine.Frame();
             Print("placed");

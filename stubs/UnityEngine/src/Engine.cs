@@ -81,7 +81,7 @@ namespace UnityEngine
         {
             Time.deltaTime = Step;
             Time.time += Step;
-            foreach (MonoBehaviour b in Scripts().Where(b => !b.started)) { b.started = true; Send(b, "Start"); }
+            foreach (MonoBehaviour b in Scripts()) Begin(b);
             Call("FixedUpdate");
             Physics.Step(Step);
             var clicks = mouse.ToList();
@@ -97,7 +97,7 @@ namespace UnityEngine
             }
             Call("LateUpdate");
             Shown.Clear();
-            foreach (MonoBehaviour b in Scripts().Where(b => b.started)) { GUI.Reset(); Send(b, "OnGUI"); }
+            foreach (MonoBehaviour b in Scripts()) { Begin(b); GUI.Reset(); Send(b, "OnGUI"); }
             foreach (Object o in destroyQueue.ToList()) Remove(o);
             destroyQueue.Clear();
             Input.Clear();
@@ -147,8 +147,9 @@ namespace UnityEngine
         {
             return All().Where(g => g.active).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled && b.awoken).ToList();
         }
-        // A script made during this frame (after the Start pass) gets its Start next frame, before any update.
-        static void Call(string method) { foreach (MonoBehaviour b in Scripts()) if (b.started && !b.destroyed && b.gameObject.active) Send(b, method); }
+        // A script made during the frame (after the Start pass) gets its Start before its first update.
+        static void Begin(MonoBehaviour b) { if (!b.started) { b.started = true; Send(b, "Start"); } }
+        static void Call(string method) { foreach (MonoBehaviour b in Scripts()) if (!b.destroyed && b.gameObject.active) { Begin(b); Send(b, method); } }
 
         internal static void SendAll(GameObject g, string method, object arg)
         {

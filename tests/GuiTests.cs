@@ -7,25 +7,16 @@ using Selnovia.Devices.IO;
 using Selnovia.Modules.GUI;
 using Xunit;
 
-// With no DISPLAY set, the GUI tests get an Xvfb server on a free display, stopped after them.
-public sealed class XvfbDisplay : IDisposable
+// With no DISPLAY set (the README runs the tests under xvfb-run), the GUI tests get an Xvfb server on a free
+// display. It is not stopped from here: Qt keeps its connection until the process ends, and Xvfb ends with it.
+public sealed class XvfbDisplay
 {
-    readonly Process xvfb;
-
     public XvfbDisplay()
     {
         if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY"))) return;
-        xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 1024x768x24 -nolisten tcp")
+        var xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -terminate -screen 0 1024x768x24 -nolisten tcp")
             { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
         Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine());
-    }
-
-    public void Dispose()
-    {
-        if (xvfb == null) return;
-        xvfb.Kill();
-        xvfb.WaitForExit();
-        Environment.SetEnvironmentVariable("DISPLAY", null);
     }
 }
 

@@ -24,14 +24,16 @@ public class SimulatorRoomTests
 
     // Room 0 with one Roomba (its record as the setup screen leaves it) facing the wall at z = -16.5, 0.33 m off.
     // Robot2D takes RobotLoader.dll and what a main.dll needs from /Library/Selnovia/runtime (the README's
-    // install step), linked here to the build when missing.
+    // install step), linked here to this build.
+    internal static void Install()
+    {
+        Directory.CreateDirectory("/Library/Selnovia");
+        Process.Start("ln", "-sfnT " + Path.Combine(Build, "bin") + " /Library/Selnovia/runtime").WaitForExit();
+    }
+
     static Robot2D Room(string code)
     {
-        if (!Directory.Exists("/Library/Selnovia/runtime"))
-        {
-            Directory.CreateDirectory("/Library/Selnovia");
-            Process.Start("ln", "-sfn " + Path.Combine(Build, "bin") + " /Library/Selnovia/runtime").WaitForExit();
-        }
+        Install();
         Engine.Reset();
         Engine.LevelLoader = Simulator::SimulatorExample.Room.Build;
         Example.Assembly().robots.Add(new Simulator::RobotData { Name = "Roomba0", Type = Simulator::RobotType.Roomba, Code = code, z = -16 });

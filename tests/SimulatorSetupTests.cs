@@ -97,11 +97,7 @@ public class SimulatorSetupTests : IDisposable
     [Fact]
     public void S3_PlayPauseResumeStopReachTheProgram_HudShowsTheRobot()
     {
-        if (!Directory.Exists("/Library/Selnovia/runtime")) // the README's install step
-        {
-            Directory.CreateDirectory("/Library/Selnovia");
-            Process.Start("ln", "-sfn " + Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "build", "bin")) + " /Library/Selnovia/runtime").WaitForExit();
-        }
+        SimulatorRoomTests.Install(); // the README's install step
         Setup.Click("Start");
         Example.Run(0.5f);
         var robot = (Robot2D)MainUnity.gCurrentRobot.GetComponent(typeof(Robot2D));

@@ -15,7 +15,7 @@ public class ComputerVisionTests
     public void LucasKanadeTracksTheCornersOfAMovingSquare()
     {
         var lk = new LucasKanade();
-        var source = ImagingTests.Connect(lk, 0);
+        var source = Wire.Feed(lk, 0);
         source.writeOutput(0, Square(20, 20));
         lk.activate();
         source.writeOutput(0, Square(23, 22));
@@ -41,7 +41,7 @@ public class ComputerVisionTests
         {
             var save = new SaveJpeg();
             save.configure(Path.Combine(dir, "frame"));
-            var source = ImagingTests.Connect(save, 0);
+            var source = Wire.Feed(save, 0);
             for (int i = 0; i < 2; i++)
             {
                 source.writeOutput(0, ImagingTests.Make(40, 30, 3, (x, y) => x * 6));

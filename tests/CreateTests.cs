@@ -7,16 +7,6 @@ using Xunit;
 
 public class CreateTests
 {
-    /// <summary>An Interface whose output 0 carries value into a module's input.</summary>
-    static Interface Feed(SlotModule module, int input, object value)
-    {
-        var source = new Interface();
-        source.configure(1);
-        module.connectInput(input, source, 0);
-        source.writeOutput(0, value);
-        return source;
-    }
-
     /// <summary>Waits for the stand-in to act on what the last scan wrote.</summary>
     static void Settle() { Thread.Sleep(100); }
 
@@ -39,7 +29,7 @@ public class CreateTests
             var motion = new CreateMotionSystem2D(create);
             cliff.configure(0.1, 3, -2);
             digital.configure(0.1, 2, -2);
-            Feed(motion, 1, new SixDOF { X = 0.2 });
+            Wire.Feed(motion, 1).writeOutput(0, new SixDOF { X = 0.2 });
             create.configure(device.Path, 57600, 0.1);
             Assert.Equal(CreateDevice.Modes.Full, device.Mode);
 
@@ -74,7 +64,7 @@ public class CreateTests
             output.configure(0.1, 1, -2);
             lowSide.configure(0.1, 2, -2);
             led.configure(0.1, 1, -2);
-            foreach (var m in new SlotModule[] { output, lowSide, led }) Feed(m, 1, new CBool(true));
+            foreach (var m in new SlotModule[] { output, lowSide, led }) Wire.Feed(m, 1).writeOutput(0, new CBool(true));
             create.configure(device.Path, 57600, 0.1);
 
             foreach (var m in new SlotModule[] { output, lowSide, led }) m.activate();

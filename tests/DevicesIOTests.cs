@@ -50,10 +50,8 @@ public class DevicesIOTests
     [Fact]
     public void SensorForwardsItsConfidenceAndIgnoresAZeroOne()
     {
-        var source = new Interface();
-        source.configure(1);
         var sonar = new SonarSensor();
-        sonar.connectInput(0, source, 0);
+        var source = Wire.Feed(sonar, 0);
 
         foreach (double confidence in new[] { 40.0, 0.0 })
         {

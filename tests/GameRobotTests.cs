@@ -11,12 +11,10 @@ public class GameRobotTests
         var robot = new GameRobot();
         var cannon = new GameRobotCannons(robot);
         var detector = new GameRobotPositionDetector(robot);
-        var fire = new Interface();
         robot.configure(0.05);
         cannon.configure(0.05, 0, -2);
         detector.configure(0.05, 0, -2);
-        fire.configure(1);
-        cannon.connectInput(1, fire, 0);
+        var fire = Wire.Feed(cannon, 1);
 
         fire.writeOutput(0, new CBool(true));
         // The game host's side.

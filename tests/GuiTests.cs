@@ -51,7 +51,7 @@ public class GuiTests : IClassFixture<XvfbDisplay>
         try
         {
             viewer.configure("GuiTestsViewer", 1);
-            var source = ImagingTests.Connect(viewer, 0);
+            var source = Wire.Feed(viewer, 0);
             foreach (int width in new[] { 160, 200 })
             {
                 source.writeOutput(0, ImagingTests.Make(width, 150, 3, (x, y) => width));

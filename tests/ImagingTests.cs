@@ -26,20 +26,11 @@ public class ImagingTests
         return p.Data;
     }
 
-    // A core Interface whose output 0 feeds the module's input.
-    internal static Interface Connect(SlotModule module, int input)
-    {
-        var source = new Interface();
-        source.configure(1);
-        module.connectInput(input, source, 0);
-        return source;
-    }
-
     // Feeds each image to the module's inputs, activates it once and returns output 0.
     internal static object Run(SlotModule module, params Image[] inputs)
     {
         for (int i = 0; i < inputs.Length; i++)
-            Connect(module, i).writeOutput(0, inputs[i]);
+            Wire.Feed(module, i).writeOutput(0, inputs[i]);
         module.activate();
         return module.readOutput(0);
     }

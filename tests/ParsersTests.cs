@@ -12,10 +12,8 @@ public class ParsersTests
     [Fact]
     public void IRWallTurnsFromAPortObstacleAndDrivesAheadWhenClear()
     {
-        var source = new Interface();
-        source.configure(1);
         var wall = new IRWall();
-        wall.connectInput(0, source, 0); // FWDPort
+        var source = Wire.Feed(wall, 0); // FWDPort
 
         source.writeOutput(0, new CBool(true));
         Assert.Equal(new[] { 0, -0.6 }, Drive(wall));
@@ -26,10 +24,8 @@ public class ParsersTests
     [Fact]
     public void LaserParserTurnsOnANearBeamAndDrivesAheadOnAClearScan()
     {
-        var source = new Interface();
-        source.configure(1);
         var parser = new LaserParser();
-        parser.connectInput(0, source, 0);
+        var source = Wire.Feed(parser, 0);
         var scan = new RangeData(1.0, 180);
         for (int i = 0; i < scan.NumberScans; i++)
             scan.ScanData[i] = 1;

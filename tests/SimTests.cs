@@ -16,7 +16,6 @@ public class SimTests
         var cliff = new SimCliffSensor(sim);
         var laser = new SimLaserScanner(sim);
         var motion = new SimMotionSystem2D(sim);
-        var controller = new Interface();
         sim.configure(0.05);
         bumper0.configure(0.05, 0, -2);
         bumper1.configure(0.05, 1, -2);
@@ -24,8 +23,7 @@ public class SimTests
         cliff.configure(0.05, 0, -2);
         laser.configure(0.05, 0, 1, 180, -2);
         motion.configure(0.05, 0, -2);
-        controller.configure(1);
-        motion.connectInput(1, controller, 0);
+        var controller = Wire.Feed(motion, 1);
 
         // The simulator's side, as 003's iRobotConsumerRobot writes its sensors.
         sim.SetBumper(1, new CBool(true));

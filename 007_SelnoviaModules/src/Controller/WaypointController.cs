@@ -195,6 +195,7 @@ namespace Selnovia.Modules.Controller
 				    {
                         _done = true;
 					    _tempCommand = (SixDOFArray)_waypointQueue.Peek();
+					    int channel = (int)_tempCommand[0][1];
 					    
 					    // Element [0][5] must be below 0.001 before the head is sent; otherwise it
 					    // stays queued.
@@ -210,8 +211,8 @@ namespace Selnovia.Modules.Controller
 								    if (_tempCommand.Size > 0)
 								    {
 									    _navCommand.copyFrom(_tempCommand[1]);
-									    lock (_output[(int)_tempCommand[0][1]].Lock)
-                                            _output[(int)_tempCommand[0][1]].setData(_navCommand);
+									    lock (_output[channel].Lock)
+                                            _output[channel].setData(_navCommand);
 				                        _scratchDOFArray = new SixDOFArray(1);
 				                        _scratchDOFArray[0] = _tempCommand[0];
                                         _processingList.Add(_scratchDOFArray);
@@ -221,10 +222,10 @@ namespace Selnovia.Modules.Controller
 							    }
 							    else if (_tempCommand.Size == 0)
 							    {
-								    _moduleCommand[(int)_tempCommand[0][1] - 1].Data = (bool)(CBool)_tempCommand[0][2];
+								    _moduleCommand[channel - 1].Data = (bool)(CBool)_tempCommand[0][2];
 
-									lock (_output[(int)_tempCommand[0][1]].Lock)
-										_output[(int)_tempCommand[0][1]].setData(_moduleCommand[(int)_tempCommand[0][1] - 1]);
+									lock (_output[channel].Lock)
+										_output[channel].setData(_moduleCommand[channel - 1]);
 
 				                    _scratchDOFArray = new SixDOFArray(1);
 				                    _scratchDOFArray[0] = _tempCommand[0];

@@ -89,6 +89,22 @@ public class ControllerTests
         Assert.Equal(0.2, Wire.P(mc, 1).X);
     }
 
+    [Fact]
+    public void M6_FeedbackMoveEndsOnItsDistanceAndAnEmptyCommandStartsNothing()
+    {
+        var mc = new SimpleMotionController();
+        var s = Wire.Feed(mc, 2, 3, 6); // movement, speed, feedback
+        s.writeOutput(1, new SixDOF(0, 0.5, 0, 0, 0, 1));
+        foreach (var step in new[] { new SixDOF(0, 1, 0, 0, 0, 0), Zero, Zero })
+        {
+            s.writeOutput(0, step); s.writeOutput(2, new SixDOF(0, step.isEmpty() ? 0.6 : 0, 0, 0, 0, 0));
+            mc.activate();
+            if (!step.isEmpty()) Assert.Equal("X: 0 Y: 0.5 Z: 0 R: 0 P: 0 Yw: 0 ", Wire.P(mc, 1).ToString());
+        }
+        Assert.True(Wire.P(mc, 1).isEmpty());
+        Assert.True(((CVar)mc.readOutput(2)).ToBool());
+    }
+
     static SlotModule TurnTowardsTarget(out Interface debug)
     {
         var tt = new TurnTowards();
@@ -163,6 +179,9 @@ public class ControllerTests
         s.writeOutput(1, new SixDOF(2, 0, 0, 0, 0, 0));
         wc.activate();
         Assert.Equal(1, Wire.P(wc, 2).X);
+        s.writeOutput(0, new CBool(false));
+        wc.activate();
+        Assert.Equal(1, Wire.P(wc, 2).X);
         s.writeOutput(0, new CBool(true));
         wc.activate();
         Assert.Equal(2, Wire.P(wc, 2).X);
@@ -181,6 +200,19 @@ public class ControllerTests
         s.writeOutput(0, new SixDOF(5, 5, 0, 0, 0, 0));
         dr.activate();
         Assert.Equal("X: 5 Y: 5 Z: 0 R: 0 P: 0 Yw: 0 ", Wire.P(dr, 0).ToString());
+    }
+
+    [Fact]
+    public void M8_AStraightStepFollowsTheHeadingInY()
+    {
+        var dr = new DeadReckoning();
+        var s = Wire.Feed(dr, 1, 9);
+        s.writeOutput(0, new SixDOF(1, 0, 0, 0, 0, Math.PI / 2));
+        dr.activate();
+        s.writeOutput(1, new SixDOF(1, 0, 0, 0, 0, 0));
+        dr.activate();
+        Assert.Equal(1, Wire.P(dr, 0).X, 6);
+        Assert.Equal(1, Wire.P(dr, 0).Y, 6);
     }
 
     [Fact]

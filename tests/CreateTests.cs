@@ -52,6 +52,29 @@ public class CreateTests
     }
 
     [Fact]
+    public void APacketArrivingInPiecesIsReadWhole()
+    {
+        var packet = new byte[52];
+        packet[0] = 2; // left bump
+        using (var device = new PiecewiseDevice(packet, 20, 16, 16))
+        {
+            device.Start();
+            var create = new Create();
+            var bumper = new CreateBumperSensor(create);
+            create.configure(device.Path, 57600, 0.1);
+            for (int scan = 0; scan < 3; scan++)
+            {
+                Thread.Sleep(110);
+                create.activate();
+                Assert.True(create.DataInteg);
+            }
+            bumper.activate();
+            create.cleanUp();
+            Assert.True(((CVar)bumper.readOutput(0)).ToBool());
+        }
+    }
+
+    [Fact]
     public void DigitalOutputsLowSideDriversAndLedsEachReachTheirOwnCommand()
     {
         using (var device = new CreateDevice())

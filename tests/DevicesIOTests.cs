@@ -35,9 +35,9 @@ public class DevicesIOTests
             gps.activate(); // RMC
             Assert.Equal(22.4, ((GPSSpeed)gps.readOutput(2)).speed, 6);
 
-            Assert.NotNull(sink.readInput(0));
+            Assert.NotNull(sink.readInput(0, true));
             gps.activate(); // RMC without a fix: nothing is written
-            Assert.Null(sink.readInput(0));
+            Assert.Null(sink.readInput(0, true));
         }
         finally
         {

@@ -59,6 +59,23 @@ public class ModulesTests
     }
 
     [Fact]
+    public void M1_M4_ShortReadsGiveTheCurrentValueBetweenWrites()
+    {
+        var and = new DiscreteAND();
+        var a = Wire.Feed(and, 0, 1);
+        a.writeOutput(0, new CBool(true)); a.writeOutput(1, new CBool(true));
+        and.activate(); and.activate();
+        Assert.True(((CVar)and.readOutput(0)).ToBool());
+
+        var memory = new CVarMemory();
+        var m = Wire.Feed(memory, 0, 1, 2, 3); // trigger and value of channels 0 and 1
+        m.writeOutput(0, new CBool(true)); m.writeOutput(1, new CDouble(7)); memory.activate();
+        m.writeOutput(2, new CBool(true)); m.writeOutput(3, new CDouble(8)); memory.activate();
+        m.writeOutput(0, new CBool(true)); memory.activate();
+        Assert.Equal(new double[] { 7, 8 }, new[] { Wire.D(memory, 0), Wire.D(memory, 1) });
+    }
+
+    [Fact]
     public void M2_FourOperationsDivideByZeroFlagAndAbsoluteValue()
     {
         var add = new Addition(); var sub = new Subtraction(); var mul = new Multiplication(); var div = new Division();

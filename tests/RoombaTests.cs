@@ -1,11 +1,25 @@
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Selnovia;
 using Selnovia.Devices.Robots;
 using Stubs;
 using Xunit;
+
+/// <summary>A pty peer that answers each sensor request (142, id) with one packet in pieces, a short pause apart.</summary>
+class PiecewiseDevice : PtyDevice
+{
+    readonly byte[] _packet; readonly int[] _pieces; int _last = -1;
+    public PiecewiseDevice(byte[] packet, params int[] pieces) { _packet = packet; _pieces = pieces; }
+    protected override void Received(byte b)
+    {
+        if (_last == 142)
+            for (int at = 0, k = 0; k < _pieces.Length; at += _pieces[k++]) { Thread.Sleep(20); Send(_packet.Skip(at).Take(_pieces[k]).ToArray()); }
+        _last = b;
+    }
+}
 
 public class RoombaTests
 {
@@ -74,6 +88,30 @@ public class RoombaTests
 
             Assert.Equal(new byte[] { 128, 130, 132, 142, 0, 137, 0xFF, 0x38, 0xFE, 0x70, 138, 7, 135, 139, 4, 0, 255 }, wire.WaitFor(17));
             roomba.cleanUp();
+        }
+    }
+
+    [Fact]
+    public async Task APacketArrivingInPiecesIsReadWhole()
+    {
+        var packet = new byte[26];
+        packet[0] = 2; // left bump
+        using (var device = new PiecewiseDevice(packet, 10, 8, 8))
+        {
+            device.Start();
+            var roomba = new Roomba();
+            var bumper = new RoombaBumperSensor(roomba);
+            bumper.configure(0.05, 0, -2);
+            roomba.configure(device.Path, 57600, 0.05);
+            for (int scan = 0; scan < 3; scan++)
+            {
+                Thread.Sleep(60);
+                Assert.InRange(await Scan(roomba), 0, 450);
+                Assert.True(roomba.DataInteg);
+            }
+            bumper.activate();
+            roomba.cleanUp();
+            Assert.True(((CVar)bumper.readOutput(0)).ToBool());
         }
     }
 

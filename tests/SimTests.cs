@@ -48,6 +48,19 @@ public class SimTests
     }
 
     [Fact]
+    public void CompassPublishesDegreesAndRadians()
+    {
+        var sim = new Sim();
+        var compass = new SimCompassSensor(sim);
+        compass.configure(0.05, 0, -2);
+        sim.SetCompassSensor(0, new CDouble(303.9));
+        Thread.Sleep(100); // past the 0.05 s scan period
+        compass.activate();
+        Assert.Equal(303.9, ((CVar)compass.readOutput(0)).ToDouble());
+        Assert.Equal(303.9 * System.Math.PI / 180, ((CVar)compass.readOutput(1)).ToDouble(), 6);
+    }
+
+    [Fact]
     public void CameraPublishesTheSimulatorsFrame()
     {
         var sim = new Sim();

@@ -926,12 +926,13 @@ namespace Selnovia
             _input[inputIndex].IsConnected = true;
         }
         /// <summary>
-        /// Short forms of the index reads: they return only data written since the last read.
+        /// Short forms of the index reads: readInput(int) and readInput(ref double) read the current value,
+        /// the others only data written since the last read.
         /// </summary>
         public object readInputNoLock(int index) { return readInputNoLock(index, true); }
-        public object readInput(int index) { return readInput(index, true); }
+        public object readInput(int index) { return readInput(index, false); }
         public bool readInput(ref bool input, int index) { return readInput(ref input, index, true); }
-        public bool readInput(ref double input, int index) { return readInput(ref input, index, true); }
+        public bool readInput(ref double input, int index) { return readInput(ref input, index, false); }
         public bool readInput(ref string input, int index) { return readInput(ref input, index, true); }
         public bool readInput(SixDOF input, int index) { return readInput(input, index, true); }
         public void setDebugText(ref string debugText, int index) { setDebugText(ref debugText, index, ""); }

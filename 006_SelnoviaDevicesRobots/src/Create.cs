@@ -93,9 +93,8 @@ namespace Selnovia.Devices.Robots
                 else
                 {
                     // A short first read is completed in pieces. _dataInteg ends true only if the
-                    // last piece filled the buffer exactly. A read that returns fewer bytes than
-                    // asked adds nothing to sum, so the loop retries until a read fills the rest
-                    // or times out.
+                    // last piece filled the buffer exactly. Each read adds to sum, so the next one
+                    // asks for the rest at the right offset until the packet is whole or times out.
                     sum = bytes;
                     while (sum < 52)
                         if ((bytes = this._serialPort.Read(this._sensorData, (int)sum, (int)(52 - sum))) ==
@@ -109,7 +108,7 @@ namespace Selnovia.Devices.Robots
                         }
                         else
                         {
-
+                            sum = sum + bytes;
                             lock (_thisLock)
                             {
                                 this._dataInteg = false;

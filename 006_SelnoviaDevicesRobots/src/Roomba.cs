@@ -147,14 +147,14 @@ public class Roomba : Robot
           bytesReadPreviously = bytesRead;
           while(bytesReadPreviously < 26)
           {
-            // A short read here leaves bytesReadPreviously unchanged, so the same region is
-            // requested again until a full chunk arrives or the read times out.
+            // Each read adds to bytesReadPreviously, so the next one asks for the rest at the
+            // right offset until the packet is whole or the read times out.
             if((bytesRead = _serialPort.Read(_sensorData, (int) bytesReadPreviously, (int) (26 - bytesReadPreviously))) == (26 - bytesReadPreviously))
             { 
               bytesReadPreviously = bytesReadPreviously + bytesRead;
               lock (_thisLock) { _dataInteg = true; }
             }
-            else { lock (_thisLock) { _dataInteg = false; } }
+            else { bytesReadPreviously = bytesReadPreviously + bytesRead; lock (_thisLock) { _dataInteg = false; } }
           }
         }
       } catch 

@@ -238,7 +238,7 @@ namespace Selnovia.Devices.Robots
                 lock (_output[1].Lock)
                 {
                     // Degrees times pi over 180. Example: 90 gives 1.5708 and 180 gives 3.1416.
-                    _compassDataRad = (_compassDataDeg)/180 * (Math.PI);
+                    _compassDataRad = (_compassDataDeg.Data)/180 * (Math.PI);
                     _output[1].setData(_compassDataRad);
                 }
                 #endregion

@@ -244,9 +244,9 @@ namespace Selnovia.Modules.Controller
                 
             }
 			
-			// A finished signal on input 2 forwards the next queued waypoint on output 2; with an
+			// A true finished signal on input 2 forwards the next queued waypoint on output 2; with an
 			// empty queue nothing is sent.
-			if (readInput(ref _moduleFinished, 2, true))
+			if (readInput(ref _moduleFinished, 2, true) && _moduleFinished)
 			{
 				if (_waypointQueue.Count == 0)
 				{

@@ -114,10 +114,10 @@ namespace Selnovia.Modules.Localization {
             // Distance travelled is the length of the planar delta; its direction comes from the
             // new yaw, not from the delta itself.
             _scratch = Math.Sqrt( dPos.X * dPos.X + dPos.Y * dPos.Y );
-            // Each axis takes the sign of its own delta component, so a delta of (-3, 4) at yaw 0
-            // moves by -5 in X and 0 in Y.
+            // Both axes take the sign of the delta's forward (X) component, so a delta of (-3, 4) at
+            // yaw 0 moves by -5 in X and 0 in Y.
             _temp.X = pos.X + Math.Cos( _temp.Yaw ) * _scratch * Math.Sign( dPos.X );
-            _temp.Y = pos.Y + Math.Sin( _temp.Yaw ) * _scratch * Math.Sign( dPos.Y );
+            _temp.Y = pos.Y + Math.Sin( _temp.Yaw ) * _scratch * Math.Sign( dPos.X );
             // A single 2π wrap keeps yaw in [-π, π] only when pos.Yaw + dPos.Yaw lies within (-3π,
             // 3π); e.g. 3.5 becomes about -2.78.
             if ( Math.Abs(_temp.Yaw) > Math.PI ) {

@@ -277,7 +277,7 @@ namespace Selnovia.Modules.MotionController
                     _moveDistanceExecuting = false;
                 }
             }
-            else
+            else if (!distance.isEmpty())
             {
                 _moveDistanceExecuting = true;
                 _distanceSP = System.Math.Sqrt(distance.X * distance.X + distance.Y * distance.Y);
@@ -356,7 +356,7 @@ namespace Selnovia.Modules.MotionController
                     _moveAngleExecuting = false;
                 }
             }
-            else
+            else if (!angle.isEmpty())
             {
                 _moveAngleExecuting = true;
                 _angleSP = angle.Yaw;
@@ -365,8 +365,7 @@ namespace Selnovia.Modules.MotionController
                 {
                     _moveCommand.Roll = 0;
                     _moveCommand.Pitch = 0;
-                    // Unlike moveAngle, the speed sign is not taken from the angle.
-                    _moveCommand.Yaw = speed.Yaw;
+                    _moveCommand.Yaw = speed.Yaw * System.Math.Sign(angle.Yaw);
                     _output[1].setData(_moveCommand);
                 }
             }

@@ -5,6 +5,7 @@ using Selnovia.Devices.Robots;
 using Stubs;
 using Xunit;
 
+[Collection("SerialTimeout")]
 public class CreateTests
 {
     /// <summary>Waits for the stand-in to act on what the last scan wrote.</summary>
@@ -62,6 +63,31 @@ public class CreateTests
             var create = new Create();
             var bumper = new CreateBumperSensor(create);
             create.configure(device.Path, 57600, 0.1);
+            for (int scan = 0; scan < 3; scan++)
+            {
+                Thread.Sleep(110);
+                create.activate();
+                Assert.True(create.DataInteg);
+            }
+            bumper.activate();
+            create.cleanUp();
+            Assert.True(((CVar)bumper.readOutput(0)).ToBool());
+        }
+    }
+
+    [Fact]
+    public void ScansAfterAPacketStalledPastTheTimeoutAreReadInStep()
+    {
+        var packet = new byte[52];
+        packet[0] = 2; // left bump
+        using (var device = new PiecewiseDevice(packet, 52) { StallAfter = 20 })
+        {
+            device.Start();
+            var create = new Create();
+            var bumper = new CreateBumperSensor(create);
+            create.configure(device.Path, 57600, 0.1);
+            create.activate();
+            Assert.False(create.DataInteg);
             for (int scan = 0; scan < 3; scan++)
             {
                 Thread.Sleep(110);

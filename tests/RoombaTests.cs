@@ -13,14 +13,26 @@ class PiecewiseDevice : PtyDevice
 {
     readonly byte[] _packet; readonly int[] _pieces; int _last = -1;
     public PiecewiseDevice(byte[] packet, params int[] pieces) { _packet = packet; _pieces = pieces; }
+    /// <summary>Above zero, the first answer stops after this many bytes for 750 ms, past the drivers' 500 ms read timeout and inside their drain's.</summary>
+    public int StallAfter;
     protected override void Received(byte b)
     {
-        if (_last == 142)
+        if (_last == 142 && StallAfter > 0)
+        {
+            Send(_packet.Take(StallAfter).ToArray()); Thread.Sleep(750); Send(_packet.Skip(StallAfter).ToArray());
+            StallAfter = 0;
+        }
+        else if (_last == 142)
             for (int at = 0, k = 0; k < _pieces.Length; at += _pieces[k++]) { Thread.Sleep(20); Send(_packet.Skip(at).Take(_pieces[k]).ToArray()); }
         _last = b;
     }
 }
 
+/// <summary>The serial drivers' tests turn on their 500 ms read timeout, so they run alone, where load cannot shift them.</summary>
+[CollectionDefinition("SerialTimeout", DisableParallelization = true)]
+public class SerialTimeoutCollection { }
+
+[Collection("SerialTimeout")]
 public class RoombaTests
 {
     /// <summary>A pty peer that records what the driver writes and never answers.</summary>
@@ -107,6 +119,32 @@ public class RoombaTests
             {
                 Thread.Sleep(60);
                 Assert.InRange(await Scan(roomba), 0, 450);
+                Assert.True(roomba.DataInteg);
+            }
+            bumper.activate();
+            roomba.cleanUp();
+            Assert.True(((CVar)bumper.readOutput(0)).ToBool());
+        }
+    }
+
+    [Fact]
+    public async Task ScansAfterAPacketStalledPastTheTimeoutAreReadInStep()
+    {
+        var packet = new byte[26];
+        packet[0] = 2; // left bump
+        using (var device = new PiecewiseDevice(packet, 26) { StallAfter = 10 })
+        {
+            device.Start();
+            var roomba = new Roomba();
+            var bumper = new RoombaBumperSensor(roomba);
+            bumper.configure(0.05, 0, -2);
+            roomba.configure(device.Path, 57600, 0.05);
+            await Scan(roomba);
+            Assert.False(roomba.DataInteg);
+            for (int scan = 0; scan < 3; scan++)
+            {
+                Thread.Sleep(60);
+                await Scan(roomba);
                 Assert.True(roomba.DataInteg);
             }
             bumper.activate();

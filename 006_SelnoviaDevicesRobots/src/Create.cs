@@ -120,9 +120,7 @@ namespace Selnovia.Devices.Robots
             //set data integrity to false to alert client if an exception is encountered... 
             catch
             {
-                // On an exception, bytes still holds the last successful count. sum may then count
-                // those bytes twice if they were already added.
-                sum = sum + bytes;
+                // On an exception, every piece read so far is already counted in sum.
                 if ((sum < 52) && (sum > 0))
                     System.Console.WriteLine(" Serial Read error:: Serial Port not communicating, flushing partial messages ");
                 else

@@ -159,10 +159,9 @@ public class Roomba : Robot
         }
       } catch 
       {
-        // On a timeout the bytes already in the buffer are counted. The loops below then try to
-        // read the rest of the packet so that the next request does not start in the middle of an
-        // old one.
-        bytesReadPreviously = bytesReadPreviously + bytesRead;
+        // On a timeout the bytes already in the buffer are already counted. The loops below then
+        // try to read the rest of the packet so that the next request does not start in the middle
+        // of an old one.
         if((bytesReadPreviously < 26) & (bytesReadPreviously > 0)) { 
           Console.WriteLine(" Serial Read error:: Serial Port not communicating, flushing partial messages "); 
         } else { Console.WriteLine(" Serial Read error:: Serial Port not communicating "); }

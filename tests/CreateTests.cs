@@ -52,17 +52,21 @@ public class CreateTests
         }
     }
 
-    [Fact]
-    public void APacketArrivingInPiecesIsReadWhole()
+    /// <summary>
+    /// A device answering a left bump in these pieces, its first answer stalled after stallAfter bytes
+    /// when above zero: a stalled scan fails, and the three after it come whole with the bump.
+    /// </summary>
+    static void ScansDecodeTheBump(int stallAfter, params int[] pieces)
     {
         var packet = new byte[52];
         packet[0] = 2; // left bump
-        using (var device = new PiecewiseDevice(packet, 20, 16, 16))
+        using (var device = new PiecewiseDevice(packet, pieces) { StallAfter = stallAfter })
         {
             device.Start();
             var create = new Create();
             var bumper = new CreateBumperSensor(create);
             create.configure(device.Path, 57600, 0.1);
+            if (stallAfter > 0) { create.activate(); Assert.False(create.DataInteg); }
             for (int scan = 0; scan < 3; scan++)
             {
                 Thread.Sleep(110);
@@ -76,29 +80,10 @@ public class CreateTests
     }
 
     [Fact]
-    public void ScansAfterAPacketStalledPastTheTimeoutAreReadInStep()
-    {
-        var packet = new byte[52];
-        packet[0] = 2; // left bump
-        using (var device = new PiecewiseDevice(packet, 52) { StallAfter = 20 })
-        {
-            device.Start();
-            var create = new Create();
-            var bumper = new CreateBumperSensor(create);
-            create.configure(device.Path, 57600, 0.1);
-            create.activate();
-            Assert.False(create.DataInteg);
-            for (int scan = 0; scan < 3; scan++)
-            {
-                Thread.Sleep(110);
-                create.activate();
-                Assert.True(create.DataInteg);
-            }
-            bumper.activate();
-            create.cleanUp();
-            Assert.True(((CVar)bumper.readOutput(0)).ToBool());
-        }
-    }
+    public void APacketArrivingInPiecesIsReadWhole() => ScansDecodeTheBump(0, 20, 16, 16);
+
+    [Fact]
+    public void ScansAfterAPacketStalledPastTheTimeoutAreReadInStep() => ScansDecodeTheBump(20, 52);
 
     [Fact]
     public void DigitalOutputsLowSideDriversAndLedsEachReachTheirOwnCommand()

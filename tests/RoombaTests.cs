@@ -103,18 +103,22 @@ public class RoombaTests
         }
     }
 
-    [Fact]
-    public async Task APacketArrivingInPiecesIsReadWhole()
+    /// <summary>
+    /// A device answering a left bump in these pieces, its first answer stalled after stallAfter bytes
+    /// when above zero: a stalled scan fails, and the three after it come whole, in time, with the bump.
+    /// </summary>
+    static async Task ScansDecodeTheBump(int stallAfter, params int[] pieces)
     {
         var packet = new byte[26];
         packet[0] = 2; // left bump
-        using (var device = new PiecewiseDevice(packet, 10, 8, 8))
+        using (var device = new PiecewiseDevice(packet, pieces) { StallAfter = stallAfter })
         {
             device.Start();
             var roomba = new Roomba();
             var bumper = new RoombaBumperSensor(roomba);
             bumper.configure(0.05, 0, -2);
             roomba.configure(device.Path, 57600, 0.05);
+            if (stallAfter > 0) { await Scan(roomba); Assert.False(roomba.DataInteg); }
             for (int scan = 0; scan < 3; scan++)
             {
                 Thread.Sleep(60);
@@ -128,30 +132,10 @@ public class RoombaTests
     }
 
     [Fact]
-    public async Task ScansAfterAPacketStalledPastTheTimeoutAreReadInStep()
-    {
-        var packet = new byte[26];
-        packet[0] = 2; // left bump
-        using (var device = new PiecewiseDevice(packet, 26) { StallAfter = 10 })
-        {
-            device.Start();
-            var roomba = new Roomba();
-            var bumper = new RoombaBumperSensor(roomba);
-            bumper.configure(0.05, 0, -2);
-            roomba.configure(device.Path, 57600, 0.05);
-            await Scan(roomba);
-            Assert.False(roomba.DataInteg);
-            for (int scan = 0; scan < 3; scan++)
-            {
-                Thread.Sleep(60);
-                await Scan(roomba);
-                Assert.True(roomba.DataInteg);
-            }
-            bumper.activate();
-            roomba.cleanUp();
-            Assert.True(((CVar)bumper.readOutput(0)).ToBool());
-        }
-    }
+    public Task APacketArrivingInPiecesIsReadWhole() => ScansDecodeTheBump(0, 10, 8, 8);
+
+    [Fact]
+    public Task ScansAfterAPacketStalledPastTheTimeoutAreReadInStep() => ScansDecodeTheBump(10, 26);
 
     [Fact]
     public async Task ScanAgainstASilentDeviceTimesOutEachTime()

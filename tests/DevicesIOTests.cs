@@ -50,15 +50,17 @@ public class DevicesIOTests
     [Fact]
     public void SensorForwardsItsConfidenceAndIgnoresAZeroOne()
     {
-        var sonar = new SonarSensor();
-        var source = Wire.Feed(sonar, 0);
-
-        foreach (double confidence in new[] { 40.0, 0.0 })
+        foreach (SlotModule sensor in new SlotModule[] { new SonarSensor(), new LightSensor() })
         {
-            source.writeOutput(0, new CDouble(confidence));
-            Thread.Sleep(150); // past the 0.1 s scan period
-            sonar.activate();
-            Assert.Equal(40.0, ((CVar)sonar.readOutput(1)).ToDouble());
+            var source = Wire.Feed(sensor, 0);
+            foreach (double confidence in new[] { 40.0, 0.0 })
+            {
+                source.writeOutput(0, new CDouble(confidence));
+                Thread.Sleep(150); // past the 0.1 s scan period
+                sensor.activate();
+                Assert.Equal(0.0, ((CVar)sensor.readOutput(0)).ToDouble());
+                Assert.Equal(40.0, ((CVar)sensor.readOutput(1)).ToDouble());
+            }
         }
     }
 }

@@ -50,9 +50,9 @@ using System.Threading;
 			if(Math.Abs(_previousScanTime-(DateTime.Now.Ticks*1e-7))>= _scanRate){
 				
 			_previousScanTime = DateTime.Now.Ticks*1e-7;
-			// Readings are published only while the value is in 1..255; since _LightData starts at
-			// 0 and is never set here, this branch is skipped and nothing is published.
-			if(_LightData >0 && _LightData <= 255)
+			// Readings are published only while the value is in 0..255; _LightData is never set
+			// here, so its initial 0 is published.
+			if(_LightData >=0 && _LightData <= 255)
 				{
 					if(_input[0] != null)
 						{

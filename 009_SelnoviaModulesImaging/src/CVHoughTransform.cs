@@ -58,6 +58,7 @@ namespace Selnovia.Modules.Imaging
 
 		override public void cleanUp()
 		{
+			CV.cvReleaseMemStorage(ref lineStorage);
 		}
 
 		override public void activate()
@@ -71,9 +72,9 @@ namespace Selnovia.Modules.Imaging
 					if (tmp != null)
 					{
 						
-						// Storage is created per frame and released at the end of activate, so the
-						// line sequence on output 0 points into memory that is freed once this
-						// call returns.
+						// Storage is created per frame and the previous frame's is released here, so
+						// the line sequence on output 0 stays valid until the next frame.
+						CV.cvReleaseMemStorage(ref lineStorage);
 						lineStorage = CV.cvCreateMemStorage( 0 );
 
 						if (((Image)tmp).Channels == 1)
@@ -127,10 +128,6 @@ namespace Selnovia.Modules.Imaging
 				}
 				setDebugText(ref _debugText,2,"");
 			}
-
-			// Runs even when no input was read; this release is paired with the storage created
-			// above.
-			CV.cvReleaseMemStorage(ref lineStorage);
 		}
 
 		/// <summary>

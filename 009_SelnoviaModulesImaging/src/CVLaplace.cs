@@ -78,8 +78,8 @@ namespace Selnovia.Modules.Imaging
 							CV.cvMinMaxLoc(laplace.IplImagePtr,ref minValue, ref maxValue, IntPtr.Zero,IntPtr.Zero,IntPtr.Zero);
 							minValue = System.Math.Abs(minValue);
 							// For example, a min of -1020 and a max of 500 give 255 / 1020 = 0.25;
-							// a flat plane gives a zero divisor.
-							scale = 255 / System.Math.Max(maxValue,minValue);
+							// a flat plane takes a divisor of 1 and stays 0.
+							scale = 255 / System.Math.Max(System.Math.Max(maxValue,minValue), 1);
 							CV.cvConvertScaleAbs(laplace.IplImagePtr, planes[i].IplImagePtr, scale, 0.0);
 
 						}

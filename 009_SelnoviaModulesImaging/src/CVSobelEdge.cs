@@ -74,8 +74,8 @@ namespace Selnovia.Modules.Imaging
 							// 0.5.
 							CV.cvMinMaxLoc(unscaledImage.IplImagePtr,ref minValue, ref maxValue, IntPtr.Zero,IntPtr.Zero,IntPtr.Zero);
 							minValue = System.Math.Abs(minValue);
-							// An all-zero derivative makes the divisor 0 and the scale infinite.
-							scale = 255 / System.Math.Max(maxValue,minValue);
+							// An all-zero derivative takes a divisor of 1, so a flat frame gives no edges.
+							scale = 255 / System.Math.Max(System.Math.Max(maxValue,minValue), 1);
 							CV.cvConvertScaleAbs(unscaledImage.IplImagePtr, image.IplImagePtr, scale, 0.0);
 						}
 						else // input is colour
@@ -100,7 +100,7 @@ namespace Selnovia.Modules.Imaging
 							CV.cvSobel( grayImage.IplImagePtr, unscaledImage.IplImagePtr, _xOrder, _yOrder, _maskSize );
 							CV.cvMinMaxLoc(unscaledImage.IplImagePtr,ref minValue, ref maxValue, IntPtr.Zero,IntPtr.Zero,IntPtr.Zero);
 							minValue = System.Math.Abs(minValue);
-							scale = 255 / System.Math.Max(maxValue,minValue);
+							scale = 255 / System.Math.Max(System.Math.Max(maxValue,minValue), 1);
 							CV.cvConvertScaleAbs(unscaledImage.IplImagePtr, image.IplImagePtr, scale, 0.0);
 
 						}

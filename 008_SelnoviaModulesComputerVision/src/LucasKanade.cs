@@ -190,6 +190,8 @@ namespace Selnovia.Modules.ComputerVision
             if (needInit)
             {
                 LKInit(frame);
+                // The previous pyramid must be built again for the frame the new points come from.
+                flags = 0;
             }
             else if (count > 0)
             {

@@ -68,6 +68,26 @@ public class ControllerTests
     }
 
     [Fact]
+    public void M5_EmergencyStopHoldsWithoutAnExecutionInput()
+    {
+        var wf = new WallFollowerController();
+        var w = Wire.Feed(wf, 0, 2, 5); // e-stop, wall, motion clear
+        var tob = new TurnOnBumpController();
+        var b = Wire.Feed(tob, 0, 2, 4); // e-stop, left bumper, motion clear
+        var lt = new LineTrackerController();
+        var l = Wire.Feed(lt, 0, 2, 3); // e-stop, optical sensor, motion clear
+        w.writeOutput(0, new CInt(1)); w.writeOutput(1, new CBool(true)); w.writeOutput(2, new CBool(true));
+        b.writeOutput(0, new CInt(1)); b.writeOutput(1, new CBool(true)); b.writeOutput(2, new CBool(true));
+        l.writeOutput(0, new CInt(1)); l.writeOutput(1, new CInt(100)); l.writeOutput(2, new CBool(true));
+        foreach (var m in new SlotModule[] { wf, tob, lt }) { m.activate(); m.activate(); }
+        Assert.Equal(new object[] { null, null, null, null }, new[] { wf.readOutput(3), tob.readOutput(3), lt.readOutput(2), lt.readOutput(3) });
+        Assert.Equal(1, Wire.D(wf, 0));
+        w.writeOutput(0, new CInt(0)); w.writeOutput(2, new CBool(true));
+        wf.activate();
+        Assert.Equal(0.1, Wire.P(wf, 3).X);
+    }
+
+    [Fact]
     public void M6_MotionControllerVelocityFromAMovement()
     {
         var mc = new SimpleMotionController();
@@ -105,6 +125,39 @@ public class ControllerTests
         Assert.True(((CVar)mc.readOutput(2)).ToBool());
     }
 
+    [Fact]
+    public void M6_ASetPointTooSlowToMovePublishesTheStop()
+    {
+        var mc = new SimpleMotionController();
+        var s = Wire.Feed(mc, 2, 3); // movement, speed
+        var drive = new Interface(); drive.configure(1);
+        drive.connectInput(0, mc, 1); // a motion system that takes each new command
+        s.writeOutput(0, new SixDOF(1, 0, 0, 0, 0, 0)); s.writeOutput(1, new SixDOF(0.2, 0, 0, 0, 0, 0));
+        mc.activate();
+        Assert.Equal(0.2, ((SixDOF)drive.readInput(0, true)).X);
+        s.writeOutput(0, new SixDOF(1, 0, 0, 0, 0, 0)); s.writeOutput(1, Zero);
+        mc.activate();
+        var command = (SixDOF)drive.readInput(0, true);
+        Assert.NotNull(command);
+        Assert.True(command.isEmpty());
+        Assert.True(((CVar)mc.readOutput(2)).ToBool());
+    }
+
+    [Fact]
+    public void M6_FeedbackMoveAlongXEndsOnItsDistance()
+    {
+        var mc = new SimpleMotionController();
+        var s = Wire.Feed(mc, 2, 3, 6); // movement, speed, feedback
+        s.writeOutput(1, new SixDOF(0.5, 0, 0, 0, 0, 1));
+        foreach (var step in new[] { new SixDOF(1, 0, 0, 0, 0, 0), Zero, Zero })
+        {
+            s.writeOutput(0, step); s.writeOutput(2, new SixDOF(step.isEmpty() ? 0.6 : 0, 0, 0, 0, 0, 0));
+            mc.activate();
+        }
+        Assert.True(Wire.P(mc, 1).isEmpty());
+        Assert.True(((CVar)mc.readOutput(2)).ToBool());
+    }
+
     static SlotModule TurnTowardsTarget(out Interface debug)
     {
         var tt = new TurnTowards();
@@ -134,6 +187,30 @@ public class ControllerTests
         tt.activate();
         Assert.Equal(first, (string)tt.readOutput(1));
         Assert.Contains("Heading to enemy is 0.785", first);
+    }
+
+    [Fact]
+    public void M6_TurnTowardsStopsWhenTheTargetIsLost()
+    {
+        var tt = new TurnTowards();
+        var s = Wire.Feed(tt, 0, 1, 2);
+        s.writeOutput(0, new CBool(true)); s.writeOutput(1, new SixDOF(5, 1, 0, 0, 0, 0)); s.writeOutput(2, Zero);
+        tt.activate();
+        Assert.Equal("X: 0.2 Y: 0 Z: 0 R: 0 P: 0 Yw: -0.15 ", Wire.P(tt, 0).ToString());
+        s.writeOutput(0, new CBool(false));
+        tt.activate();
+        Assert.True(Wire.P(tt, 0).isEmpty());
+    }
+
+    [Fact]
+    public void M6_TurnTowardsTakesATargetBehindAsBehind()
+    {
+        var tt = new TurnTowards();
+        var s = Wire.Feed(tt, 0, 1, 2);
+        // From yaw 0.5 a target at (-5, 1) lies at about 2.94, to the same side as a heading above the yaw.
+        s.writeOutput(0, new CBool(true)); s.writeOutput(1, new SixDOF(-5, 1, 0, 0, 0, 0)); s.writeOutput(2, new SixDOF(0, 0, 0, 0, 0, 0.5));
+        tt.activate();
+        Assert.Equal(-0.15, Wire.P(tt, 0).Yaw);
     }
 
     static SimpleNavigation Navigation(out Interface s, params int[] inputs)
@@ -185,6 +262,17 @@ public class ControllerTests
         s.writeOutput(0, new CBool(true));
         wc.activate();
         Assert.Equal(2, Wire.P(wc, 2).X);
+    }
+
+    [Fact]
+    public void M7_WaypointEmergencyStopHoldsWithoutAnExecutionInput()
+    {
+        var wc = new WaypointController();
+        var s = Wire.Feed(wc, 0, 2, 3); // e-stop, module finished, waypoint
+        s.writeOutput(0, new CInt(1)); s.writeOutput(2, new SixDOF(1, 0, 0, 0, 0, 0)); s.writeOutput(1, new CBool(true));
+        wc.activate();
+        Assert.Null(wc.readOutput(2));
+        Assert.Equal(1, Wire.D(wc, 0));
     }
 
     [Fact]

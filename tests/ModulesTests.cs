@@ -204,4 +204,30 @@ public class ModulesTests
             if (!hadDefault) File.Delete("debug.log"); // the display blocks open debug.log in their constructors
         }
     }
+
+    [Fact]
+    public void M9_SixDOFCreatorCountsWithoutConfigure()
+    {
+        var creator = new SixDOFCreator();
+        creator.activate();
+        Assert.True(Wire.P(creator, 0).isEmpty());
+    }
+
+    [Fact]
+    public void M9_DisplayBlocksLogToDebugLogWithoutConfigure()
+    {
+        bool hadDefault = File.Exists("debug.log");
+        try
+        {
+            var dc = new DisplayCVar();
+            Wire.Feed(dc, 0).writeOutput(0, new CBool(true));
+            dc.activate(); dc.cleanUp();
+            var ds = new DisplaySixDOF();
+            Wire.Feed(ds, 0).writeOutput(0, new SixDOF(1, 2, 0, 0, 0, 3));
+            ds.activate(); ds.cleanUp();
+            var lines = File.ReadAllLines("debug.log");
+            Assert.Equal(new[] { " True", " X:1 Y:2 Z:0 Roll:0 Pitch:0 Yaw:3" }, new[] { lines[lines.Length - 2], lines[lines.Length - 1] });
+        }
+        finally { if (!hadDefault) File.Delete("debug.log"); }
+    }
 }

@@ -188,8 +188,8 @@ namespace Selnovia.Modules
             SixDOF _resetDelay = new SixDOF();
             SixDOF _currTurn = new SixDOF();
             SixDOF _resetCounter = new SixDOF();
-            SixDOF _incOnTrigger;
-            SixDOF _resetOnTrigger;
+            SixDOF _incOnTrigger = new SixDOF();
+            SixDOF _resetOnTrigger = new SixDOF();
             bool _trigger;
             string _debugText;
 
@@ -535,12 +535,10 @@ namespace Selnovia.Modules
                 // file.
                 bool newFile = !File.Exists(_fileName); // if it is a new file add a message
                 _fs = new FileStream(_fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                _writer = new StreamWriter(_fs);
                 if (newFile)
                 {
-                    using (_writer = new StreamWriter(_fs))
-                    {
-                        _writer.WriteLine("Log file created {0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
-                    }
+                    _writer.WriteLine("Log file created {0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
                 }
 
             }
@@ -548,7 +546,7 @@ namespace Selnovia.Modules
             {
                 _displayText = displayText;
                 _fileName = fileName;
-                _fs.Close();
+                _writer.Close();
                 bool newFile = !File.Exists(_fileName); // if it is a new file add a message
                 _fs = new FileStream(_fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 _writer = new StreamWriter(_fs);
@@ -596,12 +594,10 @@ namespace Selnovia.Modules
 
                 bool newFile = !File.Exists(_fileName); // if it is a new file add a message
                 _fs = new FileStream(_fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                _writer = new StreamWriter(_fs);
                 if (newFile)
                 {
-                    using (_writer = new StreamWriter(_fs))
-                    {
-                        _writer.WriteLine("Log file created {0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
-                    }
+                    _writer.WriteLine("Log file created {0} {1}", DateTime.Now.ToLongTimeString(), DateTime.Now.ToLongDateString());
                 }
 
             }
@@ -609,7 +605,7 @@ namespace Selnovia.Modules
             {
                 _displayText = displayText;
                 _fileName = fileName;
-                _fs.Close();
+                _writer.Close();
                 bool newFile = !File.Exists(_fileName); // if it is a new file add a message
                 _fs = new FileStream(_fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 _writer = new StreamWriter(_fs);

@@ -141,7 +141,7 @@ namespace Selnovia.Modules.Controller
 						break;
 				}
 			}
-			else if (!_enableProcessing && (_input[1] == null || !_input[1].IsConnected))
+			else if (!_enableProcessing && _eStop != (int)1 && (_input[1] == null || !_input[1].IsConnected))
 			{
 				_enableProcessing = true;
 			}

@@ -4,8 +4,9 @@ namespace Selnovia.Modules.Controller
 
 	/// <summary>
 	/// Queues incoming waypoints and dispatches them in order; commands with an ID above the
-	/// current waypoint ID wait in the queue, and dispatched ones are held in a processing list
-	/// until their channel reports 1.
+	/// current waypoint ID wait in the queue until the processing list is empty, when the current
+	/// ID moves up to theirs, and dispatched ones are held in a processing list until their channel
+	/// reports 1.
 	/// </summary>
 	public class WaypointController : SlotModule
 	{
@@ -143,7 +144,7 @@ namespace Selnovia.Modules.Controller
 						break;
 				}
 			}
-			else if (!_enableProcessing && (_input[1] == null || !_input[1].IsConnected))
+			else if (!_enableProcessing && _eStop != (int)1 && (_input[1] == null || !_input[1].IsConnected))
 			{
 				_enableProcessing = true;
 			}
@@ -186,6 +187,8 @@ namespace Selnovia.Modules.Controller
 			// dispatching until the head is blocked or the queue is empty.
 			if (_processingList.Count == 0)
 			{
+				if (_waypointQueue.Count > 0 && _waypointQueue.Peek() is SixDOFArray && ((SixDOFArray)_waypointQueue.Peek())[0][0] > _currentWaypointID)
+					_currentWaypointID = (int)((SixDOFArray)_waypointQueue.Peek())[0][0];
                 _done = false;
                 while(!_done)
                 {

@@ -211,9 +211,9 @@ namespace Selnovia.Modules.MotionController
         {
             if (_moveDistanceExecuting && distance.isEmpty())
             {
-                // TickCount is masked to a non-negative value. Near the wrap point the subtraction
-                // can go negative, so the move just lasts longer.
-                _currentTimeDelta = (int)(System.Environment.TickCount & int.MaxValue) - _distanceTime;
+                // TickCount is masked to a non-negative value, and so is the difference, so a move
+                // that spans the wrap point still measures its elapsed time.
+                _currentTimeDelta = ((int)(System.Environment.TickCount & int.MaxValue) - _distanceTime) & int.MaxValue;
                 if (_currentTimeDelta > _distanceTimeDelta)
                 {
                     _scratch += "MC: DISTANCE FINISHED  current time is "+ (int)(System.Environment.TickCount & int.MaxValue)+"\n";
@@ -248,10 +248,14 @@ namespace Selnovia.Modules.MotionController
             }
             else if (!distance.isEmpty())
             {
-                // This clears the command but does not publish it on output 1.
-                _moveCommand.X = 0;
-                _moveCommand.Y = 0;
-                _moveCommand.Z = 0;
+                // A speed too small to move with clears and publishes the translation on output 1.
+                lock (_output[1].Lock)
+                {
+                    _moveCommand.X = 0;
+                    _moveCommand.Y = 0;
+                    _moveCommand.Z = 0;
+                    _output[1].setData(_moveCommand);
+                }
 
                 _moveDistanceExecuting = false;
             }
@@ -259,11 +263,11 @@ namespace Selnovia.Modules.MotionController
 
         public void moveDistanceFeedback(SixDOF distance, SixDOF feedback, SixDOF speed)
         {
-            // Feedback Y is accumulated as the distance travelled. Only Y counts, even though the
-            // set-point uses both X and Y.
+            // The planar length of each feedback step is accumulated as the distance travelled,
+            // like the set-point, which uses both X and Y.
             if (_moveDistanceExecuting && distance.isEmpty())
             {
-                _distanceMoved += feedback.Y;
+                _distanceMoved += System.Math.Sqrt(feedback.X * feedback.X + feedback.Y * feedback.Y);
                 if (System.Math.Abs(_distanceMoved) >= System.Math.Abs(_distanceSP))
                 {
                     lock (_output[1].Lock)
@@ -300,7 +304,7 @@ namespace Selnovia.Modules.MotionController
         {
             if (_moveAngleExecuting && angle.isEmpty())
             {
-                _currentTimeDelta = (int)(System.Environment.TickCount & int.MaxValue) - _angleTime;
+                _currentTimeDelta = ((int)(System.Environment.TickCount & int.MaxValue) - _angleTime) & int.MaxValue;
                 if (_currentTimeDelta > _angleTimeDelta)
                 {
                     lock (_output[1].Lock)
@@ -332,9 +336,13 @@ namespace Selnovia.Modules.MotionController
             else if (!angle.isEmpty())
             {
                 _scratch += "MC: move angle clearing \n";
-                _moveCommand.Roll = 0;
-                _moveCommand.Pitch = 0;
-                _moveCommand.Yaw = 0;
+                lock (_output[1].Lock)
+                {
+                    _moveCommand.Roll = 0;
+                    _moveCommand.Pitch = 0;
+                    _moveCommand.Yaw = 0;
+                    _output[1].setData(_moveCommand);
+                }
                 _moveAngleExecuting = false;
             }
         }

@@ -50,9 +50,13 @@ namespace Selnovia.Modules.MotionController
                 // later comparisons are then false, so the speed is left unchanged.
                 headingToEnemy /= System.Math.Sqrt(System.Math.Pow(EnemyPosition.X - CurrentPosition.X, 2.0) + System.Math.Pow(EnemyPosition.Y - CurrentPosition.Y, 2.0));
                 
-                // Asin returns a value in [-pi/2, pi/2], so the wrap checks that follow never
-                // trigger. It also cannot tell a target in front from one behind.
+                // Asin returns a value in [-pi/2, pi/2]; a target behind (smaller X) is moved to the
+                // far side, e.g. 0 becomes pi, so the wrap checks that follow never trigger.
                 headingToEnemy = System.Math.Asin(headingToEnemy);
+                if (EnemyPosition.X < CurrentPosition.X)
+                {
+                    headingToEnemy = (headingToEnemy < 0 ? -Math.PI : Math.PI) - headingToEnemy;
+                }
 
                 if(headingToEnemy < -Math.PI)
                 {
@@ -99,12 +103,13 @@ namespace Selnovia.Modules.MotionController
             else
             {
                 _scratch += "No enemy detected "; 
+                _internalSpeed.clear();
             }
 
             _scratch += "Current position is "+CurrentPosition.ToString()+"\n";
 
-            // _internalSpeed is never reset, so the previous yaw and X commands persist when no
-            // target is detected.
+            // _internalSpeed is cleared only when no target is detected, so while one is, the
+            // previous yaw and X commands persist where this cycle sets none.
             Speed.copyFrom(_internalSpeed);
 
             writeOutput(0, Speed);

@@ -1,5 +1,6 @@
 extern alias Simulator;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -8,6 +9,7 @@ using Selnovia.Devices.Robots;
 using UnityEngine;
 using Xunit;
 using Example = Simulator::SimulatorExample.Program;
+using MainAssembly = Simulator::MainAssembly;
 using MainUnity = Simulator::MainUnity;
 using RobotData = Simulator::RobotData;
 using Robot2D = Simulator::Robot2D;
@@ -15,7 +17,8 @@ using Setup = Simulator::SimulatorExample.Setup;
 using WheelDropSensor = Simulator::WheelDropSensor;
 
 // Jobs S1 and S3 through the simulator example's setup screen (scene 1), unactivated, in the working folder
-// (applicationdata/dlls/010_Selnovia and userdata/Projects are made there and removed after).
+// (applicationdata/dlls/010_Selnovia and userdata/Projects are made there and removed after; the trash test
+// makes a block in the user's Documents/selnovia/Simbots, and removes what it made).
 [Collection("Engine")]
 public class SimulatorSetupTests : IDisposable
 {
@@ -65,6 +68,10 @@ public class SimulatorSetupTests : IDisposable
         Setup.Click("Save");
         Engine.Type("Project Name:", "s1test");
         Setup.Click("Save");
+        Setup.Click("Open"); // listed at once, not only after the screen is made again
+        Engine.Frame();
+        Assert.Contains("s1test", Engine.Shown);
+        Setup.Click("Cancel");
 
         Setup.Drag(GameObject.Find("RoombaThumb"), new Vector3(3, 0, -8));
         Refused("The number of simulated robots is limited to one in the demo version");
@@ -92,6 +99,43 @@ public class SimulatorSetupTests : IDisposable
             new object[] { loaded.Name, loaded.Type, loaded.Code, shell.position, Math.Round(shell.eulerAngles.y, 3) });
         Setup.Drag(Setup.CodeBlock("010_Selnovia"), new Vector3(2, 0, -9)); // given again to the loaded robot
         Assert.Equal("010_Selnovia", Setup.Robots().Single().CodeName);
+    }
+
+    [Fact]
+    public void S1_UserBlockDraggedOverTheRobotThenOntoTheTrash_IsDeleted()
+    {
+        string selnovia = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "selnovia");
+        bool had = Directory.Exists(selnovia);
+        string block = Directory.CreateDirectory(Path.Combine(selnovia, "Simbots", "s1block")).FullName;
+        try
+        {
+            Setup.Click("Simbots");
+            Engine.Frame();
+            Camera top = GameObject.Find("TopOrtho").camera;
+            GameObject thumb = Setup.CodeBlock("s1block");
+            Engine.MouseDown(thumb, top.WorldToScreenPoint(Spot));
+            Engine.Frame();
+            Engine.MouseMove(top.WorldToScreenPoint(GameObject.Find("TrashCollider").transform.position));
+            Engine.Frame();
+            Engine.MouseUp(thumb, Input.mousePosition);
+            Engine.Frame();
+            Assert.False(Directory.Exists(block));
+            Assert.Equal("010_Selnovia", Setup.Robots().Single().CodeName);
+        }
+        finally
+        {
+            if (!had) Directory.Delete(selnovia, true);
+            else if (Directory.Exists(block)) Directory.Delete(block);
+        }
+    }
+
+    [Fact]
+    public void S1_RobotsLoadedBesideAPlacedOne_EachRecordKeepsItsOwnShell()
+    {
+        var main = (MainAssembly)GameObject.Find("MainAssemblyScriptPlaceholder").GetComponent(typeof(MainAssembly));
+        main.loadRobots(new List<RobotData> { new RobotData { Name = "Wally", Type = Simulator::RobotType.Roomba, Code = "applicationdata/dlls/010_Selnovia", x = 3, z = -8 } });
+        Assert.Equal(2, Setup.Robots().Count);
+        Assert.All(Setup.Robots(), r => Assert.Equal(new Vector3(r.x, r.y, r.z), ((GameObject)r.obj).transform.position));
     }
 
     [Fact]

@@ -38,8 +38,8 @@ public class CodeBlockThumb : MonoBehaviour
 	{
 		if( ghostOver )
 		{
-			// trashSelected is cleared every frame, but shellSelected only on a miss or a
-			// kinematic hit.
+			// trashSelected is cleared every frame, but shellSelected only on a miss, a
+			// kinematic hit or the trashcan.
 			trashSelected = false;
 			// Layer mask 1 limits the ray to the Default layer, within 100 units of the drag
 			// camera.
@@ -58,6 +58,7 @@ public class CodeBlockThumb : MonoBehaviour
                     if (recipient.name == "TrashCollider")
 					{
 						trashSelected = true;
+						shellSelected = false;
 					}
 					else
 					{

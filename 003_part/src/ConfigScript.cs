@@ -462,6 +462,7 @@ public class ConfigScript : MonoBehaviour {
 			string path = "userdata/Projects/" + projectName + ".xml";
 			
 			projectConfig.saveProject(projectName, path, mainCode.robots, currentRoom);
+			refreshProjects();
 			showSaveFileDialog = false;
 		}
 		if (GUI.Button (windowCancelButtonRect, "Cancel")) {
@@ -470,7 +471,7 @@ public class ConfigScript : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Lists the cached projectList, which is refreshed only in Awake and after a quick save.
+	/// Lists the cached projectList, which is refreshed in Awake and after each save.
 	/// </summary>
 	void loadWindowDisplay(int windowID) {
 		string[] files = getProjects();

@@ -236,17 +236,16 @@ public class MainAssembly : MonoBehaviour
 			
 			
 			
-			// Uses robots[i] for the new record, which is only correct when the robot list was
-			// empty before loading.
-			robots[i].obj = 
+			// The object goes to the record just added (the list may already hold records).
+			template.obj = 
 				(GameObject)Instantiate(
-					toInst, pos, robots[i].rotation);
+					toInst, pos, template.rotation);
 			
 			//set the correct texture for the robot
-			((GameObject)robots[i].obj).renderer.material.mainTexture = colorTextures[robots[i].colour];
+			((GameObject)template.obj).renderer.material.mainTexture = colorTextures[template.colour];
 			
 			//assign the code
-			RobotShell template2 = (RobotShell) ((GameObject)robots[i].obj).GetComponent(typeof(RobotShell));
+			RobotShell template2 = (RobotShell) ((GameObject)template.obj).GetComponent(typeof(RobotShell));
 			
 			string codeIn = robotsIn[i].CodeName;
 			// The shell is given CodeName, while updateRobotCode and validateDataCode work with

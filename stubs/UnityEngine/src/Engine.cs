@@ -59,6 +59,8 @@ namespace UnityEngine
         public static void MouseDown(GameObject target, Vector3 screen) { Input.mouseDown.Add(0); Mouse(target, screen, "OnMouseDown"); }
         /// <summary>Mouse button 0 comes up at this screen point: the object gets OnMouseUp.</summary>
         public static void MouseUp(GameObject target, Vector3 screen) { Mouse(target, screen, "OnMouseUp"); }
+        /// <summary>The pointer moves to this screen point, the button held or not.</summary>
+        public static void MouseMove(Vector3 screen) { Input.mousePosition = screen; }
         static void Mouse(GameObject target, Vector3 screen, string message)
         {
             Input.mousePosition = screen;

@@ -72,6 +72,8 @@ public class IRSensor : MonoBehaviour
 		timer = 0.03F * id;
 		
 		visualDisplay = false;
+		// Until the first scan nothing is seen, the same reading as a ray that hits nothing.
+		hitDistance = 20.0F;
 		
 		visualBeam = (LineRenderer)visualObject.GetComponent("LineRenderer");
 		visualBeam.SetWidth(startSize, endSize);
@@ -86,9 +88,12 @@ public class IRSensor : MonoBehaviour
 	{
 		timer = timer + Time.deltaTime;
 		
-		// A new scan coroutine starts every frame, so several scans can be running at once and
+		// A scan starts scansPerSec times a second; each runs within one frame, so no two scans
 		// share currentRotation and hitDistance.
-		StartCoroutine("scan");
+		if (timer > 1.0F / scansPerSec) {
+			timer = 0.0F;
+			StartCoroutine("scan");
+		}
 		
 		
 		
@@ -98,6 +103,8 @@ public class IRSensor : MonoBehaviour
 	
 	IEnumerator scan()
 	{
+		// Each scan reports only what it sees itself: the first ray fills hitDistance in again.
+		hitDistance = 0.0F;
 		
 		for (int i = 0; i < incrementsPerFrame; i++) {		
 			
@@ -139,8 +146,8 @@ public class IRSensor : MonoBehaviour
 					// A ray that hits nothing reads as far as it reaches.
 					if (!Physics.Raycast(ray, out temp, 20.0f)) temp.distance = 20.0F;
 			
-					// hitDistance only shrinks, or is filled in while it is still zero; nothing
-					// here resets it, so it keeps the shortest reading seen so far.
+					// hitDistance only shrinks, or is filled in while it is still zero (the scan's
+					// first ray), so it keeps the shortest reading of this scan.
 					if(temp.distance < hitDistance) {
 							hitDistance = temp.distance;
 					} else if (hitDistance == 0.0F) {
@@ -156,10 +163,6 @@ public class IRSensor : MonoBehaviour
 						hitDistance = hitDistance + 0.1F;
 				}
 			
-				
-							
-					// Waits one frame after each ray, so one scan is spread over many frames.
-					yield return 0;
 				
 			}		
 				
@@ -198,9 +201,9 @@ public class IRSensor : MonoBehaviour
 		
 		
 		
-		// The sweep starts again at zero once this scan finishes, which also resets it for any
-		// scans still running.
+		// The sweep starts again at zero once this scan finishes.
 		currentRotation = 0.0F;
+		yield return 0;
 	}
 	
 	public void displayIR(bool irIn)

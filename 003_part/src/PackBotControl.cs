@@ -422,7 +422,7 @@ public class PackBotControl : Robot2D
 			yawChange *= -1;
 		}
 		
-		Vector3 globalChange = new Vector3(xChange, zChange, yChange);
+		Vector3 globalChange = new Vector3(xChange, yChange, zChange);
 		Vector3 localChange = transform.InverseTransformDirection(globalChange);
 		simXChange = localChange.z * -1.0f;
 		simYChange = localChange.x;      
@@ -431,13 +431,13 @@ public class PackBotControl : Robot2D
 		float X = simXChange * ((float) Math.Cos(yawChange));
 		float Y = simXChange * ((float) Math.Sin(yawChange));
 				
-		// Position is accumulated onto the commanded motion values, not onto the last reported
-		// position.
-		virtualPos.X = ((float) simBot.GetMotionSystem2D(0).X) + X;
-		virtualPos.Y = ((float) simBot.GetMotionSystem2D(0).Y) + Y;
-		virtualPos.Yaw = ((float) simBot.GetMotionSystem2D(0).Yaw) + yawChange;
 		if(numPosition2D > 0) {
+			// The change is added to the position not yet read, under the same lock as its reader's
+			// read and clear.
 			using(simLock.Hold(simBot)) {		
+				virtualPos.X = ((float) simBot.GetRobotPosition2D(0).X) + X;
+				virtualPos.Y = ((float) simBot.GetRobotPosition2D(0).Y) + Y;
+				virtualPos.Yaw = ((float) simBot.GetRobotPosition2D(0).Yaw) + yawChange;
 				simBot.SetRobotPosition2D(0, virtualPos);
 			}
 		}

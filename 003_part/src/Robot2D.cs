@@ -255,13 +255,14 @@ public class Robot2D : MonoBehaviour
 		
 		float extraThrust = 0.0f;
 		// In auto mode, small forward requests starting from near rest get extra thrust to get
-		// moving. Example: with thrust 1000 and request 0.1, 1000 − 200 = 800 is added.
+		// moving. Example: with thrust 1000 and request 0.1, 1000 − 200 = 800 is added. Reverse
+		// requests while creeping backwards get reverse thrust; a stop or a forward request gets none.
 		if((requestedSpeed > 0.0f) && (Math.Abs(requestedSpeed) < 0.2f)) {
 			if((local == false) && (driveSpeed > 0.0f) && (driveSpeed < 0.01f)) {
 				extraThrust = initialThrust - (initialThrust  * requestedSpeed * 2);
 			}
 		}
-		else if((local == false) && (driveSpeed < 0.0f)&&(driveSpeed > -0.01f))
+		else if((requestedSpeed < 0.0f) && (local == false) && (driveSpeed < 0.0f)&&(driveSpeed > -0.01f))
 		{
 			extraThrust = ((initialThrust - (initialThrust  * requestedSpeed)) * -1);
 		}

@@ -127,7 +127,7 @@ public class RoboticArmJoint : MonoBehaviour {
 					jointChanged = true;
 				}
 			}
-			else if (currentRot.eulerAngles.z > upperLimit - tolerance) {
+			else if (currentRot.eulerAngles.z < lowerLimit + tolerance) {
 				angularSpeed = maxSpeed * -1f;
 				jointChanged = true;
 			}

@@ -31,16 +31,17 @@ public class SonarSensor : MonoBehaviour {
 	private float visLength;
 	private float visMaxRange;
 
-	private CDouble retVal;
+	private CDouble retVal = new CDouble();
 
 	/// <summary>
 	/// Starts a scan once more than 1/scansPerSec seconds have gone by; at the default of 2 that is
-	/// every 0.5 s. The timer is never reset here, so after the first interval this starts a
-	/// coroutine every frame.
+	/// every 0.5 s. The timer starts again with each scan.
 	/// </summary>
 	void Update () {
-		if(timer > 1.0/scansPerSec)
+		if(timer > 1.0/scansPerSec) {
+			timer = 0;
 			StartCoroutine("scan");
+		}
 		// Each frame the visual grows by visExpansionRate and snaps back to its start size once
 		// its x scale passes the hit distance mapped onto the visual range.
 		if(visualObject.active){
@@ -68,7 +69,6 @@ public class SonarSensor : MonoBehaviour {
 	}
 	
 	public CDouble getValue() {
-		// retVal is not created in the shown code, so a reading needs it assigned first.
 		retVal.Data = (double)hitDistance;
 		return retVal;
 	}

@@ -598,7 +598,7 @@ public class iRobotConsumerRobot : Robot2D {
 
         // The world-space change is turned into the robot's local frame. The controller's X is the
         // negated local z (forward) and its Y is local x, with Unity's y as height.
-        Vector3 tempLocalChange = new Vector3(xChange, zChange, yChange);
+        Vector3 tempLocalChange = new Vector3(xChange, yChange, zChange);
         Vector3 worldLocalChange = transform.InverseTransformDirection(tempLocalChange);
         simXChange = worldLocalChange.z * -1;
         simYChange = worldLocalChange.x;

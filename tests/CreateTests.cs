@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Threading;
 using Selnovia;
 using Selnovia.Devices.Robots;
@@ -54,7 +55,8 @@ public class CreateTests
 
     /// <summary>
     /// A device answering a left bump in these pieces, its first answer stalled after stallAfter bytes
-    /// when above zero: a stalled scan fails, and the three after it come whole with the bump.
+    /// when above zero: a stalled scan fails once the rest is drained, and the three after it come whole
+    /// with the bump.
     /// </summary>
     static void ScansDecodeTheBump(int stallAfter, params int[] pieces)
     {
@@ -66,7 +68,13 @@ public class CreateTests
             var create = new Create();
             var bumper = new CreateBumperSensor(create);
             create.configure(device.Path, 57600, 0.1);
-            if (stallAfter > 0) { create.activate(); Assert.False(create.DataInteg); }
+            if (stallAfter > 0)
+            {
+                var clock = Stopwatch.StartNew();
+                create.activate();
+                Assert.InRange(clock.ElapsedMilliseconds, 450, 1200);
+                Assert.False(create.DataInteg);
+            }
             for (int scan = 0; scan < 3; scan++)
             {
                 Thread.Sleep(110);
@@ -83,7 +91,41 @@ public class CreateTests
     public void APacketArrivingInPiecesIsReadWhole() => ScansDecodeTheBump(0, 20, 16, 16);
 
     [Fact]
-    public void ScansAfterAPacketStalledPastTheTimeoutAreReadInStep() => ScansDecodeTheBump(20, 52);
+    public void ScansAfterAPacketStalledPastTheTimeoutAreReadInStep() => ScansDecodeTheBump(20, 20, 32);
+
+    [Fact]
+    public void TheRestOfAStalledPacketArrivingInPiecesIsDrainedInOneScan() => ScansDecodeTheBump(20, 20, 16, 16);
+
+    [Fact]
+    public void AccumulatedPositionDrivesAlongTheHeadingReachedByATurn()
+    {
+        var create = new Create();
+        TurnThenDrive.Check(new CreateRobotPosition2D(create), (d, a) => { create.DeltaPosition[0] = d; create.DeltaPosition[1] = a; });
+    }
+
+    [Fact]
+    public void ALatchedEmergencyStopKeepsTheOutputOffThroughCleanUp()
+    {
+        using (var device = new CreateDevice())
+        {
+            device.Start();
+            var create = new Create();
+            var output = new CreateDigitalOutput(create);
+            output.configure(0.1, 1, -2);
+            var inputs = Wire.Feed(output, 0, 1);
+            inputs.writeOutput(0, new CBool(true));   // emergency stop
+            inputs.writeOutput(1, new CBool(true));   // setpoint
+            create.configure(device.Path, 57600, 0.1);
+
+            output.activate();
+            output.cleanUp();
+            create.activate();
+            Settle();
+
+            Assert.Equal(0, device.DigitalOutputs);
+            create.cleanUp();
+        }
+    }
 
     [Fact]
     public void DigitalOutputsLowSideDriversAndLedsEachReachTheirOwnCommand()

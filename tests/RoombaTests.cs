@@ -13,18 +13,35 @@ class PiecewiseDevice : PtyDevice
 {
     readonly byte[] _packet; readonly int[] _pieces; int _last = -1;
     public PiecewiseDevice(byte[] packet, params int[] pieces) { _packet = packet; _pieces = pieces; }
-    /// <summary>Above zero, the first answer stops after this many bytes for 750 ms, past the drivers' 500 ms read timeout and inside their drain's.</summary>
+    /// <summary>Above zero, the first answer stops for 750 ms before the piece that starts at this byte, past the drivers' 500 ms read timeout and inside their drain's.</summary>
     public int StallAfter;
     protected override void Received(byte b)
     {
-        if (_last == 142 && StallAfter > 0)
+        if (_last == 142)
         {
-            Send(_packet.Take(StallAfter).ToArray()); Thread.Sleep(750); Send(_packet.Skip(StallAfter).ToArray());
+            for (int at = 0, k = 0; k < _pieces.Length; at += _pieces[k++]) { Thread.Sleep(at > 0 && at == StallAfter ? 750 : 20); Send(_packet.Skip(at).Take(_pieces[k]).ToArray()); }
             StallAfter = 0;
         }
-        else if (_last == 142)
-            for (int at = 0, k = 0; k < _pieces.Length; at += _pieces[k++]) { Thread.Sleep(20); Send(_packet.Skip(at).Take(_pieces[k]).ToArray()); }
         _last = b;
+    }
+}
+
+/// <summary>
+/// Feeds a position module, through delta(distance, angle), a quarter turn and then 0.1 m straight twice,
+/// one scan each: its first running total ends 0.2 m along the new heading.
+/// </summary>
+static class TurnThenDrive
+{
+    public static void Check(SlotModule position, System.Action<double, double> delta)
+    {
+        foreach (var d in new[] { new[] { 0, System.Math.PI / 2 }, new[] { 0.1, 0 }, new[] { 0.1, 0 } })
+        {
+            delta(d[0], d[1]);
+            Thread.Sleep(110); // past the 0.1 s scan period
+            position.activate();
+        }
+        var total = (SixDOF)position.readOutput(2);
+        Assert.Equal(0, total.X, 6); Assert.Equal(0.2, total.Y, 6); Assert.Equal(System.Math.PI / 2, total.Yaw, 6);
     }
 }
 
@@ -105,7 +122,8 @@ public class RoombaTests
 
     /// <summary>
     /// A device answering a left bump in these pieces, its first answer stalled after stallAfter bytes
-    /// when above zero: a stalled scan fails, and the three after it come whole, in time, with the bump.
+    /// when above zero: a stalled scan fails once the rest is drained, and the three after it come whole,
+    /// in time, with the bump.
     /// </summary>
     static async Task ScansDecodeTheBump(int stallAfter, params int[] pieces)
     {
@@ -118,7 +136,7 @@ public class RoombaTests
             var bumper = new RoombaBumperSensor(roomba);
             bumper.configure(0.05, 0, -2);
             roomba.configure(device.Path, 57600, 0.05);
-            if (stallAfter > 0) { await Scan(roomba); Assert.False(roomba.DataInteg); }
+            if (stallAfter > 0) { Assert.InRange(await Scan(roomba), 450, 1200); Assert.False(roomba.DataInteg); }
             for (int scan = 0; scan < 3; scan++)
             {
                 Thread.Sleep(60);
@@ -135,7 +153,17 @@ public class RoombaTests
     public Task APacketArrivingInPiecesIsReadWhole() => ScansDecodeTheBump(0, 10, 8, 8);
 
     [Fact]
-    public Task ScansAfterAPacketStalledPastTheTimeoutAreReadInStep() => ScansDecodeTheBump(10, 26);
+    public Task ScansAfterAPacketStalledPastTheTimeoutAreReadInStep() => ScansDecodeTheBump(10, 10, 16);
+
+    [Fact]
+    public Task TheRestOfAStalledPacketArrivingInPiecesIsDrainedInOneScan() => ScansDecodeTheBump(10, 10, 8, 8);
+
+    [Fact]
+    public void AccumulatedPositionDrivesAlongTheHeadingReachedByATurn()
+    {
+        var roomba = new Roomba();
+        TurnThenDrive.Check(new RoombaRobotPosition2D(roomba), (d, a) => { roomba.DeltaPosition[0] = d; roomba.DeltaPosition[1] = a; });
+    }
 
     [Fact]
     public async Task ScanAgainstASilentDeviceTimesOutEachTime()

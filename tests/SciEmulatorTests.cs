@@ -23,6 +23,19 @@ public class SciEmulatorTests
                  new byte[] { 145, 0, 200, 0, 200 }, new byte[] { 2, 1, 0, 0, 1, 0, 0, 0, 0, 0 });
     }
 
+    [Fact]
+    public void SocketSerialIsOpenFromOpenToClose()
+    {
+        int port;
+        using (var probe = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            port = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+        var serial = new SimSocketSerial { PortName = "localhost:" + port };
+        serial.Open();
+        Assert.True(serial.IsOpen);
+        serial.Close();
+        Assert.False(serial.IsOpen);
+    }
+
     // Plays the SCI client over loopback UDP: START, a drive command, then sensor group 1 (packets 7-16).
     static void Exchange(Func<Sim, SlotModule> create, Action<SlotModule, int> configure, byte[] drive, byte[] group1)
     {

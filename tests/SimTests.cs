@@ -1,3 +1,4 @@
+using System.IO;
 using System.Threading;
 using Selnovia;
 using Selnovia.Devices.Robots;
@@ -58,6 +59,32 @@ public class SimTests
         compass.activate();
         Assert.Equal(303.9, ((CVar)compass.readOutput(0)).ToDouble());
         Assert.Equal(303.9 * System.Math.PI / 180, ((CVar)compass.readOutput(1)).ToDouble(), 6);
+    }
+
+    [Fact]
+    public void AccumulatedPositionDrivesAlongTheHeadingReachedByATurn()
+    {
+        var sim = new Sim();
+        // The simulator's side writes each scan's motion into the position entry.
+        TurnThenDrive.Check(new SimRobotPosition2D(sim), (d, a) => sim.SetRobotPosition2D(0, new SixDOF(d, 0, 0, 0, 0, a)));
+    }
+
+    [Fact]
+    public void SimSerialTakesTimeoutsAndCarriesBytesOverItsLines()
+    {
+        var port = new SimSerial();
+        var tx = new MemoryStream();
+        port.ConnectRXLine(new MemoryStream(new byte[] { 2, 1 }));
+        port.ConnectTXLine(tx);
+        port.ReadTimeout = 500;
+        port.WriteTimeout = 500;
+        port.Open();
+
+        var read = new byte[2];
+        Assert.Equal(2, port.Read(read, 0, 2));
+        port.Write(new byte[] { 142, 1 }, 0, 2);
+        Assert.Equal(new byte[] { 2, 1 }, read);
+        Assert.Equal(new byte[] { 142, 1 }, tx.ToArray());
     }
 
     [Fact]

@@ -1127,13 +1127,13 @@ namespace Selnovia.Devices.Robots
         #region CleanUp
         /// <summary>
         /// Writes the last setpoint to the selected output, not false, so the output keeps the
-        /// commanded state.
+        /// commanded state; while the emergency stop is latched it writes false.
         /// </summary>
         public override void cleanUp()
         {
-            if (_sensorNumber == 0) _CreateRobot.DigitalOutput0 = _digitalSP;
-            else if (_sensorNumber == 1) _CreateRobot.DigitalOutput1 = _digitalSP;
-            else _CreateRobot.DigitalOutput2 = _digitalSP;
+            if (_sensorNumber == 0) _CreateRobot.DigitalOutput0 = _digitalSP && !_eStop;
+            else if (_sensorNumber == 1) _CreateRobot.DigitalOutput1 = _digitalSP && !_eStop;
+            else _CreateRobot.DigitalOutput2 = _digitalSP && !_eStop;
         }
         #endregion
 

@@ -131,11 +131,10 @@ namespace Selnovia.Devices.Robots
                 }
                 try
                 {
-                    // The remaining bytes of a partial packet are drained so that the next request
-                    // starts on a packet boundary. When sum is 0 nothing is drained.
+                    // The remaining bytes of a partial packet are drained, each piece counted, so that
+                    // the next request starts on a packet boundary. When sum is 0 nothing is drained.
                     while ((sum > 0) && (sum < 52))
-                        if ((bytes = this._serialPort.Read(this._sensorData, (int)sum, (int)(52 - sum))) ==
-                            (52 - sum))
+                        if ((bytes = this._serialPort.Read(this._sensorData, (int)sum, (int)(52 - sum))) > 0)
                         {
                             sum = sum + bytes;
                         }
@@ -149,8 +148,7 @@ namespace Selnovia.Devices.Robots
                     try
                     {
                         while ((sum > 0) && (sum < 52))
-                            if ((bytes = this._serialPort.Read(this._sensorData, (int)sum, (int)(52 - sum))) ==
-                                (52 - sum))
+                            if ((bytes = this._serialPort.Read(this._sensorData, (int)sum, (int)(52 - sum))) > 0)
                             {
                                 sum = sum + bytes;
                             }

@@ -153,35 +153,36 @@ namespace Selnovia.Devices.Robots
                         }
                     }
                 }
-                // Update accumulated positions 
+                // Update accumulated positions: each total turns this scan's delta by its own heading
+                // before adding it, so a drive after a turn moves along the new heading.
                 lock (_output[2].Lock)
                 {
-                    this._accumPosData1.X = this._accumPosData1.X + this._positionData.X;
-                    this._accumPosData1.Y = this._accumPosData1.Y + this._positionData.Y;
+                    this._accumPosData1.X = this._accumPosData1.X + Math.Cos(this._accumPosData1.Yaw) * this._positionData.X - Math.Sin(this._accumPosData1.Yaw) * this._positionData.Y;
+                    this._accumPosData1.Y = this._accumPosData1.Y + Math.Sin(this._accumPosData1.Yaw) * this._positionData.X + Math.Cos(this._accumPosData1.Yaw) * this._positionData.Y;
                     this._accumPosData1.Yaw = this._accumPosData1.Yaw + this._positionData.Yaw;
                     this._output[2].setData(this._accumPosData1);
                 }
 
                 lock (_output[3].Lock)
                 {
-                    this._accumPosData2.X = this._accumPosData2.X + this._positionData.X;
-                    this._accumPosData2.Y = this._accumPosData2.Y + this._positionData.Y;
+                    this._accumPosData2.X = this._accumPosData2.X + Math.Cos(this._accumPosData2.Yaw) * this._positionData.X - Math.Sin(this._accumPosData2.Yaw) * this._positionData.Y;
+                    this._accumPosData2.Y = this._accumPosData2.Y + Math.Sin(this._accumPosData2.Yaw) * this._positionData.X + Math.Cos(this._accumPosData2.Yaw) * this._positionData.Y;
                     this._accumPosData2.Yaw = this._accumPosData2.Yaw + this._positionData.Yaw;
                     this._output[3].setData(this._accumPosData2);
                 }
 
                 lock (_output[4].Lock)
                 {
-                    this._accumPosData3.X = this._accumPosData3.X + this._positionData.X;
-                    this._accumPosData3.Y = this._accumPosData3.Y + this._positionData.Y;
+                    this._accumPosData3.X = this._accumPosData3.X + Math.Cos(this._accumPosData3.Yaw) * this._positionData.X - Math.Sin(this._accumPosData3.Yaw) * this._positionData.Y;
+                    this._accumPosData3.Y = this._accumPosData3.Y + Math.Sin(this._accumPosData3.Yaw) * this._positionData.X + Math.Cos(this._accumPosData3.Yaw) * this._positionData.Y;
                     this._accumPosData3.Yaw = this._accumPosData3.Yaw + this._positionData.Yaw;
                     this._output[4].setData(this._accumPosData3);
                 }
 
                 lock (_output[5].Lock)
                 {
-                    this._accumPosData4.X = this._accumPosData4.X + this._positionData.X;
-                    this._accumPosData4.Y = this._accumPosData4.Y + this._positionData.Y;
+                    this._accumPosData4.X = this._accumPosData4.X + Math.Cos(this._accumPosData4.Yaw) * this._positionData.X - Math.Sin(this._accumPosData4.Yaw) * this._positionData.Y;
+                    this._accumPosData4.Y = this._accumPosData4.Y + Math.Sin(this._accumPosData4.Yaw) * this._positionData.X + Math.Cos(this._accumPosData4.Yaw) * this._positionData.Y;
                     this._accumPosData4.Yaw = this._accumPosData4.Yaw + this._positionData.Yaw;
                     this._output[5].setData(this._accumPosData4);
                 }

@@ -160,8 +160,8 @@ public class Roomba : Robot
       } catch 
       {
         // On a timeout the bytes already in the buffer are already counted. The loops below then
-        // try to read the rest of the packet so that the next request does not start in the middle
-        // of an old one.
+        // try to read the rest of the packet, counting each piece, so that the next request does
+        // not start in the middle of an old one.
         if((bytesReadPreviously < 26) & (bytesReadPreviously > 0)) { 
           Console.WriteLine(" Serial Read error:: Serial Port not communicating, flushing partial messages "); 
         } else { Console.WriteLine(" Serial Read error:: Serial Port not communicating "); }
@@ -173,7 +173,7 @@ public class Roomba : Robot
         { 
           while((bytesReadPreviously > 0) & (bytesReadPreviously  < 26)) 
           {
-            if((bytesRead = _serialPort.Read(_sensorData, (int) bytesReadPreviously, (int) (26 - bytesReadPreviously))) == (26 - bytesReadPreviously))
+            if((bytesRead = _serialPort.Read(_sensorData, (int) bytesReadPreviously, (int) (26 - bytesReadPreviously))) > 0)
             {
               bytesReadPreviously = bytesReadPreviously + bytesRead;
             }
@@ -188,7 +188,7 @@ public class Roomba : Robot
           {
             while((bytesReadPreviously > 0) & (bytesReadPreviously  < 26)) 
             {
-              if((bytesRead = _serialPort.Read(_sensorData, (int) bytesReadPreviously, (int) (26 - bytesReadPreviously))) == (26 - bytesReadPreviously))
+              if((bytesRead = _serialPort.Read(_sensorData, (int) bytesReadPreviously, (int) (26 - bytesReadPreviously))) > 0)
               { bytesReadPreviously = bytesReadPreviously + bytesRead; }
             } 
             if (bytesReadPreviously >= 26) { Console.WriteLine(" Serial Read error:: Sucsessful message flush"); } 

@@ -187,15 +187,16 @@ namespace Selnovia.Devices.Robots
                 }
 
 
-                // Every running total adds the same per-scan delta. They differ only in when their
+                // Every running total adds the same per-scan delta, turned by the total's own heading
+                // so a drive after a turn moves along the new heading. They differ only in when their
                 // reset input last fired. For example, deltas of X 1, 2 and 3 with a reset before
                 // the third give 3 here and 6 on a total that was never reset.
                 lock (_output[2].Lock)
                 {
                     // Yaw is summed as a plain number and never wrapped, so after several turns it
                     // can grow past 2π.
-                    _accumPosData1.X += _positionData.X;
-                    _accumPosData1.Y += _positionData.Y;
+                    _accumPosData1.X += Math.Cos(_accumPosData1.Yaw) * _positionData.X - Math.Sin(_accumPosData1.Yaw) * _positionData.Y;
+                    _accumPosData1.Y += Math.Sin(_accumPosData1.Yaw) * _positionData.X + Math.Cos(_accumPosData1.Yaw) * _positionData.Y;
                     _accumPosData1.Yaw += _positionData.Yaw;
 
                     _output[2].setData(_accumPosData1);
@@ -203,8 +204,8 @@ namespace Selnovia.Devices.Robots
 
                 lock (_output[3].Lock)
                 {
-                    _accumPosData2.X += _positionData.X;
-                    _accumPosData2.Y += _positionData.Y;
+                    _accumPosData2.X += Math.Cos(_accumPosData2.Yaw) * _positionData.X - Math.Sin(_accumPosData2.Yaw) * _positionData.Y;
+                    _accumPosData2.Y += Math.Sin(_accumPosData2.Yaw) * _positionData.X + Math.Cos(_accumPosData2.Yaw) * _positionData.Y;
                     _accumPosData2.Yaw += _positionData.Yaw;
 
                     _output[3].setData(_accumPosData2);
@@ -212,8 +213,8 @@ namespace Selnovia.Devices.Robots
 
                 lock (_output[4].Lock)
                 {
-                    _accumPosData3.X += _positionData.X;
-                    _accumPosData3.Y += _positionData.Y;
+                    _accumPosData3.X += Math.Cos(_accumPosData3.Yaw) * _positionData.X - Math.Sin(_accumPosData3.Yaw) * _positionData.Y;
+                    _accumPosData3.Y += Math.Sin(_accumPosData3.Yaw) * _positionData.X + Math.Cos(_accumPosData3.Yaw) * _positionData.Y;
                     _accumPosData3.Yaw += _positionData.Yaw;
 
                     _output[4].setData(_accumPosData3);
@@ -221,8 +222,8 @@ namespace Selnovia.Devices.Robots
 
                 lock (_output[5].Lock)
                 {
-                    _accumPosData4.X += _positionData.X;
-                    _accumPosData4.Y += _positionData.Y;
+                    _accumPosData4.X += Math.Cos(_accumPosData4.Yaw) * _positionData.X - Math.Sin(_accumPosData4.Yaw) * _positionData.Y;
+                    _accumPosData4.Y += Math.Sin(_accumPosData4.Yaw) * _positionData.X + Math.Cos(_accumPosData4.Yaw) * _positionData.Y;
                     _accumPosData4.Yaw += _positionData.Yaw;
 
                     _output[5].setData(_accumPosData4);

@@ -525,7 +525,7 @@ public class SimRobotPosition2D : SlotModule
         _output[1].setData(_prob);
       }
       // Resets are applied before adding this scan's delta, so on a reset cycle the total equals
-      // just this delta.
+      // just this delta. Each total turns the delta by its own heading before adding it.
       if (readInput(ref _reset,1,false) && _reset) {
         _accumPosData1.clear();
       }
@@ -539,26 +539,26 @@ public class SimRobotPosition2D : SlotModule
         _accumPosData4.clear();
       }
       lock(_output[2].Lock) {
-        _accumPosData1.X += _positionData.X;
-        _accumPosData1.Y += _positionData.Y;
+        _accumPosData1.X += Math.Cos(_accumPosData1.Yaw) * _positionData.X - Math.Sin(_accumPosData1.Yaw) * _positionData.Y;
+        _accumPosData1.Y += Math.Sin(_accumPosData1.Yaw) * _positionData.X + Math.Cos(_accumPosData1.Yaw) * _positionData.Y;
         _accumPosData1.Yaw += _positionData.Yaw;
         _output[2].setData(_accumPosData1);
       }
       lock(_output[3].Lock) {
-        _accumPosData2.X += _positionData.X;
-        _accumPosData2.Y += _positionData.Y;
+        _accumPosData2.X += Math.Cos(_accumPosData2.Yaw) * _positionData.X - Math.Sin(_accumPosData2.Yaw) * _positionData.Y;
+        _accumPosData2.Y += Math.Sin(_accumPosData2.Yaw) * _positionData.X + Math.Cos(_accumPosData2.Yaw) * _positionData.Y;
         _accumPosData2.Yaw += _positionData.Yaw;
         _output[3].setData(_accumPosData2);
       }
       lock(_output[4].Lock) {
-        _accumPosData3.X += _positionData.X;
-        _accumPosData3.Y += _positionData.Y;
+        _accumPosData3.X += Math.Cos(_accumPosData3.Yaw) * _positionData.X - Math.Sin(_accumPosData3.Yaw) * _positionData.Y;
+        _accumPosData3.Y += Math.Sin(_accumPosData3.Yaw) * _positionData.X + Math.Cos(_accumPosData3.Yaw) * _positionData.Y;
         _accumPosData3.Yaw += _positionData.Yaw;
         _output[4].setData(_accumPosData3);
       }
       lock(_output[5].Lock) {
-        _accumPosData4.X += _positionData.X;
-        _accumPosData4.Y += _positionData.Y;
+        _accumPosData4.X += Math.Cos(_accumPosData4.Yaw) * _positionData.X - Math.Sin(_accumPosData4.Yaw) * _positionData.Y;
+        _accumPosData4.Y += Math.Sin(_accumPosData4.Yaw) * _positionData.X + Math.Cos(_accumPosData4.Yaw) * _positionData.Y;
         _accumPosData4.Yaw += _positionData.Yaw;
         _output[5].setData(_accumPosData4);
       }

@@ -97,15 +97,15 @@ namespace Selnovia.Devices.Robots
 		
 		public int ReadTimeout
 		{
-			// The setter passes the value to inStream, so it throws if no RX stream has been
-			// connected.
-			set { readTimeout = value; inStream.ReadTimeout = value; }
+			// The setter passes the value to inStream where that stream takes timeouts (a
+			// MemoryStream does not), so it throws only if no RX stream has been connected.
+			set { readTimeout = value; if (inStream.CanTimeout) inStream.ReadTimeout = value; }
 			get { return readTimeout; }
 		}
 
 		public int WriteTimeout
 		{
-			set { writeTimeout = value; outStream.WriteTimeout = value; }
+			set { writeTimeout = value; if (outStream.CanTimeout) outStream.WriteTimeout = value; }
 			get { return writeTimeout; }
 		}
 

@@ -94,9 +94,9 @@ namespace Selnovia.Devices.Robots
 
 		public Boolean IsOpen
 		{
-			// Open is reported through socket.Connected rather than the isOpen field. The
-			// buffer-size setters still check isOpen, which is never set to true.
-			get { return socket != null && socket.Connected; }
+			// A UDP socket is never connected, so open is the isOpen field, set once the socket is
+			// bound; the buffer-size setters check it too.
+			get { return isOpen; }
 		}
 		
 		public int ReadTimeout
@@ -229,6 +229,7 @@ namespace Selnovia.Devices.Robots
 				socket.Bind(ipLocalEndPoint);
 	
 				remoteEP = ipRemoteEndPoint;
+				isOpen = true;
 			}
 			catch (Exception e)
 			{
@@ -243,6 +244,7 @@ namespace Selnovia.Devices.Robots
 		{
 			if(socket != null)
 				socket.Close();
+			isOpen = false;
 		}
 
 		public long Read(Byte[] buffer, int offset, int count)

@@ -587,10 +587,10 @@ namespace Selnovia.Devices.Robots
 			while (running) {
 				
 				try {
-					// ret keeps its last value when a read throws, so a failed read can handle the
-					// previous byte again.
+					// A read that throws counts as no byte, so the previous byte is not handled again.
 					ret = this._serialPort.BlockingRead (_asyncData, 0, 1);
 				} catch {
+					ret = 0;
 					System.Console.WriteLine ("Serial Blocking Read error:: Serial Port not communicating");
 				} 
 				

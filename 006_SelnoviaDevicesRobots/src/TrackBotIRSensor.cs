@@ -29,9 +29,9 @@ namespace Selnovia.Devices.Robots
             addOutput();
             // OUT 1 - Boolean IRData - occupied or not
             addOutput();
-            // OUT 2 - Distance maximum range
+            // OUT 2 - Probability
             addOutput();
-            // OUT 3 - Probability
+            // OUT 3 - Debug text
             addOutput();
             // IN 0 - Probability
             addInput();

@@ -52,6 +52,7 @@ namespace Selnovia
 	
 	[StructLayout(LayoutKind.Sequential)]
 	public struct CvMemStorage {
+		public int signature;
 		public IntPtr bottom;		// first CvMemBlock
 		public IntPtr top;			// current CvMemBlock
 		public IntPtr parent;		// parent CvMemStorage

@@ -199,6 +199,10 @@ namespace Selnovia
 		// flip a source image to a destination image
 		public static void flip(Image src, Image dest)
 		{
+			// An empty destination is first made a copy of the source, as copy() does, since a zero
+			// destination would flip the source in place.
+			if(dest.IplImagePtr == IntPtr.Zero)
+				copy(src, dest);
 			// Mode 0 flips around the horizontal axis, turning the image upside down.
 			CV.cvFlip(src.IplImagePtr, dest.IplImagePtr ,0);
 		}

@@ -610,7 +610,7 @@ namespace Selnovia
         /// <param name="index"></param>
         /// <param name="newData">determines if there's currently new data to be read</param>
         /// <returns></returns>
-        public bool readInput(CVar input, int index, bool newData) {
+        public bool readInput(ref CVar input, int index, bool newData) {
 			if (index >= _input.Count)
 				return false;
 			if (_input[index] == null)
@@ -622,6 +622,8 @@ namespace Selnovia
 				_inputStamp[index] = _input[index].Timestamp;
 				if (_input[index].Data == null)
 					return false;
+				// A CVar has no member to copy into, so the caller's variable takes the stored
+				// object itself, as readInput(int) returns it.
 				input = (CVar)_input[index].Data;
 			}
 			return true;
@@ -806,7 +808,7 @@ namespace Selnovia
         /// <param name="index"></param>
         /// <param name="newData">determines if there's currently new data to be read</param>
         /// <returns></returns>
-        public bool readInput(CVarArray input, int index, bool newData) {
+        public bool readInput(ref CVarArray input, int index, bool newData) {
 			if (index >= _input.Count)
 				return false;
 			if (_input[index] == null)
@@ -818,6 +820,7 @@ namespace Selnovia
 				_inputStamp[index] = _input[index].Timestamp;
 				if (_input[index].Data == null)
 					return false;
+				// The caller's variable takes the stored array itself, as readInput(int) returns it.
 				input = (CVarArray) _input[index].Data;
 			}
 			return true;
@@ -842,7 +845,7 @@ namespace Selnovia
 				_inputStamp[index] = _input[index].Timestamp;
 				if (_input[index].Data == null)
 					return false;
-				input = (SixDOFArray) _input[index].Data;
+				input.copyFrom((SixDOFArray) _input[index].Data);
 			}
 			return true;
 		}
@@ -943,8 +946,8 @@ namespace Selnovia
         /// <returns></returns>
         public object getInputLock(int  index)
         {
-            // Returns null only for an out-of-range index.
-            if (index >= _input.Count)
+            // Returns null for an out-of-range index or an input that is not connected.
+            if (index >= _input.Count || _input[index] == null)
                 return null;
             return _input[index].Lock;
         }

@@ -216,8 +216,22 @@ namespace Selnovia.IO.Ports
 
             Termois.tcgetattr(hComm, ref oldio);
 
-            // Assign the new configuration: CLOCAL | CREAD | CS8 (Linux values)
-            newio.c_cflag = 0x8B0;
+            // Assign the new configuration: CLOCAL | CREAD and the character size of DataBits,
+            // CS5 to CS8 (Linux values)
+            newio.c_cflag = 0x880 | (uint)((dataBits - 5) << 4);
+            // CSTOPB for two stop bits
+            if (stopBits == System.IO.Ports.StopBits.Two)
+                newio.c_cflag |= 0x40;
+            // PARENB, with PARODD for odd and mark, and CMSPAR for mark and space
+            if (parity != System.IO.Ports.Parity.None)
+                newio.c_cflag |= 0x100;
+            if (parity == System.IO.Ports.Parity.Odd || parity == System.IO.Ports.Parity.Mark)
+                newio.c_cflag |= 0x200;
+            if (parity == System.IO.Ports.Parity.Mark || parity == System.IO.Ports.Parity.Space)
+                newio.c_cflag |= 0x40000000;
+            // CRTSCTS for hardware flow control
+            if (handshake == System.IO.Ports.Handshake.RequestToSend || handshake == System.IO.Ports.Handshake.RequestToSendXOnXOff)
+                newio.c_cflag |= 0x80000000;
 
 
 
@@ -233,6 +247,9 @@ namespace Selnovia.IO.Ports
 
             // IGNPAR (no ICRNL: binary packets carry 0x0D)
             newio.c_iflag = 0x4;
+            // IXON | IXOFF for software flow control
+            if (handshake == System.IO.Ports.Handshake.XOnXOff || handshake == System.IO.Ports.Handshake.RequestToSendXOnXOff)
+                newio.c_iflag |= 0x1400;
             // No Local Output
             newio.c_oflag = 0;
             // Clearing local flags gives raw mode: no echo, no line buffering, no signal
@@ -260,10 +277,11 @@ namespace Selnovia.IO.Ports
 			Unistd.select(hComm+1,ref set,0,0,ref timeout);
 			if (!Types.FD_ISSET(hComm,ref set))
 				throw new TimeoutException();
-			numread = Unistd.read(hComm, readBuffer, (ulong)count);
+			// At most a read buffer's worth, and only the bytes read are copied out.
+			numread = Unistd.read(hComm, readBuffer, (ulong)Math.Min(count, readBufferSize));
             if (numread < 0)
                 throw new InvalidOperationException();
-            Marshal.Copy(readBuffer, buffer, offset, count);
+            Marshal.Copy(readBuffer, buffer, offset, numread);
             return numread;
         }
 		
@@ -283,11 +301,11 @@ namespace Selnovia.IO.Ports
 			Unistd.select(hComm+1,ref set,0,0,System.IntPtr.Zero);
 			lock(_lock)
 			{
-				numread = Unistd.read(hComm, readBuffer, (ulong)count);
+				numread = Unistd.read(hComm, readBuffer, (ulong)Math.Min(count, readBufferSize));
 			}
             if (numread < 0)
                 throw new InvalidOperationException();
-            Marshal.Copy(readBuffer, buffer, offset, count);
+            Marshal.Copy(readBuffer, buffer, offset, numread);
             return numread;
         }
 
@@ -301,12 +319,11 @@ namespace Selnovia.IO.Ports
             if ((offset < 0) || (count < 0))
                 throw new ArgumentOutOfRangeException();
             
-            // Data is staged into the shared native buffer before the lock is taken.
-            Marshal.Copy(buffer,offset,writeBuffer,count);
+            // Data is staged into the shared native buffer inside the lock, so another thread's
+            // write cannot overwrite it before it is sent.
             lock(_lock)
             {
-	            if(Unistd.write(hComm, writeBuffer, (ulong)count) < 0)
-	            	throw new InvalidOperationException();
+	            Write(buffer, offset, count);
 			}
         }
         
@@ -320,10 +337,34 @@ namespace Selnovia.IO.Ports
             if ((offset < 0) || (count < 0))
                 throw new ArgumentOutOfRangeException();
             
-            Marshal.Copy(buffer,offset,writeBuffer,count);
-            if(Unistd.write(hComm, writeBuffer, (ulong)count) < 0)
-            	throw new InvalidOperationException();
+            // The native buffer takes a write buffer's worth at a time.
+            for (int sent = 0, n; sent < count; sent += n)
+            {
+                n = Math.Min(count - sent, writeBufferSize);
+                Marshal.Copy(buffer,offset + sent,writeBuffer,n);
+                writeAll(writeBuffer, n);
+            }
 
+        }
+
+        /// <summary>
+        /// Writes count bytes from p. The port is non-blocking, so a write may take only part of
+        /// them; the rest is sent once the driver has room again.
+        /// </summary>
+        private void writeAll(IntPtr p, int count)
+        {
+            int written;
+            for (int sent = 0; sent < count; sent += written)
+            {
+                if((written = Unistd.write(hComm, p + sent, (ulong)(count - sent))) < 0)
+                    throw new InvalidOperationException();
+                if (sent + written < count)
+                {
+                    Types.fd_set set = new Types.fd_set();
+                    Types.FD_SET(hComm,ref set);
+                    Unistd.select(hComm+1,IntPtr.Zero,ref set,IntPtr.Zero,IntPtr.Zero);
+                }
+            }
         }
 
         public void Write(string buffer)
@@ -332,8 +373,7 @@ namespace Selnovia.IO.Ports
 			IntPtr p = Marshal.StringToHGlobalAnsi(buffer);
             if (buffer == null)
                 throw new ArgumentNullException();
-            if(Unistd.write(hComm, p , (ulong)buffer.Length) < 0)
-            	throw new InvalidOperationException();
+            writeAll(p, buffer.Length);
 			Marshal.FreeHGlobal(p);
         }
     }

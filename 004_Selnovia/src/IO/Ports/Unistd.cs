@@ -39,5 +39,9 @@ namespace Selnovia.IO.Ports
 		[DllImport("/usr/lib/libc", EntryPoint="select")]
 		public unsafe static extern int select(int fd, ref Types.fd_set notused1, int notused2, int notused3, IntPtr x);
 		
+		// Waits until a descriptor in writefds can take more data, with no timeout.
+		[DllImport("/usr/lib/libc", EntryPoint="select")]
+		public unsafe static extern int select(int fd, IntPtr readfds, ref Types.fd_set writefds, IntPtr exceptfds, IntPtr x);
+		
 	}
 }

@@ -1,11 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Selnovia;
 using Selnovia.IO.Ports;
-using Stubs;
 using Xunit;
 
 public class CoreTests
@@ -94,20 +92,7 @@ public class CoreTests
 [Collection("SerialTimeout")]
 public class SerialPortCoreTests
 {
-    /// <summary>A pty peer that records what the port writes and sends what a test gives it.</summary>
-    class Peer : PtyDevice
-    {
-        public readonly List<byte> Bytes = new List<byte>();
-        protected override void Received(byte b) { lock (Bytes) Bytes.Add(b); }
-        public void Answer(params byte[] data) { Send(data); }
-        public byte[] WaitFor(int count)
-        {
-            for (int i = 0; i < 250 && Bytes.Count < count; i++) Thread.Sleep(20);
-            lock (Bytes) return Bytes.ToArray();
-        }
-    }
-
-    static SerialPort Open(Peer peer, Action<SerialPort> set)
+    static SerialPort Open(RoombaTests.Wire peer, Action<SerialPort> set)
     {
         peer.Start();
         var port = new SerialPort { PortName = peer.Path, BaudRate = 57600 };
@@ -119,7 +104,7 @@ public class SerialPortCoreTests
     [Fact]
     public void ReadTakesNoMoreThanItsBufferAndCopiesOnlyTheBytesRead()
     {
-        using (var peer = new Peer())
+        using (var peer = new RoombaTests.Wire())
         {
             var port = Open(peer, p => p.ReadBufferSize = 4);
             peer.Answer(1, 2, 3, 4, 5, 6);
@@ -137,7 +122,7 @@ public class SerialPortCoreTests
     [Fact]
     public void OpenAppliesStopBitsAndHandshake()
     {
-        using (var peer = new Peer())
+        using (var peer = new RoombaTests.Wire())
         {
             var port = Open(peer, p => { p.StopBits = System.IO.Ports.StopBits.Two; p.Handshake = System.IO.Ports.Handshake.RequestToSendXOnXOff; });
             var settings = new Termois.termios();
@@ -155,12 +140,12 @@ public class SerialPortCoreTests
     [Fact]
     public void WriteLargerThanTheDriversRoomSendsEveryByte()
     {
-        using (var peer = new Peer())
+        using (var peer = new RoombaTests.Wire())
         {
             var data = Enumerable.Range(0, 1 << 18).Select(i => (byte)i).ToArray();
             var port = Open(peer, p => p.WriteBufferSize = data.Length);
             port.Write(data, 0, data.Length);
-            Assert.Equal(data, peer.WaitFor(data.Length));
+            Assert.Equal(data, peer.WaitFor(data.Length, 250));
             port.Close();
         }
     }
@@ -168,7 +153,7 @@ public class SerialPortCoreTests
     [Fact]
     public void ThreadedWritesFromTwoThreadsEachSendTheirOwnBytes()
     {
-        using (var peer = new Peer())
+        using (var peer = new RoombaTests.Wire())
         {
             var port = Open(peer, p => { });
             var ones = Enumerable.Repeat((byte)1, 100).ToArray();
@@ -177,7 +162,7 @@ public class SerialPortCoreTests
             other.Start();
             for (int i = 0; i < 2000; i++) port.ThreadedWrite(ones, 0, 100);
             other.Join();
-            var got = peer.WaitFor(400000);
+            var got = peer.WaitFor(400000, 250);
             port.Close();
             Assert.Equal(200000, got.Count(b => b == 1));
             Assert.Equal(200000, got.Count(b => b == 2));

@@ -52,14 +52,15 @@ public class SerialTimeoutCollection { }
 [Collection("SerialTimeout")]
 public class RoombaTests
 {
-    /// <summary>A pty peer that records what the driver writes and never answers.</summary>
-    class Wire : PtyDevice
+    /// <summary>A pty peer that records what is written to it and answers only with what a test hands to Answer.</summary>
+    internal class Wire : PtyDevice
     {
         public readonly List<byte> Bytes = new List<byte>();
         protected override void Received(byte b) { lock (Bytes) Bytes.Add(b); }
-        public byte[] WaitFor(int count)
+        public void Answer(params byte[] data) { Send(data); }
+        public byte[] WaitFor(int count, int tries = 100)
         {
-            for (int i = 0; i < 100 && Bytes.Count < count; i++) Thread.Sleep(20);
+            for (int i = 0; i < tries && Bytes.Count < count; i++) Thread.Sleep(20);
             lock (Bytes) return Bytes.ToArray();
         }
     }

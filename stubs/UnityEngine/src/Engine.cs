@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.dll): the frame loop and the engine services the simulator's
-// scripts (003_part) call -- Time, Screen, Application, Input, GUI, Resources, Debug. Engine is the host's
+// scripts (Selnovia.Simulator) call -- Time, Screen, Application, Input, GUI, Resources, Debug. Engine is the host's
 // side, in place of the editor and the player: it builds nothing itself; a host makes the objects, sets
 // their fields, presses keys and GUI buttons, and runs frames.
 using System;

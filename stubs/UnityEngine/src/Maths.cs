@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.dll), which the simulator's scripts (003_part) are written
+// Stand-in for the Unity engine (UnityEngine.dll), which the simulator's scripts (Selnovia.Simulator) are written
 // for and which cannot run here: the value types and maths they call (vectors, quaternions, rectangles,
 // colours, rays, Mathf, Random), with Unity's conventions (left-handed, y up, degrees, Z-X-Y Euler order).
 using System;

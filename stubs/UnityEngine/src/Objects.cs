@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.dll): the object tree the simulator's scripts (003_part) call
+// Stand-in for the Unity engine (UnityEngine.dll): the object tree the simulator's scripts (Selnovia.Simulator) call
 // -- objects, game objects found by name or "a/b" path and tag, components, Instantiate with its
 // reference remapping, deferred Destroy, transforms, and the plain components (renderers, lights,
 // cameras, sounds, animations, joints) as state holders. Nothing is drawn or played.

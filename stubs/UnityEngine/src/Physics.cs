@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.dll): plain physics for the simulator's scripts (003_part).
+// Stand-in for the Unity engine (UnityEngine.dll): plain physics for the simulator's scripts (Selnovia.Simulator).
 // Every collider is a box (center and size in its object's axes; a MeshCollider is the box of its object);
 // rays hit the boxes they enter (not those they start in); wheels are rays downward that carry their body,
 // drive it by motor torque over radius, brake it and keep it from sliding sideways; bodies move by their

@@ -1,5 +1,5 @@
 /* Stand-in for the GPS receiver's library libGPSDevice (/usr/local/lib/libGPSDevice), which
-   005_Selnovia/src/Device/IO/GPS.cs calls. It reads NMEA 0183 sentences, one a line, from the file
+   Selnovia.Devices.IO/src/Device/IO/GPS.cs calls. It reads NMEA 0183 sentences, one a line, from the file
    or serial device named by the environment variable GPS_DEVICE (a log file, or e.g. /dev/ttyUSB1
    set to the receiver's speed with stty) and answers the calls from the last GGA and RMC sentences
    that carried a fix. Latitude and longitude are unsigned decimal degrees with their hemisphere

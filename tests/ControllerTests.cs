@@ -92,7 +92,7 @@ public class ControllerTests
     {
         var mc = new SimpleMotionController();
         mc.configure("mc", 0.05, 0.1);
-        var s = Wire.Feed(mc, 2, 3); // movement, speed (as 010 wires the wall follower)
+        var s = Wire.Feed(mc, 2, 3); // movement, speed (as SimpleWallFollower wires the wall follower)
         s.writeOutput(0, new SixDOF(0.05, 0, 0, 0, 0, 0.25)); s.writeOutput(1, new SixDOF(0.05, 0, 0, 0, 0, -0.25));
         mc.activate();
         Assert.Equal("X: 0.05 Y: 0 Z: 0 R: 0 P: 0 Yw: -0.25 ", Wire.P(mc, 1).ToString());

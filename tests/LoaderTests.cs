@@ -8,7 +8,7 @@ using Xunit;
 public class LoaderTests
 {
     // As Robot2D uses it: a RobotLoader unwrapped from build/bin/RobotLoader.dll in a domain of its own loads
-    // 010's main.dll, hands back its Sim, runs it on a thread, and passes Pause, Resume and Stop on.
+    // SimpleWallFollower's main.dll, hands back its Sim, runs it on a thread, and passes Pause, Resume and Stop on.
     [Fact]
     public void LoaderRunsTheWallFollowerAndPassesPauseResumeStop()
     {
@@ -17,7 +17,7 @@ public class LoaderTests
         try
         {
             var loader = (RobotLoader)domain.CreateInstanceFromAndUnwrap(Path.Combine(build, "bin", "RobotLoader.dll"), typeof(RobotLoader).FullName);
-            Sim sim = loader.Load(Path.Combine(build, "programs", "010_Selnovia", "main.dll")) as Sim;
+            Sim sim = loader.Load(Path.Combine(build, "programs", "SimpleWallFollower", "main.dll")) as Sim;
             Assert.NotNull(sim);
             var run = new Thread(loader.Run) { IsBackground = true };
             run.Start();

@@ -9,7 +9,7 @@ public class SimTests
     [Fact]
     public void SimulatorValuesReachModuleOutputsAndMotionReachesSim()
     {
-        // Built and configured as 010's GeneratedRobot does: the Sim first, every module on it, then configure.
+        // Built and configured as SimpleWallFollower's GeneratedRobot does: the Sim first, every module on it, then configure.
         var sim = new Sim();
         var bumper0 = new SimBumperSensor(sim);
         var bumper1 = new SimBumperSensor(sim);
@@ -26,7 +26,7 @@ public class SimTests
         motion.configure(0.05, 0, -2);
         var controller = Wire.Feed(motion, 1);
 
-        // The simulator's side, as 003's iRobotConsumerRobot writes its sensors.
+        // The simulator's side, as the simulator's iRobotConsumerRobot writes its sensors.
         sim.SetBumper(1, new CBool(true));
         sim.SetWallDI(0, new CBool(true));
         sim.SetCliffSensors(0, new CBool(true));

@@ -130,7 +130,7 @@ public class SimulatorRoomTests
     [Fact]
     public void RoombaDrivesToTheWallAndTurnsThereUntilStopped()
     {
-        Robot2D robot = Room(Path.Combine(Build, "programs", "010_Selnovia"));
+        Robot2D robot = Room(Path.Combine(Build, "programs", "SimpleWallFollower"));
         try
         {
             Transform t = robot.transform;

@@ -17,7 +17,7 @@ using Setup = Simulator::SimulatorExample.Setup;
 using WheelDropSensor = Simulator::WheelDropSensor;
 
 // Jobs S1 and S3 through the simulator example's setup screen (scene 1), unactivated, in the working folder
-// (applicationdata/dlls/010_Selnovia and userdata/Projects are made there and removed after; the trash test
+// (applicationdata/dlls/SimpleWallFollower and userdata/Projects are made there and removed after; the trash test
 // makes a block in the user's Documents/selnovia/Simbots, and removes what it made).
 [Collection("Engine")]
 public class SimulatorSetupTests : IDisposable
@@ -30,7 +30,7 @@ public class SimulatorSetupTests : IDisposable
         Setup.Folder();
         SetupScreen();
         Setup.Drag(GameObject.Find("RoombaThumb"), Spot);
-        Setup.Drag(Setup.CodeBlock("010_Selnovia"), Spot);
+        Setup.Drag(Setup.CodeBlock("SimpleWallFollower"), Spot);
     }
 
     public void Dispose()
@@ -95,10 +95,10 @@ public class SimulatorSetupTests : IDisposable
         Setup.Click("s1test");
         RobotData loaded = Setup.Robots().Single();
         Transform shell = ((GameObject)loaded.obj).transform;
-        Assert.Equal(new object[] { "Wally", Simulator::RobotType.Roomba, "applicationdata/dlls/010_Selnovia", new Vector3(2, 0, -9), 225.0 },
+        Assert.Equal(new object[] { "Wally", Simulator::RobotType.Roomba, "applicationdata/dlls/SimpleWallFollower", new Vector3(2, 0, -9), 225.0 },
             new object[] { loaded.Name, loaded.Type, loaded.Code, shell.position, Math.Round(shell.eulerAngles.y, 3) });
-        Setup.Drag(Setup.CodeBlock("010_Selnovia"), new Vector3(2, 0, -9)); // given again to the loaded robot
-        Assert.Equal("010_Selnovia", Setup.Robots().Single().CodeName);
+        Setup.Drag(Setup.CodeBlock("SimpleWallFollower"), new Vector3(2, 0, -9)); // given again to the loaded robot
+        Assert.Equal("SimpleWallFollower", Setup.Robots().Single().CodeName);
     }
 
     [Fact]
@@ -120,7 +120,7 @@ public class SimulatorSetupTests : IDisposable
             Engine.MouseUp(thumb, Input.mousePosition);
             Engine.Frame();
             Assert.False(Directory.Exists(block));
-            Assert.Equal("010_Selnovia", Setup.Robots().Single().CodeName);
+            Assert.Equal("SimpleWallFollower", Setup.Robots().Single().CodeName);
         }
         finally
         {
@@ -133,7 +133,7 @@ public class SimulatorSetupTests : IDisposable
     public void S1_RobotsLoadedBesideAPlacedOne_EachRecordKeepsItsOwnShell()
     {
         var main = (MainAssembly)GameObject.Find("MainAssemblyScriptPlaceholder").GetComponent(typeof(MainAssembly));
-        main.loadRobots(new List<RobotData> { new RobotData { Name = "Wally", Type = Simulator::RobotType.Roomba, Code = "applicationdata/dlls/010_Selnovia", x = 3, z = -8 } });
+        main.loadRobots(new List<RobotData> { new RobotData { Name = "Wally", Type = Simulator::RobotType.Roomba, Code = "applicationdata/dlls/SimpleWallFollower", x = 3, z = -8 } });
         Assert.Equal(2, Setup.Robots().Count);
         Assert.All(Setup.Robots(), r => Assert.Equal(new Vector3(r.x, r.y, r.z), ((GameObject)r.obj).transform.position));
     }

@@ -1,6 +1,6 @@
-// The simulator example: does the engine's part for the simulator's scripts (003) on the engine stand-in.
-// Room.Build is the engine's level loader. The default run puts one Roomba with 010's wall follower
-// (build/programs/010_Selnovia) as its code block into MainAssembly's list, as the setup screen would,
+// The simulator example: does the engine's part for the simulator's scripts (Selnovia.Simulator) on the engine stand-in.
+// Room.Build is the engine's level loader. The default run puts one Roomba with SimpleWallFollower's wall follower
+// (build/programs/SimpleWallFollower) as its code block into MainAssembly's list, as the setup screen would,
 // loads room 0 (scene 2), presses play, runs frames in real time printing the robot's pose and sensors
 // every second, then presses stop and quits (the robot unloads its program's domain).
 // Argument: the seconds to run (default 30).
@@ -18,7 +18,7 @@ namespace SimulatorExample
         {
             Engine.LevelLoader = Room.Build;
             if (args.Length > 0 && args[0] == "setup") { Setup.Run(); return; }
-            string code = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "programs", "010_Selnovia");
+            string code = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "programs", "SimpleWallFollower");
             Assembly().robots.Add(new RobotData { Name = "Roomba0", Type = RobotType.Roomba, Code = Path.GetFullPath(code), z = -15 });
             Application.LoadLevel(2);
             Run(0.1f);

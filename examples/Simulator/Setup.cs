@@ -4,7 +4,7 @@
 // it as a user would: a Roomba dragged from its thumb onto the floor, 010's code block dragged onto it,
 // the project saved, the refusals of the unactivated state, room 0 started with play, pause, resume and
 // stop, back to setup and the project opened again. The simulator's folder is the working folder:
-// applicationdata/dlls/010_Selnovia (010's main.dll, copied there) and userdata/Projects.
+// applicationdata/dlls/SimpleWallFollower (SimpleWallFollower's main.dll, copied there) and userdata/Projects.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,14 +61,14 @@ namespace SimulatorExample
             t.dragTemplate.AddComponent<Renderer>();
         }
 
-        /// <summary>The simulator's folder: 010's code block and the projects folder under the working folder.</summary>
+        /// <summary>The simulator's folder: SimpleWallFollower's code block and the projects folder under the working folder.</summary>
         public static void Folder()
         {
-            string block = Path.Combine("applicationdata", "dlls", "010_Selnovia");
+            string block = Path.Combine("applicationdata", "dlls", "SimpleWallFollower");
             Directory.CreateDirectory(block);
             Directory.CreateDirectory(Path.Combine("userdata", "Projects"));
             // build/programs beside this program's folder (build/bin, or tests/bin beside build)
-            string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "build", "programs", "010_Selnovia", "main.dll");
+            string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "build", "programs", "SimpleWallFollower", "main.dll");
             File.Copy(program, Path.Combine(block, "main.dll"), true);
         }
 
@@ -115,7 +115,7 @@ namespace SimulatorExample
             Application.LoadLevel(1);
             Engine.Run(2);
             Drag(GameObject.Find("RoombaThumb"), new Vector3(0, 0, -10));
-            Drag(CodeBlock("010_Selnovia"), new Vector3(0, 0, -10));
+            Drag(CodeBlock("SimpleWallFollower"), new Vector3(0, 0, -10));
             Engine.Type("Name: ", "Wally");
             Engine.Frame();
             Print("placed");

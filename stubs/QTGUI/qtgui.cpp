@@ -1,4 +1,4 @@
-// Stands in for the Qt GUI library /Library/selnovia/Runtime/libQTGUI.dylib that 007's GUIFunctions calls
+// Stands in for the Qt GUI library /Library/selnovia/Runtime/libQTGUI.dylib that Selnovia.Modules' GUIFunctions calls
 // (DebugImageOut's image viewer, SimpleLocalTeleOP's W/S/D/A window), handing on to OpenCV's highgui.
 // A thread of its own makes every highgui call and keeps the windows' events going while a GUI application
 // is counted; a teleop key is held while the X server has it down and that window has the keyboard focus.

@@ -1,7 +1,7 @@
 // The simulator example's setup screen (scene 1), built as the editor would have set it up: the scene's
 // placeholders with MainAssembly and ConfigScript, the top camera, the robot thumbs (Roomba, Create) with
 // their shell and drag templates, the code-block thumb template, the room pieces and the trash. Run drives
-// it as a user would: a Roomba dragged from its thumb onto the floor, 010's code block dragged onto it,
+// it as a user would: a Roomba dragged from its thumb onto the floor, SimpleWallFollower's code block dragged onto it,
 // the project saved, the refusals of the unactivated state, room 0 started with play, pause, resume and
 // stop, back to setup and the project opened again. The simulator's folder is the working folder:
 // applicationdata/dlls/SimpleWallFollower (SimpleWallFollower's main.dll, copied there) and userdata/Projects.

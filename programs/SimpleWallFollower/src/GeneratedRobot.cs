@@ -4,7 +4,6 @@ using Selnovia;
 using Selnovia.Devices.Robots;
 using Selnovia.Modules;
 using Selnovia.Modules.Debug;
-using Selnovia.Devices.Robots;
 using Selnovia.Modules.Controller;
 using Selnovia.Modules.MotionController;
 

@@ -133,15 +133,15 @@ private Utilities Utilitiesf82f9ceb306b4db9835782f08af7b778;
 /// </summary>
 void programShutdown()
 {
-    ((SlotModule) SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6).disconnectInput(3);
-    ((SlotModule) SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6).disconnectInput(2);
-    ((SlotModule) WallFollowerController83436099e3e5488887bbcf35da302dea).disconnectInput(4);
-    ((SlotModule) WallFollowerController83436099e3e5488887bbcf35da302dea).disconnectInput(3);
-    ((SlotModule) WallFollowerController83436099e3e5488887bbcf35da302dea).disconnectInput(2);
-    ((SlotModule) WallFollowerController83436099e3e5488887bbcf35da302dea).disconnectInput(5);
-    ((SlotModule) FileWriterb353e60213c04f58ac6f50b9b4041d8b).disconnectInput(1);
-    ((SlotModule) FileWriterb353e60213c04f58ac6f50b9b4041d8b).disconnectInput(0);
-    ((SlotModule) SimMotionSystem2Dba6a9ef7683c44f183e1d120c864b1b3).disconnectInput(1);
+    SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6.disconnectInput(3);
+    SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6.disconnectInput(2);
+    WallFollowerController83436099e3e5488887bbcf35da302dea.disconnectInput(4);
+    WallFollowerController83436099e3e5488887bbcf35da302dea.disconnectInput(3);
+    WallFollowerController83436099e3e5488887bbcf35da302dea.disconnectInput(2);
+    WallFollowerController83436099e3e5488887bbcf35da302dea.disconnectInput(5);
+    FileWriterb353e60213c04f58ac6f50b9b4041d8b.disconnectInput(1);
+    FileWriterb353e60213c04f58ac6f50b9b4041d8b.disconnectInput(0);
+    SimMotionSystem2Dba6a9ef7683c44f183e1d120c864b1b3.disconnectInput(1);
 // Cleanup covers every module created in Init, including the interfaces that take part in no
 // connection.
 Roomba764d73b307ed43d1948dade747619d7a.cleanUp();
@@ -260,15 +260,15 @@ Roomba_RobotInputs135cbdae5f65440fbbd1f1621e26119f.configure(0);
 Roomba_RobotOutputs4410936fab0c4c368b5f967027cd6c3d.configure(0);
            
 // Inter-module connections
-((SlotModule) SimMotionSystem2Dba6a9ef7683c44f183e1d120c864b1b3).connectInput(1,(SlotModule)SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6,1);
-((SlotModule) FileWriterb353e60213c04f58ac6f50b9b4041d8b).connectInput(0,(SlotModule)SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6,3);
-((SlotModule) FileWriterb353e60213c04f58ac6f50b9b4041d8b).connectInput(1,(SlotModule)WallFollowerController83436099e3e5488887bbcf35da302dea,4);
-((SlotModule) WallFollowerController83436099e3e5488887bbcf35da302dea).connectInput(5,(SlotModule)SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6,2);
-((SlotModule) WallFollowerController83436099e3e5488887bbcf35da302dea).connectInput(2,(SlotModule)SimWallSensorbbae5b2fd0a7404699b938a1025345b1,0);
-((SlotModule) WallFollowerController83436099e3e5488887bbcf35da302dea).connectInput(3,(SlotModule)SimBumperSensor33d3dbe795114afe906f336d6811703b,0);
-((SlotModule) WallFollowerController83436099e3e5488887bbcf35da302dea).connectInput(4,(SlotModule)SimBumperSensor51c16304a1164d898c36295705942f94,0);
-((SlotModule) SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6).connectInput(2,(SlotModule)WallFollowerController83436099e3e5488887bbcf35da302dea,2);
-((SlotModule) SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6).connectInput(3,(SlotModule)WallFollowerController83436099e3e5488887bbcf35da302dea,3);
+SimMotionSystem2Dba6a9ef7683c44f183e1d120c864b1b3.connectInput(1,SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6,1);
+FileWriterb353e60213c04f58ac6f50b9b4041d8b.connectInput(0,SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6,3);
+FileWriterb353e60213c04f58ac6f50b9b4041d8b.connectInput(1,WallFollowerController83436099e3e5488887bbcf35da302dea,4);
+WallFollowerController83436099e3e5488887bbcf35da302dea.connectInput(5,SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6,2);
+WallFollowerController83436099e3e5488887bbcf35da302dea.connectInput(2,SimWallSensorbbae5b2fd0a7404699b938a1025345b1,0);
+WallFollowerController83436099e3e5488887bbcf35da302dea.connectInput(3,SimBumperSensor33d3dbe795114afe906f336d6811703b,0);
+WallFollowerController83436099e3e5488887bbcf35da302dea.connectInput(4,SimBumperSensor51c16304a1164d898c36295705942f94,0);
+SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6.connectInput(2,WallFollowerController83436099e3e5488887bbcf35da302dea,2);
+SimpleMotionControllerec535480ab654d32b52a41a9427ca4a6.connectInput(3,WallFollowerController83436099e3e5488887bbcf35da302dea,3);
 
                // Setup application IO Thread
 	           Utilitiesf82f9ceb306b4db9835782f08af7b778.addThread( new System.Threading.ThreadStart(Roomba_IOSubSystem) );

@@ -111,7 +111,7 @@ namespace Selnovia
 		// Socket global variables
 		static int basePort = 22220;
 		static int listenPort = basePort;
-		static Thread program;
+		static Thread listener;
 		static Socket server, client, bCast;
 		static NetworkStream stream;
 		
@@ -574,8 +574,8 @@ namespace Selnovia
 			StartEvent = new AutoResetEvent (true);
 			StopEvent = new AutoResetEvent (false);
 			
-			program = new Thread(new ThreadStart(process));
-			program.Start ();
+			listener = new Thread(new ThreadStart(process));
+			listener.Start ();
 			
 			ConsoleKeyInfo key;
 			

@@ -485,8 +485,7 @@ namespace Selnovia
 				folder = Directory.CreateDirectory (Path.GetTempPath () + "Selnovia/Runtime" + windowNum);
 
 				byte[] message;
-				EndPoint remoteEP = (EndPoint)new IPEndPoint (IPAddress.Any, 0);
-				IPAddress broadcast = IPAddress.Parse ("127.0.0.1");
+				EndPoint remoteEP = new IPEndPoint (IPAddress.Any, 0);
 
 				bCast = new Socket (AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 				bCast.Bind (new IPEndPoint (ipAddress, listenPort));
@@ -522,7 +521,7 @@ namespace Selnovia
 
 					if (list.Contains (server)) {
 						client = server.Accept ();
-						Console.WriteLine ("Connected to " + IPAddress.Parse (((IPEndPoint)client.RemoteEndPoint).Address.ToString ()));
+						Console.WriteLine ("Connected to " + ((IPEndPoint)client.RemoteEndPoint).Address);
 			
 						// Create a network stream object that will be
 						// used for all communication over the connection.

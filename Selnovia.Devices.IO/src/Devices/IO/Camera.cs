@@ -144,8 +144,8 @@ namespace Selnovia.Devices.IO
 			_camCapture = CV.cvCreateCameraCapture(camera);
 			
 			// The capture size is always set to 320x240, whatever width and height were passed in.
-			CV.cvSetCaptureProperty(_camCapture,  CaptureProperties.CAP_PROP_FRAME_WIDTH, (double) 320);
-			CV.cvSetCaptureProperty(_camCapture,  CaptureProperties.CAP_PROP_FRAME_HEIGHT, (double) 240);
+			CV.cvSetCaptureProperty(_camCapture,  CaptureProperties.CAP_PROP_FRAME_WIDTH, 320);
+			CV.cvSetCaptureProperty(_camCapture,  CaptureProperties.CAP_PROP_FRAME_HEIGHT, 240);
 			
 			// One frame is grabbed here so that _image exists before activate reuses it.
 			_image = new Image(CV.cvQueryFrame(_camCapture));

@@ -1,4 +1,4 @@
-// Moved out of GPS.cs and left out of the build (see the 005 csproj and README): no constructor and no activate.
+// Moved out of GPS.cs and left out of the build (see Selnovia.Devices.IO.csproj and README): no constructor and no activate.
 using System;
 using Selnovia;
 namespace Selnovia.Device.IO

@@ -123,9 +123,9 @@ namespace Selnovia.Modules.ComputerVision
                 }
             }
             // The point arrays are swapped after each step, so prevPoints holds the newest points.
-            writeOutput(0, (object)this.prevPoints);
-            writeOutput(1, (object)this.currPoints);
-            writeOutput(2, (object)this.outputImage);
+            writeOutput(0, this.prevPoints);
+            writeOutput(1, this.currPoints);
+            writeOutput(2, this.outputImage);
 
             setDebugText(ref this._debugText, 3, "");
         }
@@ -226,7 +226,7 @@ namespace Selnovia.Modules.ComputerVision
                     CV.cvCircle(frame.IplImagePtr,
                                     new CvPoint(currPoints[i]),
                                     3,
-                                    CV.CV_RGB((double)0, (double)255, (double)0),
+                                    CV.CV_RGB(0, 255, 0),
                                     -1, 8, 0);
                 }
 

@@ -141,12 +141,12 @@ namespace Selnovia.Modules.ComputerVision
                 gray.copyFrom(frame);
             }
 
-            CvSize subPixWinSize = new CvSize();
-            subPixWinSize.width = gray.Width;
-            subPixWinSize.height = gray.Height;
+            CvSize imageSize = new CvSize();
+            imageSize.width = gray.Width;
+            imageSize.height = gray.Height;
 
-            Image eigImage = new Image(subPixWinSize.width, subPixWinSize.height, ImageDepth.IPL_DEPTH_32F, 1);
-            Image tempImage = new Image(subPixWinSize.width, subPixWinSize.height, ImageDepth.IPL_DEPTH_32F, 1);
+            Image eigImage = new Image(imageSize.width, imageSize.height, ImageDepth.IPL_DEPTH_32F, 1);
+            Image tempImage = new Image(imageSize.width, imageSize.height, ImageDepth.IPL_DEPTH_32F, 1);
 
             double qualityLevel = 0.01;
             double minDistance = 10;

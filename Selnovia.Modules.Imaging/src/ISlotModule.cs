@@ -8,13 +8,4 @@ namespace Selnovia.Modules.Imaging
 		void activate();
 		void cleanUp();
 	}
-
-	/// <summary>
-	/// OpenCV's colour conversion codes used by the filters.
-	/// </summary>
-	public enum ColourSpace
-	{
-		CV_BGR2GRAY = 6,
-		CV_GRAY2BGR = 8
-	}
 }

@@ -123,9 +123,9 @@ namespace Selnovia.Modules.ComputerVision
                 }
             }
             // The point arrays are swapped after each step, so prevPoints holds the newest points.
-            writeOutput(0, (object)this.prevPoints);
-            writeOutput(1, (object)this.currPoints);
-            writeOutput(2, (object)this.outputImage);
+            writeOutput(0, this.prevPoints);
+            writeOutput(1, this.currPoints);
+            writeOutput(2, this.outputImage);
 
             setDebugText(ref this._debugText, 3, "");
         }
@@ -141,12 +141,12 @@ namespace Selnovia.Modules.ComputerVision
                 gray.copyFrom(frame);
             }
 
-            CvSize subPixWinSize = new CvSize();
-            subPixWinSize.width = gray.Width;
-            subPixWinSize.height = gray.Height;
+            CvSize imageSize = new CvSize();
+            imageSize.width = gray.Width;
+            imageSize.height = gray.Height;
 
-            Image eigImage = new Image(subPixWinSize.width, subPixWinSize.height, ImageDepth.IPL_DEPTH_32F, 1);
-            Image tempImage = new Image(subPixWinSize.width, subPixWinSize.height, ImageDepth.IPL_DEPTH_32F, 1);
+            Image eigImage = new Image(imageSize.width, imageSize.height, ImageDepth.IPL_DEPTH_32F, 1);
+            Image tempImage = new Image(imageSize.width, imageSize.height, ImageDepth.IPL_DEPTH_32F, 1);
 
             double qualityLevel = 0.01;
             double minDistance = 10;
@@ -226,7 +226,7 @@ namespace Selnovia.Modules.ComputerVision
                     CV.cvCircle(frame.IplImagePtr,
                                     new CvPoint(currPoints[i]),
                                     3,
-                                    CV.CV_RGB((double)0, (double)255, (double)0),
+                                    CV.CV_RGB(0, 255, 0),
                                     -1, 8, 0);
                 }
 

@@ -125,9 +125,9 @@ public class SerialPortCoreTests
         using (var peer = new RoombaTests.Wire())
         {
             var port = Open(peer, p => { p.StopBits = System.IO.Ports.StopBits.Two; p.Handshake = System.IO.Ports.Handshake.RequestToSendXOnXOff; });
-            var settings = new Termois.termios();
+            var settings = new Termios.termios();
             int fd = Fcntl.open(peer.Path, (int)(Fcntl.OFlags.O_NONBLOCK | Fcntl.OFlags.O_RDWR));
-            Termois.tcgetattr(fd, ref settings);
+            Termios.tcgetattr(fd, ref settings);
             Unistd.close(fd);
             port.Close();
             // CSTOPB, CRTSCTS, and IXON | IXOFF (Linux values); a pty keeps these, though it forces 8 bits and no parity.

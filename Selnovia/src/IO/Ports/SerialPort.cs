@@ -26,8 +26,8 @@ namespace Selnovia.IO.Ports
         private object _lock;
 
         private int hComm;
-        private Termois.termios oldio;
-        private Termois.termios newio;
+        private Termios.termios oldio;
+        private Termios.termios newio;
 
         private long baudrate;
         private String portName;
@@ -197,9 +197,9 @@ namespace Selnovia.IO.Ports
 
         public void Close()
         {
-            Termois.tcflush(hComm, (int)Termois.LineControl.TCIFLUSH);
+            Termios.tcflush(hComm, (int)Termios.LineControl.TCIFLUSH);
             // Restores the settings saved by Init so the device is left as it was found.
-            Termois.tcsetattr(hComm, (int)Termois.Attributes.TCSANOW, ref oldio);
+            Termios.tcsetattr(hComm, (int)Termios.Attributes.TCSANOW, ref oldio);
             Unistd.close(hComm);
             isOpen = false;
 
@@ -214,7 +214,7 @@ namespace Selnovia.IO.Ports
 
             // Get the current configuration of the serial port.
 
-            Termois.tcgetattr(hComm, ref oldio);
+            Termios.tcgetattr(hComm, ref oldio);
 
             // Assign the new configuration: CLOCAL | CREAD and the character size of DataBits,
             // CS5 to CS8 (Linux values)
@@ -237,7 +237,7 @@ namespace Selnovia.IO.Ports
 
             // A negative return means the baud rate was rejected; with the default of 0 the value
             // must be set before Open.
-            if (Termois.cfsetspeed(ref newio, baudrate) < 0)
+            if (Termios.cfsetspeed(ref newio, baudrate) < 0)
                 throw new Exception();
 
             // The new values are now in the termios structure.
@@ -256,7 +256,7 @@ namespace Selnovia.IO.Ports
             // characters.
             newio.c_lflag = 0;
 
-            Termois.tcsetattr(hComm, (int)Termois.Attributes.TCSANOW, ref newio);
+            Termios.tcsetattr(hComm, (int)Termios.Attributes.TCSANOW, ref newio);
         }
 
         public long Read(byte[] buffer, int offset, int count)

@@ -11,7 +11,7 @@ namespace Selnovia.IO.Ports
     /// within Mono require a serial "port" as a defined file within the operating system.  These
     /// are not available on Windows or Mac OSX.
     /// </summary>
-    public class Termois
+    public class Termios
     {
         /// <summary>
         /// Field order and sizes must match the native termios structure exactly, because it is

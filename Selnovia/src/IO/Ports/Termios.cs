@@ -29,11 +29,11 @@ namespace Selnovia.IO.Ports
             /// in for a fixed char array.
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = 32)]
-            public struct h
+            public struct ControlChars
             {
                 public byte FixedElementField;
             }
-            public h c_cc;
+            public ControlChars c_cc;
             public uint c_ispeed;   /* input speed */
             public uint c_ospeed;   /* output speed */
         }

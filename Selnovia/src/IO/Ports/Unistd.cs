@@ -33,15 +33,15 @@ namespace Selnovia.IO.Ports
 		}
 		
 		[DllImport("/usr/lib/libc", EntryPoint="select")]
-		public unsafe static extern int select(int fd, ref Types.fd_set notused1, int notused2, int notused3, ref timeVal time);
+		public unsafe static extern int select(int fd, ref Types.fd_set readfds, int writefds, int exceptfds, ref timeVal timeout);
 		
 		// We can simply pass 0 for make pass straight through until there is any data.
 		[DllImport("/usr/lib/libc", EntryPoint="select")]
-		public unsafe static extern int select(int fd, ref Types.fd_set notused1, int notused2, int notused3, IntPtr x);
+		public unsafe static extern int select(int fd, ref Types.fd_set readfds, int writefds, int exceptfds, IntPtr timeout);
 		
 		// Waits until a descriptor in writefds can take more data, with no timeout.
 		[DllImport("/usr/lib/libc", EntryPoint="select")]
-		public unsafe static extern int select(int fd, IntPtr readfds, ref Types.fd_set writefds, IntPtr exceptfds, IntPtr x);
+		public unsafe static extern int select(int fd, IntPtr readfds, ref Types.fd_set writefds, IntPtr exceptfds, IntPtr timeout);
 		
 	}
 }

@@ -85,11 +85,11 @@ namespace Selnovia
 		/// <summary>
 		/// Adds the newly created thread to the list of threads.
 		/// </summary>
-		/// <param name='newTB'>
+		/// <param name='threadStart'>
 		/// The thread to add. Use the ThreadStart delegate.
 		/// </param>
-		public void addThread(ThreadStart newTB) {
-			Thread t = new Thread(newTB);
+		public void addThread(ThreadStart threadStart) {
+			Thread t = new Thread(threadStart);
 			_threads.Add(t);
 		}
 		/// <summary>

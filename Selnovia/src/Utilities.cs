@@ -98,7 +98,7 @@ namespace Selnovia
 		public void startAllThreads() {
 			// Calling this twice throws ThreadStateException, because a Thread can only be started
 			// once.
-			_threads.ForEach(new Action<Thread>(t =>  t.Start()));
+			_threads.ForEach(t => t.Start());
 		}
 		/// <summary>
 		/// Pause

@@ -85,9 +85,9 @@ namespace Selnovia
 			// attribute of each field is checked, so an Input or Output attribute listed after any
 			// other attribute adds no slot.
 			Type t = this.GetType();
-			FieldInfo[] FI = t.GetFields(BindingFlags.Instance|BindingFlags.Public);
-			foreach (FieldInfo i in FI)	{
-				object[] attrs = i.GetCustomAttributes(true);
+			FieldInfo[] fields = t.GetFields(BindingFlags.Instance|BindingFlags.Public);
+			foreach (FieldInfo field in fields)	{
+				object[] attrs = field.GetCustomAttributes(true);
 				if (attrs.Length == 0)
 					continue;
 				// Each attributed field adds one slot. No field-to-index map is built here, so a

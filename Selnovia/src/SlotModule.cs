@@ -857,7 +857,6 @@ namespace Selnovia
 		/// <param name="newData">determines if there's currently new data to be read</param>
 		/// <returns></returns>
 		public object readInputNoLock(int index, bool newData) {
-			object o = null;
 			if (index >= _input.Count)
 				return null;
 			if (_input[index] == null)
@@ -867,8 +866,7 @@ namespace Selnovia
 			// No lock is taken here. A caller that needs a consistent read should hold
 			// getInputLock(index) around this call.
 			_inputStamp[index] = _input[index].Timestamp;
-			o = _input[index].Data;
-			return o;
+			return _input[index].Data;
 		}
         /// <summary>
         /// Generated output is typically location based since the compiler knows the index.

@@ -70,15 +70,15 @@ public class CByte : CVar {
         // these conversion routines usre the C# explicit conversion    
 
         public override int ToInt() {
-                return (int) this.data;
+                return this.data;
         }
 
         public override double ToDouble() {
-                return (double) this.data;
+                return this.data;
         }
 
         public override float ToFloat() {
-                return (float) this.data;
+                return this.data;
         }
 
         public override byte ToByte() {

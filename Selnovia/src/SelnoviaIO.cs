@@ -78,7 +78,7 @@ namespace Selnovia
         /// </summary>
         public CInt(bool b) { data = b == true ? 1 : 0; }
         public CInt(CBool b) { data = b.Data == true ? 1 : 0; }
-        public CInt(byte b) { data = (int)b; }
+        public CInt(byte b) { data = b; }
 		public CInt(CByte b) { data = b.Data; }
 	
 		/// <summary>
@@ -95,8 +95,8 @@ namespace Selnovia
 		/// </summary>
 		/// <returns></returns>
 		public override int ToInt() { return data; }
-		public override double ToDouble() { return (double)data;}
-		public override float ToFloat() { return (float) data;}
+		public override double ToDouble() { return data;}
+		public override float ToFloat() { return data;}
         /// <summary>
         /// An unchecked narrowing that keeps the low 8 bits, e.g. 300 becomes 44 and -1 becomes
         /// 255.
@@ -177,13 +177,13 @@ namespace Selnovia
 		/// </summary>
 		public CDouble(double d) { data = d; }
         public CDouble(CDouble d) { data = d.Data; }
-		public CDouble(int d) { data = (double) d; }
+		public CDouble(int d) { data = d; }
 		public CDouble(CInt d) { data = d.Data; }
-		public CDouble(float d) { data = (double)d; }
+		public CDouble(float d) { data = d; }
 		public CDouble(CFloat d) { data = d.Data; }
         public CDouble(bool b) { data = b == true ? 1.0 : 0.0; }
         public CDouble(CBool b) { data = b.Data == true ? 1.0 : 0.0; }
-        public CDouble(byte b) { data = (double)b; }
+        public CDouble(byte b) { data = b; }
         public CDouble(CByte b) { data = b.Data; }
 		
         /// <summary>
@@ -277,14 +277,14 @@ namespace Selnovia
 		/// <summary>
 		/// Ints above 16777216 cannot all be held exactly in a float and get rounded.
 		/// </summary>
-		public CFloat(int d) { data = (float) d; }
+		public CFloat(int d) { data = d; }
 		public CFloat(CInt d) { data = d.Data; }
 		public CFloat(float d) { data = d; }
 		public CFloat(CFloat d) { data = d.Data; }
         public CFloat(bool b) { data = b == true ? 1 : 0; }
         public CFloat(CBool b) { data = b.Data == true ? 1 : 0; }
-        public CFloat(byte b) { data = (float)b; }
-        public CFloat(CByte b) { data = (float)b.Data; }
+        public CFloat(byte b) { data = b; }
+        public CFloat(CByte b) { data = b.Data; }
 		
         /// <summary>
          /// Standardized property access to any data member.
@@ -300,7 +300,7 @@ namespace Selnovia
 		/// </summary>
 		/// <returns></returns>
 		public override int ToInt() { return (int)data; }
-		public override double ToDouble() { return (double)data;}
+		public override double ToDouble() { return data;}
 		public override float ToFloat() { return data;}
         public override byte ToByte() { return (byte)data; }
 		public override bool ToBool() { return data != 0; }

@@ -246,7 +246,7 @@ namespace Selnovia.IO.Ports
             // in this format tcgetattr( portDescriptor, &gotParameters );
 
             // IGNPAR (no ICRNL: binary packets carry 0x0D)
-            newio.c_iflag = 0x4;
+            newio.c_iflag = (uint)Termios.IFlags.IGNPAR;
             // IXON | IXOFF for software flow control
             if (handshake == System.IO.Ports.Handshake.XOnXOff || handshake == System.IO.Ports.Handshake.RequestToSendXOnXOff)
                 newio.c_iflag |= 0x1400;

@@ -9,11 +9,11 @@ namespace Selnovia
         public int max_iter;
         public double epsilon;
 
-        public CvTermCriteria(int typeX, int max_iterX, double epsilonX)
+        public CvTermCriteria(int type, int max_iter, double epsilon)
         {
-            type = typeX;
-            max_iter = max_iterX;
-            epsilon = epsilonX;
+            this.type = type;
+            this.max_iter = max_iter;
+            this.epsilon = epsilon;
         }
     }
 

@@ -85,9 +85,9 @@ namespace Selnovia
 			// attribute of each field is checked, so an Input or Output attribute listed after any
 			// other attribute adds no slot.
 			Type t = this.GetType();
-			FieldInfo[] FI = t.GetFields(BindingFlags.Instance|BindingFlags.Public);
-			foreach (FieldInfo i in FI)	{
-				object[] attrs = i.GetCustomAttributes(true);
+			FieldInfo[] fields = t.GetFields(BindingFlags.Instance|BindingFlags.Public);
+			foreach (FieldInfo field in fields)	{
+				object[] attrs = field.GetCustomAttributes(true);
 				if (attrs.Length == 0)
 					continue;
 				// Each attributed field adds one slot. No field-to-index map is built here, so a
@@ -857,7 +857,6 @@ namespace Selnovia
 		/// <param name="newData">determines if there's currently new data to be read</param>
 		/// <returns></returns>
 		public object readInputNoLock(int index, bool newData) {
-			object o = null;
 			if (index >= _input.Count)
 				return null;
 			if (_input[index] == null)
@@ -867,8 +866,7 @@ namespace Selnovia
 			// No lock is taken here. A caller that needs a consistent read should hold
 			// getInputLock(index) around this call.
 			_inputStamp[index] = _input[index].Timestamp;
-			o = _input[index].Data;
-			return o;
+			return _input[index].Data;
 		}
         /// <summary>
         /// Generated output is typically location based since the compiler knows the index.

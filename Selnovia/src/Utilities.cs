@@ -85,11 +85,11 @@ namespace Selnovia
 		/// <summary>
 		/// Adds the newly created thread to the list of threads.
 		/// </summary>
-		/// <param name='newTB'>
+		/// <param name='threadStart'>
 		/// The thread to add. Use the ThreadStart delegate.
 		/// </param>
-		public void addThread(ThreadStart newTB) {
-			Thread t = new Thread(newTB);
+		public void addThread(ThreadStart threadStart) {
+			Thread t = new Thread(threadStart);
 			_threads.Add(t);
 		}
 		/// <summary>
@@ -98,7 +98,7 @@ namespace Selnovia
 		public void startAllThreads() {
 			// Calling this twice throws ThreadStateException, because a Thread can only be started
 			// once.
-			_threads.ForEach(new Action<Thread>(t =>  t.Start()));
+			_threads.ForEach(t => t.Start());
 		}
 		/// <summary>
 		/// Pause

@@ -11,7 +11,7 @@ namespace Selnovia.IO.Ports
     /// within Mono require a serial "port" as a defined file within the operating system.  These
     /// are not available on Windows or Mac OSX.
     /// </summary>
-    public class Termois
+    public class Termios
     {
         /// <summary>
         /// Field order and sizes must match the native termios structure exactly, because it is
@@ -29,11 +29,11 @@ namespace Selnovia.IO.Ports
             /// in for a fixed char array.
             /// </summary>
             [StructLayout(LayoutKind.Sequential, Size = 32)]
-            public struct h
+            public struct ControlChars
             {
                 public byte FixedElementField;
             }
-            public h c_cc;
+            public ControlChars c_cc;
             public uint c_ispeed;   /* input speed */
             public uint c_ospeed;   /* output speed */
         }

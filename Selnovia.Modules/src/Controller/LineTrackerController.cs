@@ -20,14 +20,14 @@ namespace Selnovia.Modules.Controller
 
 		private SixDOF _internalSpeedCommand = new SixDOF();
 
-		private CInt _eStop = new CInt((int)0);
-		private CInt _executionCommand = new CInt((int)0);
+		private CInt _eStop = new CInt(0);
+		private CInt _executionCommand = new CInt(0);
 
 		private SixDOF _movementCommand = new SixDOF();
 
 		private SixDOF _speedCommand = new SixDOF();
 		private string _debugText = "";
-		private CInt _opticalSensor = new CInt((int)0);
+		private CInt _opticalSensor = new CInt(0);
 		private CBool _motionModuleClear = new CBool(true);
 
 		public LineTrackerController()
@@ -105,16 +105,16 @@ namespace Selnovia.Modules.Controller
 			_scratch = "";
 			if (readInput(_eStop, 0, true))
 			{
-				if (_eStop == (int)1)
+				if (_eStop == 1)
 				{
 					emergencyStop();
 				}
-				else if (_eStop == (int)0)
+				else if (_eStop == 0)
 				{
 					clearEmergencyStop();
 				}
 			}
-			else if (readInput(_eStop, 0, false) && _eStop == (int)1)
+			else if (readInput(_eStop, 0, false) && _eStop == 1)
 			{
 				emergencyStop();
 			}
@@ -132,16 +132,16 @@ namespace Selnovia.Modules.Controller
 					case 2: //pause
 						pause();
 						break;
-					case (int)3: //reset
+					case 3: //reset
 						reset();
 						break;
 
-					case (int)5: //shutdown
+					case 5: //shutdown
 						stop();
 						break;
 				}
 			}
-			else if (!_enableProcessing && _eStop != (int)1 && (_input[1] == null || !_input[1].IsConnected))
+			else if (!_enableProcessing && _eStop != 1 && (_input[1] == null || !_input[1].IsConnected))
 			{
 				_enableProcessing = true;
 			}

@@ -23,8 +23,8 @@ namespace Selnovia.Modules.Controller
 		private System.Collections.Queue _waypointQueue = new System.Collections.Queue(5);
 		private System.Collections.Generic.List<SixDOFArray> _processingList = new System.Collections.Generic.List<SixDOFArray>();
 		
-		private CInt _eStop = new CInt((int)0);
-		private CInt _executionCommand = new CInt((int)0);
+		private CInt _eStop = new CInt(0);
+		private CInt _executionCommand = new CInt(0);
 		private CBool[] _moduleCommand = { new CBool(), new CBool(), new CBool(), new CBool(), new CBool(), new CBool() };
 		private SixDOF _navCommand = new SixDOF();
 		
@@ -104,16 +104,16 @@ namespace Selnovia.Modules.Controller
 			// 0 re-enables processing and clears the waypoint queue.
 			if (readInput(_eStop, 0, true))
 			{
-				if (_eStop == (int)1)
+				if (_eStop == 1)
 				{
 					emergencyStop();
 				}
-				else if (_eStop == (int)0)
+				else if (_eStop == 0)
 				{
 					clearEmergencyStop();
 				}
 			}
-			else if (readInput(_eStop, 0, true) && _eStop == (int)1)
+			else if (readInput(_eStop, 0, true) && _eStop == 1)
 			{
 				emergencyStop();
 			}
@@ -134,17 +134,17 @@ namespace Selnovia.Modules.Controller
 					case 2: //pause
 						pause();
 						break;
-					case (int)3: //reset
+					case 3: //reset
 						reset();
 						break;
 
-					case (int)5: //shutdown
+					case 5: //shutdown
 						_shutdownReceived = true;
 						stop();
 						break;
 				}
 			}
-			else if (!_enableProcessing && _eStop != (int)1 && (_input[1] == null || !_input[1].IsConnected))
+			else if (!_enableProcessing && _eStop != 1 && (_input[1] == null || !_input[1].IsConnected))
 			{
 				_enableProcessing = true;
 			}

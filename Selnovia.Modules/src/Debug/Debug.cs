@@ -220,9 +220,9 @@ namespace Selnovia.Modules
 
                 _incrementValue = new SixDOF(incrementValue_X, incrementValue_Y, incrementValue_Z, incrementValue_Roll, incrementValue_Pitch, incrementValue_Yaw);
 
-                _incrementDelay = new SixDOF((double)incrementDelay_X, (double)incrementDelay_Y, (double)incrementDelay_Z, (double)incrementDelay_Roll, (double)incrementDelay_Pitch, (double)incrementDelay_Yaw);
+                _incrementDelay = new SixDOF(incrementDelay_X, incrementDelay_Y, incrementDelay_Z, incrementDelay_Roll, incrementDelay_Pitch, incrementDelay_Yaw);
 
-                _resetDelay = new SixDOF((double)resetDelay_X, (double)resetDelay_Y, (double)resetDelay_Z, (double)resetDelay_Roll, (double)resetDelay_Pitch, (double)resetDelay_Yaw);
+                _resetDelay = new SixDOF(resetDelay_X, resetDelay_Y, resetDelay_Z, resetDelay_Roll, resetDelay_Pitch, resetDelay_Yaw);
 
                 // The trigger flags are stored as 1 or 0 in a pose so they can be indexed per
                 // axis. activate treats any magnitude below 0.01 as off.
@@ -473,8 +473,8 @@ namespace Selnovia.Modules
                 _startValue = new SixDOF(startValue_X, startValue_Y, startValue_Z, startValue_Roll, startValue_Pitch, startValue_Yaw);
                 _value.copyFrom(_startValue);
                 _incrementValue = new SixDOF(incrementValue_X, incrementValue_Y, incrementValue_Z, incrementValue_Roll, incrementValue_Pitch, incrementValue_Yaw);
-                _incrementDelay = new SixDOF((double)incrementDelay_X, (double)incrementDelay_Y, (double)incrementDelay_Z, (double)incrementDelay_Roll, (double)incrementDelay_Pitch, (double)incrementDelay_Yaw);
-                _resetDelay = new SixDOF((double)resetDelay_X, (double)resetDelay_Y, (double)resetDelay_Z, (double)resetDelay_Roll, (double)resetDelay_Pitch, (double)resetDelay_Yaw);
+                _incrementDelay = new SixDOF(incrementDelay_X, incrementDelay_Y, incrementDelay_Z, incrementDelay_Roll, incrementDelay_Pitch, incrementDelay_Yaw);
+                _resetDelay = new SixDOF(resetDelay_X, resetDelay_Y, resetDelay_Z, resetDelay_Roll, resetDelay_Pitch, resetDelay_Yaw);
             }
             public override void activate()
             {

@@ -213,10 +213,10 @@ namespace Selnovia.Modules.MotionController
             {
                 // TickCount is masked to a non-negative value, and so is the difference, so a move
                 // that spans the wrap point still measures its elapsed time.
-                _currentTimeDelta = ((int)(System.Environment.TickCount & int.MaxValue) - _distanceTime) & int.MaxValue;
+                _currentTimeDelta = ((System.Environment.TickCount & int.MaxValue) - _distanceTime) & int.MaxValue;
                 if (_currentTimeDelta > _distanceTimeDelta)
                 {
-                    _scratch += "MC: DISTANCE FINISHED  current time is "+ (int)(System.Environment.TickCount & int.MaxValue)+"\n";
+                    _scratch += "MC: DISTANCE FINISHED  current time is "+ (System.Environment.TickCount & int.MaxValue)+"\n";
                     lock (_output[1].Lock)
                     {
                         _moveCommand.X = 0;
@@ -231,7 +231,7 @@ namespace Selnovia.Modules.MotionController
             {
                 _moveDistanceExecuting = true;
                 _distanceSP = System.Math.Sqrt(distance.X * distance.X + distance.Y * distance.Y);
-                _distanceTime = (int)(System.Environment.TickCount & int.MaxValue);
+                _distanceTime = System.Environment.TickCount & int.MaxValue;
                 // The duration is straight-line distance over planar speed, in milliseconds. For
                 // example, distance (3, 4) at speed (0, 0.5) gives 5 / 0.5 * 1000 = 10000 ms.
                 _distanceTimeDelta = (int)(System.Math.Abs(_distanceSP / System.Math.Sqrt(speed.X * speed.X + speed.Y * speed.Y)) * 1000);
@@ -304,7 +304,7 @@ namespace Selnovia.Modules.MotionController
         {
             if (_moveAngleExecuting && angle.isEmpty())
             {
-                _currentTimeDelta = ((int)(System.Environment.TickCount & int.MaxValue) - _angleTime) & int.MaxValue;
+                _currentTimeDelta = ((System.Environment.TickCount & int.MaxValue) - _angleTime) & int.MaxValue;
                 if (_currentTimeDelta > _angleTimeDelta)
                 {
                     lock (_output[1].Lock)
@@ -322,7 +322,7 @@ namespace Selnovia.Modules.MotionController
                 _scratch += "MC: setting angle distance from distance "+angle.ToString()+" and speed "+speed.ToString()+"\n";
                 _moveAngleExecuting = true;
                 _angleSP = angle.Yaw;
-                _angleTime = (int)(System.Environment.TickCount & int.MaxValue);
+                _angleTime = System.Environment.TickCount & int.MaxValue;
                 _angleTimeDelta = (int)(System.Math.Abs(_angleSP / speed.Yaw) * 1000);
                 lock (_output[1].Lock)
                 {

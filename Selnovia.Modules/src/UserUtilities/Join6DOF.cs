@@ -14,12 +14,12 @@ namespace Selnovia.Modules.UserUtilities
 
 		private SixDOF _positionData = new SixDOF();
 
-		private double _x = (double)new CDouble(0);
-		private double _y = (double)new CDouble(0);
-		private double _z = (double)new CDouble(0);
-		private double _yaw = (double)new CDouble(0);
-		private double _pitch = (double)new CDouble(0);
-		private double _roll = (double)new CDouble(0);
+		private double _x = 0;
+		private double _y = 0;
+		private double _z = 0;
+		private double _yaw = 0;
+		private double _pitch = 0;
+		private double _roll = 0;
 
 		public Join6DOF( )
 		{
@@ -143,7 +143,7 @@ namespace Selnovia.Modules.UserUtilities
 			}
 
 			
-			setDebugText(ref _debugText, (int)1, "");
+			setDebugText(ref _debugText, 1, "");
 		}
 
 		public override void cleanUp()

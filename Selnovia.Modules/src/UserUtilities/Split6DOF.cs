@@ -88,7 +88,7 @@ namespace Selnovia.Modules.UserUtilities
 			}
 			
 			// Output 6 carries the debug text.
-			setDebugText(ref _debugText, (int)6, "");
+			setDebugText(ref _debugText, 6, "");
 		}
 
 		public override void cleanUp()

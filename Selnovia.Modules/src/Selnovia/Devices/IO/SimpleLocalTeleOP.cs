@@ -109,28 +109,28 @@ namespace Selnovia.Devices.IO
                     // W takes priority over S, and A over D. A is positive and D is negative.
                     if (w == true)
                     {
-                        _udData = (double) 100.0;
+                        _udData = 100.0;
                     }
                     else if (s == true)
                     {
-                        _udData = (double) -100.0;
+                        _udData = -100.0;
                     }
                     else
                     {
-                        _udData = (double) 0;
+                        _udData = 0;
                     }
 
                     if (a == true)
                     {
-                        _lrData = (double) 100.0;
+                        _lrData = 100.0;
                     }
                     else if (d == true)
                     {
-                        _lrData = (double) -100.0;
+                        _lrData = -100.0;
                     }
                     else
                     {
-                        _lrData = (double) 0;
+                        _lrData = 0;
                     }
                 }
 

@@ -392,7 +392,7 @@ namespace Selnovia.Modules.DiscreteLogic
                         _temp = ((CVar)_data).ToInt();
                         // Bits are added rather than ORed, so an input whose ToInt is larger than
                         // 1 spills into higher bits, e.g. a 2 on input 1 adds 4.
-                        _result.Data += (_temp << (i & 0x1F));
+                        _result.Data += (_temp << i);
                     }
                 }
             }

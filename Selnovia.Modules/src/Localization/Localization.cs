@@ -19,7 +19,7 @@ namespace Selnovia.Modules.Localization {
 
         private string _debugText;
         private SixDOF _temp;
-        private double _scratch;
+        private double _distance;
         private int j;
     
 
@@ -113,11 +113,11 @@ namespace Selnovia.Modules.Localization {
             _temp.Yaw = pos.Yaw + dPos.Yaw;
             // Distance travelled is the length of the planar delta; its direction comes from the
             // new yaw, not from the delta itself.
-            _scratch = Math.Sqrt( dPos.X * dPos.X + dPos.Y * dPos.Y );
+            _distance = Math.Sqrt( dPos.X * dPos.X + dPos.Y * dPos.Y );
             // Both axes take the sign of the delta's forward (X) component, so a delta of (-3, 4) at
             // yaw 0 moves by -5 in X and 0 in Y.
-            _temp.X = pos.X + Math.Cos( _temp.Yaw ) * _scratch * Math.Sign( dPos.X );
-            _temp.Y = pos.Y + Math.Sin( _temp.Yaw ) * _scratch * Math.Sign( dPos.X );
+            _temp.X = pos.X + Math.Cos( _temp.Yaw ) * _distance * Math.Sign( dPos.X );
+            _temp.Y = pos.Y + Math.Sin( _temp.Yaw ) * _distance * Math.Sign( dPos.X );
             // A single 2π wrap keeps yaw in [-π, π] only when pos.Yaw + dPos.Yaw lies within (-3π,
             // 3π); e.g. 3.5 becomes about -2.78.
             if ( Math.Abs(_temp.Yaw) > Math.PI ) {

@@ -11,7 +11,7 @@ namespace Selnovia.Modules.UserUtilities
     {
         #region Output States and Variables
         /// <summary>Most recently read input value</summary>
-        private bool _scratch;
+        private bool _inputState;
 
         /// <summary>Text passed on to the debug output</summary>
         private string _scratchText;
@@ -106,10 +106,10 @@ namespace Selnovia.Modules.UserUtilities
                 _previousTime[i] = DateTime.Now.Ticks * 0.0000001;
 
                 // Read the current state of our input
-                if (readInput(ref _scratch, i, true))
+                if (readInput(ref _inputState, i, true))
                 {
                     _result[i].Data = 0;
-                    if (_scratch == false)
+                    if (_inputState == false)
                     {
                         // if state changed from 1 to 0 start the countdown
                         if (_previousInput[i] == true)
@@ -140,7 +140,7 @@ namespace Selnovia.Modules.UserUtilities
 
                     // This is only updated when the read succeeds, so edge detection compares
                     // against the last successfully read value.
-                    _previousInput[i] = _scratch;
+                    _previousInput[i] = _inputState;
                     // The output is written only when readInput succeeds. On a failed read the
                     // channel's output is not rewritten this cycle.
                     writeOutput(i, _result[i]);

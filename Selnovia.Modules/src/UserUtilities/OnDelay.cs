@@ -10,7 +10,7 @@ namespace Selnovia.Modules.UserUtilities
 	/// </summary>
 	public class OnDelay : SlotModule
 	{
-		private bool _scratch = false;
+		private bool _inputState = false;
 		private string _scratchText;
 
 		private string _debugText;
@@ -66,10 +66,10 @@ namespace Selnovia.Modules.UserUtilities
 				_timeSpan[i] = Math.Abs(_previousTime[i] - (System.DateTime.Now.Ticks * 0.0000001));
 				_previousTime[i] = System.DateTime.Now.Ticks * 0.0000001;
 				
-				if (readInput(ref _scratch, i, true))
+				if (readInput(ref _inputState, i, true))
 				{
 					_result[i].Data = 0;
-					if (_scratch)
+					if (_inputState)
 					{
 						if (_previousInput[i] == false)
 						{
@@ -90,7 +90,7 @@ namespace Selnovia.Modules.UserUtilities
 					}
 					// A false reading resets the edge detection, so the next true restarts the
 					// full delay.
-					_previousInput[i] = _scratch;
+					_previousInput[i] = _inputState;
 					
 					writeOutput(i, _result[i]);
 				}

@@ -177,7 +177,6 @@ namespace Selnovia.Modules.Mathematics
             _tempResult = 0;
 
             _index = 0;
-            string print = "";
             // find the first non-null input and set tempResult to it:
             while (!readInput(ref _data, _index, false) && _index < 4)
                 _index++;
@@ -202,7 +201,7 @@ namespace Selnovia.Modules.Mathematics
                 _output[0].setData(_result);
             }
 
-            setDebugText(ref _debugText, 1, print);
+            setDebugText(ref _debugText, 1, "");
         }
 
         /// <summary>Called by the filter processing pipeline before termination 

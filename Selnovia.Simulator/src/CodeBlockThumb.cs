@@ -117,8 +117,8 @@ public class CodeBlockThumb : MonoBehaviour
 		{
 			// The shell flag is tested first, so if both flags are set the block goes to the
 			// shell.
-			RobotShell tmp = (RobotShell)recipient.GetComponent( typeof( RobotShell ) );
-			tmp.setCode(codeType, codeLabel);
+			RobotShell shell = (RobotShell)recipient.GetComponent( typeof( RobotShell ) );
+			shell.setCode(codeType, codeLabel);
 		}
 		// Hovered over the trashcan, remove it from the list if it exists
 		else if(trashSelected)

@@ -216,45 +216,45 @@ public class MainAssembly : MonoBehaviour
 		for (int i = 0; i < robotsIn.Count; i++) {
 
 			// Stores a copy of each record, so the caller's list is left unchanged.
-			RobotData template = new RobotData(robotsIn[i]);
-			robots.Add(template);
+			RobotData record = new RobotData(robotsIn[i]);
+			robots.Add(record);
 			
 			Vector3 pos = new Vector3(robotsIn[i].x, robotsIn[i].y, robotsIn[i].z);
 			
-			GameObject toInst;
+			GameObject shellTemplate;
 			
 			if (robotsIn[i].Type == RobotType.Roomba) {
-				toInst = shellTemplate_Roomba;
+				shellTemplate = shellTemplate_Roomba;
 			} else if (robotsIn[i].Type == RobotType.Create) {
-				toInst = shellTemplate_Create;
+				shellTemplate = shellTemplate_Create;
 			} else if (robotsIn[i].Type == RobotType.PackBot) {
-				toInst = shellTemplate_PackBot;
+				shellTemplate = shellTemplate_PackBot;
 			} else {
 				// Any type that is not listed above gets the TrackBot shell.
-				toInst = shellTemplate_TrackBot;
+				shellTemplate = shellTemplate_TrackBot;
 			}
 			
 			
 			
 			// The object goes to the record just added (the list may already hold records).
-			template.obj = 
+			record.obj = 
 				(GameObject)Instantiate(
-					toInst, pos, template.rotation);
+					shellTemplate, pos, record.rotation);
 			
 			//set the correct texture for the robot
-			((GameObject)template.obj).renderer.material.mainTexture = colorTextures[template.colour];
+			((GameObject)record.obj).renderer.material.mainTexture = colorTextures[record.colour];
 			
 			//assign the code
-			RobotShell template2 = (RobotShell) ((GameObject)template.obj).GetComponent(typeof(RobotShell));
+			RobotShell shellCode = (RobotShell) ((GameObject)record.obj).GetComponent(typeof(RobotShell));
 			
 			string codeIn = robotsIn[i].CodeName;
 			// The shell is given CodeName, while updateRobotCode and validateDataCode work with
 			// Code.
-			template2.codeFieldVal = codeIn;
-			template2.robotType = robotsIn[i].Type;
-			template2.currentColor = robotsIn[i].colour;
+			shellCode.codeFieldVal = codeIn;
+			shellCode.robotType = robotsIn[i].Type;
+			shellCode.currentColor = robotsIn[i].colour;
 			
-			template2.robotName = robotsIn[i].Name;
+			shellCode.robotName = robotsIn[i].Name;
 			
 			
 		}

@@ -117,18 +117,18 @@ public class RobotThumb : MonoBehaviour {
 		
 		//if within assembly bounds, we are togod
 		if (mainCode.withinAssemblyBounds(pos.x, pos.z)) {
-			GameObject tempPack = (GameObject) Instantiate(shellTemplate, pos, Quaternion.identity);
+			GameObject shell = (GameObject) Instantiate(shellTemplate, pos, Quaternion.identity);
 			// New robots are turned 270 degrees about y.
 			Vector3 turnAround = new Vector3(0, 270, 0);
-			tempPack.transform.Rotate(turnAround);
+			shell.transform.Rotate(turnAround);
 			
-			RobotShell shellCode = (RobotShell) tempPack.GetComponent(typeof(RobotShell));
+			RobotShell shellCode = (RobotShell) shell.GetComponent(typeof(RobotShell));
 			shellCode.robotType = robotType;
 			// The default name is the type plus the current robot count. For example, with 2
 			// robots already present a Roomba gets "Roomba2".
 			shellCode.robotName = robotType.ToString() + mainCode.robots.Count;
 			
-			mainCode.addRobot(tempPack, robotType);
+			mainCode.addRobot(shell, robotType);
 		}
 	}
 	

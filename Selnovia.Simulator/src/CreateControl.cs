@@ -12,8 +12,8 @@ public class CreateControl : iRobotConsumerRobot {
 	/// value left.
 	/// </summary>
 	void Awake() {
-		GameObject objective = GameObject.Find("CreateHUD");
-		visualDisplay = (VisualDisplay) objective.GetComponent(typeof(VisualDisplay_create));
+		GameObject hud = GameObject.Find("CreateHUD");
+		visualDisplay = (VisualDisplay) hud.GetComponent(typeof(VisualDisplay_create));
 		base.Awake();
 		numLEDs = 2;
 	}

@@ -8,8 +8,8 @@ public class RoombaControl : iRobotConsumerRobot {
 	private int numSimCleanSystem;
 	
 	new void Awake () {
-		GameObject temp = GameObject.Find("RoombaHUD");
-		visualDisplay = (VisualDisplay) temp.GetComponent(typeof(VisualDisplay_roomba));
+		GameObject hud = GameObject.Find("RoombaHUD");
+		visualDisplay = (VisualDisplay) hud.GetComponent(typeof(VisualDisplay_roomba));
 		//start up the base class
 		base.Awake();
 		

@@ -93,9 +93,9 @@ public class TrackBotControl : Robot2D {
 		robotStarted = false;
 		clock = 0;
 		
-		GameObject tempHud = GameObject.Find("TrackBotHUD");
+		GameObject hud = GameObject.Find("TrackBotHUD");
 		// Requires a scene object named TrackBotHUD that has a VisualDisplay_trackBot component.
-		visualDisplay = (VisualDisplay_trackBot) tempHud.GetComponent(typeof(VisualDisplay_trackBot));
+		visualDisplay = (VisualDisplay_trackBot) hud.GetComponent(typeof(VisualDisplay_trackBot));
 		
 		// Fourteen slots: four axes followed by ten buttons, laid out as in setSimbotData.
 		joyStickValues = new CIntArray(14);

@@ -598,16 +598,16 @@ public class iRobotConsumerRobot : Robot2D {
 
         // The world-space change is turned into the robot's local frame. The controller's X is the
         // negated local z (forward) and its Y is local x, with Unity's y as height.
-        Vector3 tempLocalChange = new Vector3(xChange, yChange, zChange);
-        Vector3 worldLocalChange = transform.InverseTransformDirection(tempLocalChange);
-        simXChange = worldLocalChange.z * -1;
-        simYChange = worldLocalChange.x;
-        simZChange = worldLocalChange.y;
+        Vector3 globalChange = new Vector3(xChange, yChange, zChange);
+        Vector3 localChange = transform.InverseTransformDirection(globalChange);
+        simXChange = localChange.z * -1;
+        simYChange = localChange.x;
+        simZChange = localChange.y;
             	
 		/** change back from degrees to radians **/
 		yawChange = degreesToRadians(yawChange);
-		float xChangeOld = simXChange * Mathf.Cos(yawChange);
-		float yChangeOld = simXChange * Mathf.Sin(yawChange);
+		float xPlusChange = simXChange * Mathf.Cos(yawChange);
+		float yPlusChange = simXChange * Mathf.Sin(yawChange);
 
 		if (numPosition2D > 0)
 		{
@@ -615,8 +615,8 @@ public class iRobotConsumerRobot : Robot2D {
 			// the accumulated position is updated as one step.
 			using(simLock.Hold(simBot))
 			{
-				virtualPos.X = (float)simBot.GetRobotPosition2D(0).X + xChangeOld;
-	        	virtualPos.Y = (float)simBot.GetRobotPosition2D(0).Y + yChangeOld;
+				virtualPos.X = (float)simBot.GetRobotPosition2D(0).X + xPlusChange;
+	        	virtualPos.Y = (float)simBot.GetRobotPosition2D(0).Y + yPlusChange;
 	        	virtualPos.Yaw = (float)simBot.GetRobotPosition2D(0).Yaw + yawChange;
 	        	simBot.SetRobotPosition2D(0, virtualPos);
 	        }

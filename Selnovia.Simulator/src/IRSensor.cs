@@ -110,7 +110,7 @@ public class IRSensor : MonoBehaviour
 			
 			
 			GameObject emitter = this.gameObject;
-			RaycastHit temp = new RaycastHit();
+			RaycastHit hit = new RaycastHit();
 		
 			for (int j = 0; j < 5; j++) {
 					// Ray j is tilted 5 - j degrees about the emitter's right axis, giving tilts
@@ -135,8 +135,8 @@ public class IRSensor : MonoBehaviour
 					Vector3 point2 = new Vector3(tempX, tempY, tempZ);
 				
 					Ray ray = new Ray(point2, vec);
-					RaycastHit temp2;
-					Physics.Raycast(ray, out temp2, 20.0f);
+					RaycastHit probeHit;
+					Physics.Raycast(ray, out probeHit, 20.0f);
 					
 				
 				
@@ -144,19 +144,19 @@ public class IRSensor : MonoBehaviour
 				
 					
 					// A ray that hits nothing reads as far as it reaches.
-					if (!Physics.Raycast(ray, out temp, 20.0f)) temp.distance = 20.0F;
+					if (!Physics.Raycast(ray, out hit, 20.0f)) hit.distance = 20.0F;
 			
 					// hitDistance only shrinks, or is filled in while it is still zero (the scan's
 					// first ray), so it keeps the shortest reading of this scan.
-					if(temp.distance < hitDistance) {
-							hitDistance = temp.distance;
+					if(hit.distance < hitDistance) {
+							hitDistance = hit.distance;
 					} else if (hitDistance == 0.0F) {
-						hitDistance = temp.distance;
+						hitDistance = hit.distance;
 					}
 				
 				//if around 200, increment hit distance by 10 if not already
-				if ((temp2.distance > 1.95F) && 
-					(temp2.distance < 2.03F) && 
+				if ((probeHit.distance > 1.95F) && 
+					(probeHit.distance < 2.03F) && 
 					(hitDistance < 2.03F)) { 
 						// When the probe ray reads between 1.95 and 2.03 and the stored distance
 						// is below 2.03, the reading is raised by 0.1.
@@ -169,7 +169,7 @@ public class IRSensor : MonoBehaviour
 			
 			
 			
-			if (temp.collider != null) {
+			if (hit.collider != null) {
 			
 				if (visualDisplay) {
 					

@@ -185,7 +185,7 @@ public class MainAssembly : MonoBehaviour
 		// The default name is the type plus the current count, e.g. the third robot added as a
 		// Roomba becomes "Roomba2"; after a deletion this can repeat a name that is already in
 		// use.
-		newData.Name = ((RobotType) typeIn).ToString() + robots.Count;
+		newData.Name = typeIn.ToString() + robots.Count;
 		
 		
 		
@@ -242,10 +242,10 @@ public class MainAssembly : MonoBehaviour
 					shellTemplate, pos, record.rotation);
 			
 			//set the correct texture for the robot
-			((GameObject)record.obj).renderer.material.mainTexture = colorTextures[record.colour];
+			record.obj.renderer.material.mainTexture = colorTextures[record.colour];
 			
 			//assign the code
-			RobotShell shellCode = (RobotShell) ((GameObject)record.obj).GetComponent(typeof(RobotShell));
+			RobotShell shellCode = (RobotShell) record.obj.GetComponent(typeof(RobotShell));
 			
 			string codeIn = robotsIn[i].CodeName;
 			// The shell is given CodeName, while updateRobotCode and validateDataCode work with

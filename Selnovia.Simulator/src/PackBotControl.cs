@@ -392,12 +392,12 @@ public class PackBotControl : Robot2D
 			using (simLock.Hold(simBot)) {
 				for(int i = 0; i < maxArmJoints; i++)
 				{
-					jointVal.Data = (double) degreesToRadians(jointPosition[i]);
+					jointVal.Data = degreesToRadians(jointPosition[i]);
 					simBot.SetAnalogInput(i, jointVal);
 					// The analog output is truncated to a byte, so the joint angle is always in
 					// the range 0..255.
 					byte tempValue = (byte) simBot.GetAnalogOutput(i);
-					jointAngle[i] = (float) tempValue;   
+					jointAngle[i] = tempValue;   
 				}
 			} // lock
 		}

@@ -39,7 +39,7 @@ public class RoombaControl : iRobotConsumerRobot {
 				// dataInProgress is held while the brush state is copied, so the display doesn't
 				// read half-updated data.
 				dataInProgress = true;
-				activateBrush((bool)simBot.GetCleanSystem(0));
+				activateBrush(simBot.GetCleanSystem(0));
 				
 				dataInProgress = false;
 			}

@@ -69,7 +69,7 @@ public class SonarSensor : MonoBehaviour {
 	}
 	
 	public CDouble getValue() {
-		retVal.Data = (double)hitDistance;
+		retVal.Data = hitDistance;
 		return retVal;
 	}
 	

@@ -880,7 +880,7 @@ public class iRobotConsumerRobot : Robot2D {
 		if (rigidbody.velocity.magnitude > Math.Abs(requestedSpeed))
 		{
 			/* fake brake so it doesn't zip along */
-			float brakeForce = 1000 * ( rigidbody.velocity.magnitude - (float)Math.Abs(requestedSpeed));
+			float brakeForce = 1000 * ( rigidbody.velocity.magnitude - Math.Abs(requestedSpeed));
 			wheel0.brakeTorque = brakeForce;
 			wheel1.brakeTorque = brakeForce;
 		}

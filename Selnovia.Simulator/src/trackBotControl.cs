@@ -205,7 +205,7 @@ public class TrackBotControl : Robot2D {
 			
 				//beeper
 				if(maxBeepers > 0){
-					beeper = (bool)simBot.GetBeeper(0);
+					beeper = simBot.GetBeeper(0);
 				}else{
 					beeper = false;
 				}					
@@ -262,7 +262,7 @@ public class TrackBotControl : Robot2D {
 			}
 			
 			foreach(CliffSensor obj in cliffSensor) {
-				visualDisplay.cliffDisplayValues[obj.id] = (bool)obj.getStatus();
+				visualDisplay.cliffDisplayValues[obj.id] = obj.getStatus();
 			}	
 			
 			for(int i = 0; i < ledNav.Length; i++) {
@@ -373,12 +373,12 @@ public class TrackBotControl : Robot2D {
 		// With no contact the torque is zero, which avoids dividing by zero.
 		float leftDriven = 0;
 		if(leftWheelsWithContact > 0){
-			leftDriven = driveSpeed*7/(float)leftWheelsWithContact;
+			leftDriven = driveSpeed*7/leftWheelsWithContact;
 		}
 		
 		float rightDriven = 0;
 		if(rightWheelsWithContact > 0){
-			rightDriven = driveSpeed*7/(float)rightWheelsWithContact;
+			rightDriven = driveSpeed*7/rightWheelsWithContact;
 		}
 		
 		for(int i=0; i<leftTrackWheels.Length; i++) {
@@ -394,7 +394,7 @@ public class TrackBotControl : Robot2D {
 				if(currentVelocity.magnitude > Mathf.Abs(requestedSpeed)){ 		//if over max speed then apply brakes
 					// The brake grows with the overspeed at 1000 torque per unit. For example, 5.0
 					// against a request of 4.5 gives 500.
-					float currentBrakeTorque = 1000*(rigidbody.velocity.magnitude - (float)Math.Abs(requestedSpeed));
+					float currentBrakeTorque = 1000*(rigidbody.velocity.magnitude - Math.Abs(requestedSpeed));
 					((WheelCollider) leftTrackWheels[i]).brakeTorque = currentBrakeTorque;
 					((WheelCollider) rightTrackWheels[i]).brakeTorque = currentBrakeTorque;
 				}else{

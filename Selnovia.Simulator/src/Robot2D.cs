@@ -234,7 +234,7 @@ public class Robot2D : MonoBehaviour
   
   public float degreesToRadians(float degrees)
   {
-    float angle = degrees * 0.0174532925f;
+    float angle = degrees * Mathf.Deg2Rad;
     return angle;
   }
   

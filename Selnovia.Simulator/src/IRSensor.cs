@@ -64,8 +64,6 @@ public class IRSensor : MonoBehaviour
 		
 		currentRotation = 0;
 		
-		int totalLines = 5;
-		int lefthalfline = totalLines * 2;
 		
 		
 		// Each sensor's timer starts offset by its id, e.g. id 3 starts at 0.09 s.

@@ -10,12 +10,12 @@ public class BumpSensor : MonoBehaviour
 	public GameObject ignoreObject;
 	public GameObject otherSensor;
 	
-	// Use this for awake altitudes
+	// Use this for awake
 	void Awake() 
 	{
 	}
 	
-	// Use this for initialization altitudes
+	// Use this for initialization
 	void Start () 
 	{
 		// sensorDepressed exists only after Start, so getStatus before then returns null.

@@ -6,7 +6,7 @@ public class CliffSensor : MonoBehaviour
 	public int id = -1;
 	private CBool sensorValue;
 	
-	// Use this for initialization altitudes
+	// Use this for initialization
 	void Start () 
 	{
 		sensorValue = new CBool();

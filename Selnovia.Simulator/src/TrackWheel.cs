@@ -2,7 +2,7 @@ using UnityEngine;
 using Selnovia;
 
 /**
- * This script controls a track wheel for the TrackBot model.
+ * This script controls a track wheel for the PackBot model.
  * 
  */
  

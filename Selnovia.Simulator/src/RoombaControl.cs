@@ -8,8 +8,8 @@ public class RoombaControl : iRobotConsumerRobot {
 	private int numSimCleanSystem;
 	
 	new void Awake () {
-		GameObject temp = GameObject.Find("RoombaHUD");
-		visualDisplay = (VisualDisplay) temp.GetComponent(typeof(VisualDisplay_roomba));
+		GameObject hud = GameObject.Find("RoombaHUD");
+		visualDisplay = (VisualDisplay) hud.GetComponent(typeof(VisualDisplay_roomba));
 		//start up the base class
 		base.Awake();
 		
@@ -39,7 +39,7 @@ public class RoombaControl : iRobotConsumerRobot {
 				// dataInProgress is held while the brush state is copied, so the display doesn't
 				// read half-updated data.
 				dataInProgress = true;
-				activateBrush((bool)simBot.GetCleanSystem(0));
+				activateBrush(simBot.GetCleanSystem(0));
 				
 				dataInProgress = false;
 			}

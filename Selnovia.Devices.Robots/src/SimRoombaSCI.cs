@@ -193,7 +193,7 @@ namespace Selnovia.Devices.Robots
 		{
 			double _velocity = 0;
 			double _curvature = 0;
-			double _opacity = 0;
+			double _yaw = 0;
 			int _tmp = 0;
 			
 			// The sbyte cast sign-extends the high byte so that the big-endian pair forms a signed
@@ -215,12 +215,12 @@ namespace Selnovia.Devices.Robots
 			// and the linear speed is set to zero. For example, 0.2 gives 1000*0.2/258*2 ≈ 1.55.
 			if (_tmp == 1)
 			{
-				_opacity = (1000.0 * _velocity / 258) * 2;				
+				_yaw = (1000.0 * _velocity / 258) * 2;				
 				_velocity = 0;
 			}
 			else if (_tmp == -1)
 			{
-				_opacity = (-1000.0 * _velocity / 258) * 2;				
+				_yaw = (-1000.0 * _velocity / 258) * 2;				
 				_velocity = 0;
 			}
 			else
@@ -242,17 +242,17 @@ namespace Selnovia.Devices.Robots
 				// below 1, from causing a division by zero.
 				if (_curvature != 0)
 				{
-					_opacity = _velocity / _curvature;
+					_yaw = _velocity / _curvature;
 				}
 				else
 				{
-					_opacity = 0;
+					_yaw = 0;
 				}
 			}
 			
-			_simRobot.MotionSystem2D[0].X = _velocity * Math.Cos(_opacity);
-			_simRobot.MotionSystem2D[0].Y = _velocity * Math.Sin(_opacity);
-			_simRobot.MotionSystem2D[0].Yaw = _opacity;
+			_simRobot.MotionSystem2D[0].X = _velocity * Math.Cos(_yaw);
+			_simRobot.MotionSystem2D[0].Y = _velocity * Math.Sin(_yaw);
+			_simRobot.MotionSystem2D[0].Yaw = _yaw;
 		}
 		
 		/// <summary>

@@ -251,7 +251,7 @@ public class SimCreateSCI : SlotModule {
   /// Direct drive the robot.
   /// </summary>
   void directDrive() {
-    double vel=0.0, velr=0.0, velroll=0.0;
+    double vel=0.0, velr=0.0;
     double vell=0.0, velTheta=0.0;
     int temp=0;
 
@@ -273,11 +273,11 @@ public class SimCreateSCI : SlotModule {
 
     // Differential drive over a 0.258 m wheel base. For example, right 0.2 and left 0.1 give 0.15
     // forward and 0.1 / 0.258 ≈ 0.388 yaw.
-    velroll = (velr + vell) / 2.0;
+    vel = (velr + vell) / 2.0;
     velTheta = (velr - vell)/ 0.258;
 
-    _simRobot.MotionSystem2D[0].X = velroll * Math.Cos(velTheta);
-    _simRobot.MotionSystem2D[0].Y = velroll * Math.Sin(velTheta);
+    _simRobot.MotionSystem2D[0].X = vel * Math.Cos(velTheta);
+    _simRobot.MotionSystem2D[0].Y = vel * Math.Sin(velTheta);
     _simRobot.MotionSystem2D[0].Yaw = velTheta; 
   }
   #endregion directdrive

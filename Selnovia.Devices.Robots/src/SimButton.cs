@@ -49,7 +49,7 @@ namespace Selnovia.Devices.Robots
 
 						if (data != null)
 						{
-							_prob = (CDouble)((CVar)data).ToDouble();
+							_prob = ((CVar)data).ToDouble();
 						}
 					}
 				}
@@ -57,7 +57,7 @@ namespace Selnovia.Devices.Robots
 				lock (_output[0].Lock)
 				{
 					// _sensorNumber indexes Buttons, so it must stay below Buttons.Count.
-					_buttonData = (CBool)_simRobot.Buttons[_sensorNumber].Data;
+					_buttonData = _simRobot.Buttons[_sensorNumber].Data;
 					_output[0].setData(_buttonData);
 				}
 				_output[1].setData(_prob);

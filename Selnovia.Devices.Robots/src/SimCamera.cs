@@ -57,7 +57,7 @@ namespace Selnovia.Devices.Robots
 						_data = readInputNoLock(0, true);
 						if(_data != null)
 						{
-							_prob = (CDouble)((CVar)_data).ToDouble();
+							_prob = ((CVar)_data).ToDouble();
 						}
 					}
 				}

@@ -64,7 +64,7 @@ public class SimCreateSCI : SlotModule {
     _simRobot.WallDI.Add(new CBool(false));
     _simRobot.Buttons.Add(new CBool(false));
     _simRobot.Buttons.Add(new CBool(false));
-    _simRobot.Remote.Add((CInt)new CBool(false));
+    _simRobot.Remote.Add(new CBool(false));
     _simRobot.MotionSystem2D.Add(new SixDOF());
     _simRobot.LED.Add(new CBool(false));
     _simRobot.LED.Add(new CBool(false));    
@@ -471,7 +471,7 @@ public class SimRobotPosition2D : SlotModule
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
+  CDouble _prob = 100;
   public SimRobotPosition2D(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -510,7 +510,7 @@ public class SimRobotPosition2D : SlotModule
           // If the probability input has no data, the last received value (100 by default) is
           // kept.
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
@@ -595,12 +595,12 @@ public class SimBumperSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CBool _bumperData = (CBool)false;
+  CBool _bumperData = false;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimBumperSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -623,13 +623,13 @@ public class SimBumperSensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
         // Bumper index counts the entries SimCreateSCI added, if it was built first.
-        _bumperData = (CBool)_simRobot.Bumper[_sensorNumber].Data;
+        _bumperData = _simRobot.Bumper[_sensorNumber].Data;
         _output[0].setData(_bumperData);
       }
       _output[1].setData(_prob);
@@ -664,12 +664,12 @@ public class SimWheelDropSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CBool _dropData = (CBool)false;
+  CBool _dropData = false;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimWheelDropSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -692,12 +692,12 @@ public class SimWheelDropSensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
-        _dropData = (CBool)_simRobot.WheelDrops[_sensorNumber].Data;
+        _dropData = _simRobot.WheelDrops[_sensorNumber].Data;
         _output[0].setData(_dropData);
       }
       _output[1].setData(_prob);
@@ -733,12 +733,12 @@ public class SimVelocitySensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CDouble _velocityData = (CDouble)0;
+  CDouble _velocityData = 0;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimVelocitySensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -761,12 +761,12 @@ public class SimVelocitySensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
-        _velocityData = (CDouble)_simRobot.VelocitySensor[_sensorNumber].Data;
+        _velocityData = _simRobot.VelocitySensor[_sensorNumber].Data;
         _output[0].setData(_velocityData);
       }
       _output[1].setData(_prob);
@@ -802,12 +802,12 @@ public class SimCliffSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CBool _cliffData = (CBool)false;
+  CBool _cliffData = false;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimCliffSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -830,12 +830,12 @@ public class SimCliffSensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
-        _cliffData = (CBool)_simRobot.CliffSensors[_sensorNumber].Data;
+        _cliffData = _simRobot.CliffSensors[_sensorNumber].Data;
         _output[0].setData(_cliffData);
       }
       _output[1].setData(_prob);
@@ -871,12 +871,12 @@ public class SimWallSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CBool _wallData = (CBool)0;
+  CBool _wallData = 0;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimWallSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -899,12 +899,12 @@ public class SimWallSensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
-        _wallData = (CBool)_simRobot.WallDI[_sensorNumber].Data;
+        _wallData = _simRobot.WallDI[_sensorNumber].Data;
         _output[0].setData(_wallData);
       }
       _output[1].setData(_prob);
@@ -940,12 +940,12 @@ public class SimAnalogInputSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CDouble _analogData = (CDouble)0;
+  CDouble _analogData = 0;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimAnalogInputSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -968,12 +968,12 @@ public class SimAnalogInputSensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
-        _analogData = (CDouble)_simRobot.AnalogInput[_sensorNumber].Data;
+        _analogData = _simRobot.AnalogInput[_sensorNumber].Data;
         _output[0].setData(_analogData);
       }
       // The probability output here is always 0, whatever arrives on the probability input.
@@ -1010,12 +1010,12 @@ public class SimLightSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CDouble _analogData = (CDouble)0;
+  CDouble _analogData = 0;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimLightSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -1041,12 +1041,12 @@ public class SimLightSensor : SlotModule
           lock(_input[0].Lock) {
             data = readInputNoLock(0,true) ;
             if (data != null) {
-              _prob = (CDouble)((CVar)data).ToDouble();
+              _prob = ((CVar)data).ToDouble();
             }
           }
         }
         lock(_output[0].Lock) {
-          _analogData = (CDouble)_simRobot.LightSensor[_sensorNumber].Data;
+          _analogData = _simRobot.LightSensor[_sensorNumber].Data;
           _output[0].setData(_analogData);
         }
         _output[1].setData(_prob);

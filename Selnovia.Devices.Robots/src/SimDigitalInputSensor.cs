@@ -53,7 +53,7 @@ namespace Selnovia.Devices.Robots
                         {
                             // The probability read from input 0 is stored, but this module
                             // publishes _zeroProb on output 1 instead.
-                            _prob = (CDouble)((CVar)data).ToDouble();
+                            _prob = ((CVar)data).ToDouble();
                         }
                     }
                 }

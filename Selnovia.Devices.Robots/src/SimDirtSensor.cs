@@ -47,7 +47,7 @@ namespace Selnovia.Devices.Robots
 						{
 							// The incoming probability is kept, but output 1 below receives
 							// _zeroProb.
-							_prob = (CDouble)((CVar)data).ToDouble();
+							_prob = ((CVar)data).ToDouble();
 						}
 					}
 				}

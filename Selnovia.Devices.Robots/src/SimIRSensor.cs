@@ -53,7 +53,7 @@ namespace Selnovia.Devices.Robots
 						_data = readInputNoLock(0, true);
 						if(_data != null)
 						{
-							_prob = (CDouble)((CVar)_data).ToDouble();
+							_prob = ((CVar)_data).ToDouble();
 						}
 					}
 				}
@@ -170,7 +170,7 @@ namespace Selnovia.Devices.Robots
 						_data = readInputNoLock(0, true);
 						if(_data != null)
 						{
-							_prob = (CDouble)((CVar)_data).ToDouble();
+							_prob = ((CVar)_data).ToDouble();
 						}
 					}
 				}

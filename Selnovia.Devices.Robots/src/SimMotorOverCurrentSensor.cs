@@ -58,7 +58,7 @@ namespace Selnovia.Devices.Robots
 
                         if (data != null)
                         {
-                            _prob = (CDouble)((CVar)data).ToDouble();
+                            _prob = ((CVar)data).ToDouble();
                         }
                     }
                 }

@@ -49,15 +49,15 @@ namespace Selnovia.Devices.Robots
 
 						if (data != null)
 						{
-							_prob = (CDouble)((CVar)data).ToDouble();
+							_prob = ((CVar)data).ToDouble();
 						}
 					}
 				}
 
 				lock (_output[0].Lock)
 				{
-					// The stored entry's Data is cast to CInt before it is published.
-					_remoteData = (CInt)_simRobot.Remote[_sensorNumber].Data;
+					// The stored entry's Data is converted to a new CInt before it is published.
+					_remoteData = _simRobot.Remote[_sensorNumber].Data;
 
 					_output[0].setData(_remoteData);
 				}

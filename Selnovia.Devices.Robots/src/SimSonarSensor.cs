@@ -45,7 +45,7 @@ namespace Selnovia.Devices.Robots
 						_data = readInputNoLock(0, true);
 						if (_data != null)
 						{
-							_prob = (CDouble)((CVar)_data).ToDouble();
+							_prob = ((CVar)_data).ToDouble();
 						}
 					}
 				}
@@ -54,7 +54,7 @@ namespace Selnovia.Devices.Robots
 				{
 					// _sensorNumber must be a valid index into SonarSensor; configure keeps it
 					// within range.
-					_sonarData = (CDouble)_simRobot.SonarSensor[_sensorNumber].Data;
+					_sonarData = _simRobot.SonarSensor[_sensorNumber].Data;
 
 					_output[0].setData(_sonarData);
 				}

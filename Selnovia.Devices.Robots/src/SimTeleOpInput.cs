@@ -72,7 +72,7 @@ namespace Selnovia.Devices.Robots
 						_data = readInputNoLock(0, true);
 						if(_data != null)
 						{
-							_prob = (CDouble)((CVar)_data).ToDouble();
+							_prob = ((CVar)_data).ToDouble();
 						}
 					}
 				}
@@ -107,7 +107,7 @@ namespace Selnovia.Devices.Robots
 				{
 					lock(_output[i].Lock)
 					{
-						_buttons[i-4] = (CBool)!(_simRobot.TeleOp[_sensorNumber].Data[i] == 0);
+						_buttons[i-4] = !(_simRobot.TeleOp[_sensorNumber].Data[i] == 0);
 						_output[i].setData(_buttons[i-4]);
 					}
 				}

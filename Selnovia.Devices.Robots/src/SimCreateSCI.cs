@@ -112,9 +112,8 @@ public class SimCreateSCI : SlotModule {
       else if (_command[1] == 27 || _command[1] == 28 || _command[1] == 29 || 
                _command[1] == 30 || _command[1] == 31 || _command[1] == 33) {
         // These packet ids always answer with two zero bytes.
-        byte zeroByte = (byte)0;
-        _tempData[1] = zeroByte;
-        _tempData[0] = zeroByte;
+        _tempData[1] = 0;
+        _tempData[0] = 0;
         _serialPort.Write(_tempData, 0, 2);
       } 
       else if (_command[1] == 39) {
@@ -141,9 +140,8 @@ public class SimCreateSCI : SlotModule {
       else if (_command[1] == 32 || _command[1] == 34 || _command[1] == 35 ||
                _command[1] == 36 || _command[1] == 37 || _command[1] == 38) {
         // These packet ids answer with a single zero byte; only _tempData[0] is sent.
-        byte zeroByte = (byte)0;
-        _tempData[1] = zeroByte;
-        _tempData[0] = zeroByte;
+        _tempData[1] = 0;
+        _tempData[0] = 0;
         _serialPort.Write(_tempData, 0, 1);
       } 
     }
@@ -202,24 +200,24 @@ public class SimCreateSCI : SlotModule {
     // -200, which becomes -0.2 m/s.
     temp = (sbyte)_command[1];
     temp <<= 8;
-    temp += (byte)_command[2];
+    temp += _command[2];
     _velocityAvg = temp;
-    vel = (double)(temp) / 1000.0;
+    vel = temp / 1000.0;
     vel = Math.Min(0.5, vel);
     vel = Math.Max(-0.5, vel);
     temp = (sbyte)_command[3];
     temp <<= 8;
-    temp += (byte)_command[4];
+    temp += _command[4];
     _radius = temp;
 
     // Radius 1 and -1 mean turning in place: forward speed becomes 0 and the yaw rate comes from
     // the 258 mm wheel base. For example, vel 0.1 gives 1000 × 0.1 / 258 × 2 ≈ 0.775.
     if (temp == 1) {
-      relYaw = (double)(1000.0) * vel / (double)(258.0) * 2.0;
+      relYaw = 1000.0 * vel / 258.0 * 2.0;
       vel = 0.0;
     }
     else if (temp == -1) {
-      relYaw = (double)(-1000.0) * vel / (double)(258.0) * 2.0;
+      relYaw = -1000.0 * vel / 258.0 * 2.0;
       vel = 0.0;
     }
     else {
@@ -228,7 +226,7 @@ public class SimCreateSCI : SlotModule {
         radius = 0.0;
       }
       else {
-        radius = (double)(temp) / 1000.0;
+        radius = temp / 1000.0;
       } 
       // Clamping here means 5000 mm is treated as 2.0 m, giving a gentler curve than requested for
       // large radii.
@@ -236,7 +234,7 @@ public class SimCreateSCI : SlotModule {
       radius = Math.Max(-2.0, radius); 
       // Guards the division; radius 0 means no rotation.
       if (radius != 0)
-        relYaw = (double)(vel) / (double)(radius);
+        relYaw = vel / radius;
       else 
         relYaw = 0.0; 
     }
@@ -257,17 +255,17 @@ public class SimCreateSCI : SlotModule {
 
     temp = (sbyte)_command[1];
     temp <<= 8;
-    temp += (byte)_command[2];
+    temp += _command[2];
     _velocityRight = temp;
-    velr = (double)(temp) / 1000.0;
+    velr = temp / 1000.0;
     velr = Math.Min(0.5, velr);
     velr = Math.Max(-0.5, velr);
 
     temp = (sbyte)_command[3];
     temp <<= 8;
-    temp += (byte)_command[4];
+    temp += _command[4];
     _velocityLeft = temp;
-    vell = (double)(temp) / 1000.0;
+    vell = temp / 1000.0;
     vell = Math.Min(0.5, vell);
     vell = Math.Max(-0.5, vell);
 
@@ -289,7 +287,7 @@ public class SimCreateSCI : SlotModule {
   void leds() {
     int temp=0;
 
-    temp = (int)_command[1];
+    temp = _command[1];
     // Only bits 0x02 and 0x08 of byte 1 are used; other bits and bytes 2 to 4 are ignored.
     _simRobot.LED[0].Data = ((temp & 0x02) != 0x00);
     _simRobot.LED[1].Data = ((temp & 0x08) != 0x00);
@@ -339,19 +337,19 @@ public class SimCreateSCI : SlotModule {
     _sensorData[5] = (byte)i;                                  // Packet 12
 
     // Dirt Detect
-    _sensorData[6] = (byte)0x0;                                // Packet 13
+    _sensorData[6] = 0x0;                                      // Packet 13
 
     // Omni vitual wall detect
-    _sensorData[7] = (byte)0x0;                                // Packet 14
+    _sensorData[7] = 0x0;                                      // Packet 14
 
     // Home base
-    _sensorData[8] = (byte)0x0;                                // Packet 15
+    _sensorData[8] = 0x0;                                      // Packet 15
 
     // Fwd wall detect
-    _sensorData[9] = (byte)0x0;                                // Packet 16
+    _sensorData[9] = 0x0;                                      // Packet 16
 
     // remote control signal
-    _sensorData[10] = (byte)0xFF;                              // Packet 17
+    _sensorData[10] = 0xFF;                                    // Packet 17
 
     // Buttons
     i = 0;
@@ -389,7 +387,7 @@ public class SimCreateSCI : SlotModule {
     }
 
     // charging state
-    _sensorData[16] = (byte)(0x0);                          // Packet 21
+    _sensorData[16] = 0x0;                                  // Packet 21
   
     // voltage 1    
     i = 14000;
@@ -402,7 +400,7 @@ public class SimCreateSCI : SlotModule {
     _sensorData[20] = (byte)(i);                            // Packet 23
 
     // Temperature 1
-    _sensorData[21] = (byte)(19);                           // Packet 24
+    _sensorData[21] = 19;                                   // Packet 24
 
     // charge
     i = 4000;

@@ -86,20 +86,20 @@ public class SimCreateSCI : SlotModule {
       return;
     }
     // 128 starts the interface; every other command is acted on only while _SCIRun is true.
-    if (_command[0] == 128) {
+    if (_command[0] == (byte)Roomba.Opcodes.START) {
       _SCIRun = true;
     }
-    else if ((_command[0] == 133) && _SCIRun) {
+    else if ((_command[0] == (byte)Roomba.Opcodes.POWERDOWN) && _SCIRun) {
       // 133 stops the interface, so later commands are ignored until another 128 arrives.
       powerDown();
     }
-    else if ((_command[0] == 137) && _SCIRun) {
+    else if ((_command[0] == (byte)Roomba.Opcodes.DRIVE) && _SCIRun) {
       drive();
     }
-    else if ((_command[0] == 139) && _SCIRun) {
+    else if ((_command[0] == (byte)Roomba.Opcodes.LEDS) && _SCIRun) {
       leds();
     }
-    else if ((_command[0] == 142) && _SCIRun) {
+    else if ((_command[0] == (byte)Roomba.Opcodes.SENSORS) && _SCIRun) {
       // 142 requests sensor data; _command[1] selects a packet group (0 to 3) or a single packet.
       if (_command[1] == 0) 
         send(0);

@@ -207,11 +207,10 @@ namespace Selnovia.Devices.Robots
 
 			IPEndPoint ipLocalEndPoint;
 			int port = System.Convert.ToInt32(tokens[1]);
-			IPHostEntry tpcHostEntry = null;
 			
 			// The host is resolved, so an unknown name throws, but the socket binds to
 			// IPAddress.Any whatever host was resolved.
-			tpcHostEntry = Dns.GetHostEntry(tokens[0]);
+			Dns.GetHostEntry(tokens[0]);
 
 			ipLocalEndPoint = new IPEndPoint(IPAddress.Any, port);
 			

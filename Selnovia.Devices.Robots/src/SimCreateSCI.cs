@@ -64,7 +64,7 @@ public class SimCreateSCI : SlotModule {
     _simRobot.WallDI.Add(new CBool(false));
     _simRobot.Buttons.Add(new CBool(false));
     _simRobot.Buttons.Add(new CBool(false));
-    _simRobot.Remote.Add((CInt)new CBool(false));
+    _simRobot.Remote.Add(new CBool(false));
     _simRobot.MotionSystem2D.Add(new SixDOF());
     _simRobot.LED.Add(new CBool(false));
     _simRobot.LED.Add(new CBool(false));    
@@ -86,20 +86,20 @@ public class SimCreateSCI : SlotModule {
       return;
     }
     // 128 starts the interface; every other command is acted on only while _SCIRun is true.
-    if (_command[0] == 128) {
+    if (_command[0] == (byte)Roomba.Opcodes.START) {
       _SCIRun = true;
     }
-    else if ((_command[0] == 133) && _SCIRun) {
+    else if ((_command[0] == (byte)Roomba.Opcodes.POWERDOWN) && _SCIRun) {
       // 133 stops the interface, so later commands are ignored until another 128 arrives.
       powerDown();
     }
-    else if ((_command[0] == 137) && _SCIRun) {
+    else if ((_command[0] == (byte)Roomba.Opcodes.DRIVE) && _SCIRun) {
       drive();
     }
-    else if ((_command[0] == 139) && _SCIRun) {
+    else if ((_command[0] == (byte)Roomba.Opcodes.LEDS) && _SCIRun) {
       leds();
     }
-    else if ((_command[0] == 142) && _SCIRun) {
+    else if ((_command[0] == (byte)Roomba.Opcodes.SENSORS) && _SCIRun) {
       // 142 requests sensor data; _command[1] selects a packet group (0 to 3) or a single packet.
       if (_command[1] == 0) 
         send(0);
@@ -112,9 +112,8 @@ public class SimCreateSCI : SlotModule {
       else if (_command[1] == 27 || _command[1] == 28 || _command[1] == 29 || 
                _command[1] == 30 || _command[1] == 31 || _command[1] == 33) {
         // These packet ids always answer with two zero bytes.
-        byte zeroByte = (byte)0;
-        _tempData[1] = zeroByte;
-        _tempData[0] = zeroByte;
+        _tempData[1] = 0;
+        _tempData[0] = 0;
         _serialPort.Write(_tempData, 0, 2);
       } 
       else if (_command[1] == 39) {
@@ -141,9 +140,8 @@ public class SimCreateSCI : SlotModule {
       else if (_command[1] == 32 || _command[1] == 34 || _command[1] == 35 ||
                _command[1] == 36 || _command[1] == 37 || _command[1] == 38) {
         // These packet ids answer with a single zero byte; only _tempData[0] is sent.
-        byte zeroByte = (byte)0;
-        _tempData[1] = zeroByte;
-        _tempData[0] = zeroByte;
+        _tempData[1] = 0;
+        _tempData[0] = 0;
         _serialPort.Write(_tempData, 0, 1);
       } 
     }
@@ -202,24 +200,24 @@ public class SimCreateSCI : SlotModule {
     // -200, which becomes -0.2 m/s.
     temp = (sbyte)_command[1];
     temp <<= 8;
-    temp += (byte)_command[2];
+    temp += _command[2];
     _velocityAvg = temp;
-    vel = (double)(temp) / 1000.0;
+    vel = temp / 1000.0;
     vel = Math.Min(0.5, vel);
     vel = Math.Max(-0.5, vel);
     temp = (sbyte)_command[3];
     temp <<= 8;
-    temp += (byte)_command[4];
+    temp += _command[4];
     _radius = temp;
 
     // Radius 1 and -1 mean turning in place: forward speed becomes 0 and the yaw rate comes from
     // the 258 mm wheel base. For example, vel 0.1 gives 1000 × 0.1 / 258 × 2 ≈ 0.775.
     if (temp == 1) {
-      relYaw = (double)(1000.0) * vel / (double)(258.0) * 2.0;
+      relYaw = 1000.0 * vel / 258.0 * 2.0;
       vel = 0.0;
     }
     else if (temp == -1) {
-      relYaw = (double)(-1000.0) * vel / (double)(258.0) * 2.0;
+      relYaw = -1000.0 * vel / 258.0 * 2.0;
       vel = 0.0;
     }
     else {
@@ -228,7 +226,7 @@ public class SimCreateSCI : SlotModule {
         radius = 0.0;
       }
       else {
-        radius = (double)(temp) / 1000.0;
+        radius = temp / 1000.0;
       } 
       // Clamping here means 5000 mm is treated as 2.0 m, giving a gentler curve than requested for
       // large radii.
@@ -236,7 +234,7 @@ public class SimCreateSCI : SlotModule {
       radius = Math.Max(-2.0, radius); 
       // Guards the division; radius 0 means no rotation.
       if (radius != 0)
-        relYaw = (double)(vel) / (double)(radius);
+        relYaw = vel / radius;
       else 
         relYaw = 0.0; 
     }
@@ -251,33 +249,33 @@ public class SimCreateSCI : SlotModule {
   /// Direct drive the robot.
   /// </summary>
   void directDrive() {
-    double vel=0.0, velr=0.0, velroll=0.0;
+    double vel=0.0, velr=0.0;
     double vell=0.0, velTheta=0.0;
     int temp=0;
 
     temp = (sbyte)_command[1];
     temp <<= 8;
-    temp += (byte)_command[2];
+    temp += _command[2];
     _velocityRight = temp;
-    velr = (double)(temp) / 1000.0;
+    velr = temp / 1000.0;
     velr = Math.Min(0.5, velr);
     velr = Math.Max(-0.5, velr);
 
     temp = (sbyte)_command[3];
     temp <<= 8;
-    temp += (byte)_command[4];
+    temp += _command[4];
     _velocityLeft = temp;
-    vell = (double)(temp) / 1000.0;
+    vell = temp / 1000.0;
     vell = Math.Min(0.5, vell);
     vell = Math.Max(-0.5, vell);
 
     // Differential drive over a 0.258 m wheel base. For example, right 0.2 and left 0.1 give 0.15
     // forward and 0.1 / 0.258 ≈ 0.388 yaw.
-    velroll = (velr + vell) / 2.0;
+    vel = (velr + vell) / 2.0;
     velTheta = (velr - vell)/ 0.258;
 
-    _simRobot.MotionSystem2D[0].X = velroll * Math.Cos(velTheta);
-    _simRobot.MotionSystem2D[0].Y = velroll * Math.Sin(velTheta);
+    _simRobot.MotionSystem2D[0].X = vel * Math.Cos(velTheta);
+    _simRobot.MotionSystem2D[0].Y = vel * Math.Sin(velTheta);
     _simRobot.MotionSystem2D[0].Yaw = velTheta; 
   }
   #endregion directdrive
@@ -289,7 +287,7 @@ public class SimCreateSCI : SlotModule {
   void leds() {
     int temp=0;
 
-    temp = (int)_command[1];
+    temp = _command[1];
     // Only bits 0x02 and 0x08 of byte 1 are used; other bits and bytes 2 to 4 are ignored.
     _simRobot.LED[0].Data = ((temp & 0x02) != 0x00);
     _simRobot.LED[1].Data = ((temp & 0x08) != 0x00);
@@ -339,19 +337,19 @@ public class SimCreateSCI : SlotModule {
     _sensorData[5] = (byte)i;                                  // Packet 12
 
     // Dirt Detect
-    _sensorData[6] = (byte)0x0;                                // Packet 13
+    _sensorData[6] = 0x0;                                      // Packet 13
 
     // Omni vitual wall detect
-    _sensorData[7] = (byte)0x0;                                // Packet 14
+    _sensorData[7] = 0x0;                                      // Packet 14
 
     // Home base
-    _sensorData[8] = (byte)0x0;                                // Packet 15
+    _sensorData[8] = 0x0;                                      // Packet 15
 
     // Fwd wall detect
-    _sensorData[9] = (byte)0x0;                                // Packet 16
+    _sensorData[9] = 0x0;                                      // Packet 16
 
     // remote control signal
-    _sensorData[10] = (byte)0xFF;                              // Packet 17
+    _sensorData[10] = 0xFF;                                    // Packet 17
 
     // Buttons
     i = 0;
@@ -389,7 +387,7 @@ public class SimCreateSCI : SlotModule {
     }
 
     // charging state
-    _sensorData[16] = (byte)(0x0);                          // Packet 21
+    _sensorData[16] = 0x0;                                  // Packet 21
   
     // voltage 1    
     i = 14000;
@@ -402,7 +400,7 @@ public class SimCreateSCI : SlotModule {
     _sensorData[20] = (byte)(i);                            // Packet 23
 
     // Temperature 1
-    _sensorData[21] = (byte)(19);                           // Packet 24
+    _sensorData[21] = 19;                                   // Packet 24
 
     // charge
     i = 4000;
@@ -471,7 +469,7 @@ public class SimRobotPosition2D : SlotModule
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
+  CDouble _prob = 100;
   public SimRobotPosition2D(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -510,7 +508,7 @@ public class SimRobotPosition2D : SlotModule
           // If the probability input has no data, the last received value (100 by default) is
           // kept.
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
@@ -595,12 +593,12 @@ public class SimBumperSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CBool _bumperData = (CBool)false;
+  CBool _bumperData = false;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimBumperSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -623,13 +621,13 @@ public class SimBumperSensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
         // Bumper index counts the entries SimCreateSCI added, if it was built first.
-        _bumperData = (CBool)_simRobot.Bumper[_sensorNumber].Data;
+        _bumperData = _simRobot.Bumper[_sensorNumber].Data;
         _output[0].setData(_bumperData);
       }
       _output[1].setData(_prob);
@@ -664,12 +662,12 @@ public class SimWheelDropSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CBool _dropData = (CBool)false;
+  CBool _dropData = false;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimWheelDropSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -692,12 +690,12 @@ public class SimWheelDropSensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
-        _dropData = (CBool)_simRobot.WheelDrops[_sensorNumber].Data;
+        _dropData = _simRobot.WheelDrops[_sensorNumber].Data;
         _output[0].setData(_dropData);
       }
       _output[1].setData(_prob);
@@ -733,12 +731,12 @@ public class SimVelocitySensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CDouble _velocityData = (CDouble)0;
+  CDouble _velocityData = 0;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimVelocitySensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -761,12 +759,12 @@ public class SimVelocitySensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
-        _velocityData = (CDouble)_simRobot.VelocitySensor[_sensorNumber].Data;
+        _velocityData = _simRobot.VelocitySensor[_sensorNumber].Data;
         _output[0].setData(_velocityData);
       }
       _output[1].setData(_prob);
@@ -802,12 +800,12 @@ public class SimCliffSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CBool _cliffData = (CBool)false;
+  CBool _cliffData = false;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimCliffSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -830,12 +828,12 @@ public class SimCliffSensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
-        _cliffData = (CBool)_simRobot.CliffSensors[_sensorNumber].Data;
+        _cliffData = _simRobot.CliffSensors[_sensorNumber].Data;
         _output[0].setData(_cliffData);
       }
       _output[1].setData(_prob);
@@ -871,12 +869,12 @@ public class SimWallSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CBool _wallData = (CBool)0;
+  CBool _wallData = 0;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimWallSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -899,12 +897,12 @@ public class SimWallSensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
-        _wallData = (CBool)_simRobot.WallDI[_sensorNumber].Data;
+        _wallData = _simRobot.WallDI[_sensorNumber].Data;
         _output[0].setData(_wallData);
       }
       _output[1].setData(_prob);
@@ -940,12 +938,12 @@ public class SimAnalogInputSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CDouble _analogData = (CDouble)0;
+  CDouble _analogData = 0;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimAnalogInputSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -968,12 +966,12 @@ public class SimAnalogInputSensor : SlotModule
         lock(_input[0].Lock) {
           data = readInputNoLock(0,true) ;
           if (data != null) {
-            _prob = (CDouble)((CVar)data).ToDouble();
+            _prob = ((CVar)data).ToDouble();
           }
         }
       }
       lock(_output[0].Lock) {
-        _analogData = (CDouble)_simRobot.AnalogInput[_sensorNumber].Data;
+        _analogData = _simRobot.AnalogInput[_sensorNumber].Data;
         _output[0].setData(_analogData);
       }
       // The probability output here is always 0, whatever arrives on the probability input.
@@ -1010,12 +1008,12 @@ public class SimLightSensor : SlotModule
   private int _sensorNumber;
   private string _debugText;
 
-  CDouble _analogData = (CDouble)0;
+  CDouble _analogData = 0;
 
   Sim _simRobot;
   object data;
-  CDouble _prob = (CDouble)100;
-  CDouble _zeroProb = (CDouble)0;
+  CDouble _prob = 100;
+  CDouble _zeroProb = 0;
   public SimLightSensor(Sim robot)
   {
     _previousScanTime = DateTime.Now.Ticks * 1e-07;
@@ -1041,12 +1039,12 @@ public class SimLightSensor : SlotModule
           lock(_input[0].Lock) {
             data = readInputNoLock(0,true) ;
             if (data != null) {
-              _prob = (CDouble)((CVar)data).ToDouble();
+              _prob = ((CVar)data).ToDouble();
             }
           }
         }
         lock(_output[0].Lock) {
-          _analogData = (CDouble)_simRobot.LightSensor[_sensorNumber].Data;
+          _analogData = _simRobot.LightSensor[_sensorNumber].Data;
           _output[0].setData(_analogData);
         }
         _output[1].setData(_prob);

@@ -186,7 +186,7 @@ namespace Selnovia.Devices.Robots
                     this._motorOverCurrents[2] = ((0x04 & this._sensorData[7]) != 0); ;
                     this._motorOverCurrents[3] = ((0x02 & this._sensorData[7]) != 0); ;
                     this._motorOverCurrents[4] = ((0x01 & this._sensorData[7]) != 0); ;
-                    this._infraredCommand = (int)this._sensorData[10];
+                    this._infraredCommand = this._sensorData[10];
                     this._buttons[0] = ((0x01 & this._sensorData[11]) != 0); ;
                     this._buttons[1] = ((0x04 & this._sensorData[11]) != 0); ;
                     // Signed 16-bit big-endian. The sbyte cast sign-extends the high byte.
@@ -204,9 +204,9 @@ namespace Selnovia.Devices.Robots
                     // about 1.571.
                     this._dPos[1] = this._dPos[1] + this.temp / 180.0 * Math.PI;
                     this._powerSystem[0] = this._sensorData[16];
-                    // Unsigned 16-bit. The byte cast keeps the high byte from being sign-extended.
+                    // Unsigned 16-bit. Without an sbyte cast the high byte is not sign-extended.
                     // Example: 0x3A,0x98 gives 15000, stored as 15.0.
-                    this.temp = (byte)this._sensorData[17];
+                    this.temp = this._sensorData[17];
                     this.temp <<= 8;
                     this.temp += this._sensorData[18];
                     this._powerSystem[1] = this.temp / 1000.0;
@@ -215,11 +215,11 @@ namespace Selnovia.Devices.Robots
                     this.temp += this._sensorData[20];
                     this._powerSystem[2] = this.temp / 1000.0;
                     this._powerSystem[3] = (sbyte)this._sensorData[21];
-                    this.temp = (byte)this._sensorData[22];
+                    this.temp = this._sensorData[22];
                     this.temp <<= 8;
                     this.temp += this._sensorData[23];
                     this._powerSystem[4] = this.temp / 1000.0;
-                    this.temp = (byte)this._sensorData[24];
+                    this.temp = this._sensorData[24];
                     this.temp <<= 8;
                     this.temp += this._sensorData[25];
                     this._powerSystem[5] = this.temp / 1000.0;

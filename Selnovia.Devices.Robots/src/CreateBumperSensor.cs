@@ -57,13 +57,13 @@ namespace Selnovia.Devices.Robots
                         {
                             this._bumperData = this._CreateRobot.BumpSensors[1];
                         }
-                        this._output[0].setData((CVar)this._bumperData);
+                        this._output[0].setData(this._bumperData);
                     }
 
                     if (this._CreateRobot.DataInteg == false)
-                        this._output[1].setData((CVar)this._zeroProb);
+                        this._output[1].setData(this._zeroProb);
                     else
-                        this._output[1].setData((CVar)this._prob);
+                        this._output[1].setData(this._prob);
                 }
             }
             base.setDebugText(ref this._debugText, 2, "");

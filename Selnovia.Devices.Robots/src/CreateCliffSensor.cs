@@ -56,13 +56,13 @@ namespace Selnovia.Devices.Robots
                             this._cliffData = this._CreateRobot.CliffSensors[2];
                         else
                             this._cliffData = this._CreateRobot.CliffSensors[3];
-                        this._output[0].setData((CVar)this._cliffData);
+                        this._output[0].setData(this._cliffData);
                     }
 
                     if (this._CreateRobot.DataInteg == false)
-                        this._output[1].setData((CVar)this._zeroProb);
+                        this._output[1].setData(this._zeroProb);
                     else
-                        this._output[1].setData((CVar)this._prob);
+                        this._output[1].setData(this._prob);
                 }
             }
             base.setDebugText(ref this._debugText, 2, "");

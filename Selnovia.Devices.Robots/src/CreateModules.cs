@@ -16,12 +16,12 @@ namespace Selnovia.Devices.Robots
         /// Confidence published while the robot reports good data; starts at 100 and keeps the last
         /// value read from input 0.
         /// </summary>
-        private CDouble _prob = (CDouble)100;
-        private CDouble _zeroProb = (CDouble)0;
+        private CDouble _prob = 100;
+        private CDouble _zeroProb = 0;
         private Create _CreateRobot;
         private string _debugText;
         private double _scanRate = 0.1;
-        private CBool _wallData = (CBool)false;
+        private CBool _wallData = false;
         private Object data;
 
         public CreateWallSensor(Create robot)
@@ -73,7 +73,7 @@ namespace Selnovia.Devices.Robots
                         if (data != null)
                         {
                             //save the input data
-                            _prob = (CDouble)(((CVar)data).ToDouble());
+                            _prob = ((CVar)data).ToDouble();
                         }
                     }
                 } 
@@ -87,7 +87,7 @@ namespace Selnovia.Devices.Robots
                     {
                         // Read under the robot lock so the value matches the DataInteg flag
                         // checked just below.
-                        _wallData = (CBool)_CreateRobot.Wall;
+                        _wallData = _CreateRobot.Wall;
                         _output[0].setData(_wallData);
 
                     }
@@ -140,12 +140,12 @@ namespace Selnovia.Devices.Robots
         /// <summary>
         /// Confidence defaults to 100 and keeps the last value read from input 0.
         /// </summary>
-        private CDouble _prob = (CDouble)100;
-        private CDouble _zeroProb = (CDouble)0;
+        private CDouble _prob = 100;
+        private CDouble _zeroProb = 0;
         private Create _CreateRobot;
         private string _debugText;
         private double _scanRate = 0.1; //seconds
-        private CDouble _analogData = (CDouble)0;
+        private CDouble _analogData = 0;
         private Object data;
 
         public CreateAnalogInputSensor(Create robot)
@@ -189,7 +189,7 @@ namespace Selnovia.Devices.Robots
                         if (data != null)
                         {
                             //save the input data
-                            _prob = (CDouble)(((CVar)data).ToDouble());
+                            _prob = ((CVar)data).ToDouble();
                         }
                     }
                 }
@@ -199,7 +199,7 @@ namespace Selnovia.Devices.Robots
                     // Robot lock before output lock, matching the other sensors.
                     lock (_output[0].Lock)
                     {
-                        _analogData = (CDouble)_CreateRobot.CargoBayAnalog;
+                        _analogData = _CreateRobot.CargoBayAnalog;
                         _output[0].setData(_analogData);
 
                     }
@@ -251,12 +251,12 @@ namespace Selnovia.Devices.Robots
         /// <summary>
         /// Confidence defaults to 100 until input 0 supplies a value.
         /// </summary>
-        private CDouble _prob = (CDouble)100;
-        private CDouble _zeroProb = (CDouble)0;
+        private CDouble _prob = 100;
+        private CDouble _zeroProb = 0;
         private Create _CreateRobot;
         private string _debugText;
         private double _scanRate = 0.1;
-        private CBool _digitalData = (CBool)false;
+        private CBool _digitalData = false;
         private Object data;
 
         public CreateDigitalInputSensor(Create robot)
@@ -299,7 +299,7 @@ namespace Selnovia.Devices.Robots
                         if (data != null)
                         {
                             //save the input data
-                            _prob = (CDouble)(((CVar)data).ToDouble());
+                            _prob = ((CVar)data).ToDouble();
                         }
                     }
                 }
@@ -313,19 +313,19 @@ namespace Selnovia.Devices.Robots
                         // four entries.
                         if (_sensorNumber == 0)
                         {
-                            _digitalData = (CBool)_CreateRobot.CargoBayDigitals[0];
+                            _digitalData = _CreateRobot.CargoBayDigitals[0];
                         }
                         else if (_sensorNumber == 1)
                         {
-                            _digitalData = (CBool)_CreateRobot.CargoBayDigitals[1];
+                            _digitalData = _CreateRobot.CargoBayDigitals[1];
                         }
                         else if (_sensorNumber == 2)
                         {
-                            _digitalData = (CBool)_CreateRobot.CargoBayDigitals[2];
+                            _digitalData = _CreateRobot.CargoBayDigitals[2];
                         }
                         else
                         {
-                            _digitalData = (CBool)_CreateRobot.CargoBayDigitals[3];
+                            _digitalData = _CreateRobot.CargoBayDigitals[3];
                         }
                         _output[0].setData(_digitalData);
 
@@ -380,14 +380,14 @@ namespace Selnovia.Devices.Robots
         /// <summary>
         /// Confidence defaults to 100 and keeps the last value read from input 0.
         /// </summary>
-        private CDouble _prob = (CDouble)100;
-        private CDouble _zeroProb = (CDouble)0;
+        private CDouble _prob = 100;
+        private CDouble _zeroProb = 0;
         private double _scanRate = 0.1;
-        private CBool _motorOverCurrentData0 = (CBool)false;
-        private CBool _motorOverCurrentData1 = (CBool)false;
-        private CBool _motorOverCurrentData2 = (CBool)false;
-        private CBool _motorOverCurrentData3 = (CBool)false;
-        private CBool _motorOverCurrentData4 = (CBool)false;
+        private CBool _motorOverCurrentData0 = false;
+        private CBool _motorOverCurrentData1 = false;
+        private CBool _motorOverCurrentData2 = false;
+        private CBool _motorOverCurrentData3 = false;
+        private CBool _motorOverCurrentData4 = false;
 
         public CreateMotorOverCurrentSensor(Create robot)
         {
@@ -438,7 +438,7 @@ namespace Selnovia.Devices.Robots
                         if (data != null)
                         {
                             //save the input data
-                            _prob = (CDouble)(((CVar)data).ToDouble());
+                            _prob = ((CVar)data).ToDouble();
                         }
                     }
                 }
@@ -451,27 +451,27 @@ namespace Selnovia.Devices.Robots
 
                     lock (_output[0].Lock)
                     {
-                        _motorOverCurrentData0 = (CBool)tempMotorData[0];
+                        _motorOverCurrentData0 = tempMotorData[0];
                         _output[0].setData(_motorOverCurrentData0);
                     }
                     lock (_output[1].Lock)
                     {
-                        _motorOverCurrentData1 = (CBool)tempMotorData[1];
+                        _motorOverCurrentData1 = tempMotorData[1];
                         _output[1].setData(_motorOverCurrentData1);
                     }
                     lock (_output[2].Lock)
                     {
-                        _motorOverCurrentData2 = (CBool)tempMotorData[2];
+                        _motorOverCurrentData2 = tempMotorData[2];
                         _output[2].setData(_motorOverCurrentData2);
                     }
                     lock (_output[3].Lock)
                     {
-                        _motorOverCurrentData3 = (CBool)tempMotorData[3];
+                        _motorOverCurrentData3 = tempMotorData[3];
                         _output[3].setData(_motorOverCurrentData3);
                     }
                     lock (_output[4].Lock)
                     {
-                        _motorOverCurrentData4 = (CBool)tempMotorData[4];
+                        _motorOverCurrentData4 = tempMotorData[4];
                         _output[4].setData(_motorOverCurrentData4);
                     }
                     // Bad robot data forces confidence 0 on output 5 while the flags are still
@@ -524,15 +524,15 @@ namespace Selnovia.Devices.Robots
         /// <summary>
         /// Confidence defaults to 100 and keeps the last value read from input 0.
         /// </summary>
-        private CDouble _prob = (CDouble)100;
-        private CDouble _zeroProb = (CDouble)0;
+        private CDouble _prob = 100;
+        private CDouble _zeroProb = 0;
         private double _scanRate = 0.1;
-        private CDouble _powerSystemData0 = (CDouble)false;
-        private CDouble _powerSystemData1 = (CDouble)false;
-        private CDouble _powerSystemData2 = (CDouble)false;
-        private CDouble _powerSystemData3 = (CDouble)false;
-        private CDouble _powerSystemData4 = (CDouble)false;
-        private CDouble _powerSystemData5 = (CDouble)false;
+        private CDouble _powerSystemData0 = false;
+        private CDouble _powerSystemData1 = false;
+        private CDouble _powerSystemData2 = false;
+        private CDouble _powerSystemData3 = false;
+        private CDouble _powerSystemData4 = false;
+        private CDouble _powerSystemData5 = false;
 
         public CreatePowerSystem(Create robot)
         {
@@ -583,7 +583,7 @@ namespace Selnovia.Devices.Robots
                         if (data != null)
                         {
                             //save the input data
-                            _prob = (CDouble)(((CVar)data).ToDouble());
+                            _prob = ((CVar)data).ToDouble();
                         }
                     }
                 }
@@ -596,32 +596,32 @@ namespace Selnovia.Devices.Robots
 
                     lock (_output[0].Lock)
                     {
-                        _powerSystemData0 = (CDouble)tempPowerData[0];
+                        _powerSystemData0 = tempPowerData[0];
                         _output[0].setData(_powerSystemData0);
                     }
                     lock (_output[1].Lock)
                     {
-                        _powerSystemData1 = (CDouble)tempPowerData[1];
+                        _powerSystemData1 = tempPowerData[1];
                         _output[1].setData(_powerSystemData1);
                     }
                     lock (_output[2].Lock)
                     {
-                        _powerSystemData2 = (CDouble)tempPowerData[2];
+                        _powerSystemData2 = tempPowerData[2];
                         _output[2].setData(_powerSystemData2);
                     }
                     lock (_output[3].Lock)
                     {
-                        _powerSystemData3 = (CDouble)tempPowerData[3];
+                        _powerSystemData3 = tempPowerData[3];
                         _output[3].setData(_powerSystemData3);
                     }
                     lock (_output[4].Lock)
                     {
-                        _powerSystemData4 = (CDouble)tempPowerData[4];
+                        _powerSystemData4 = tempPowerData[4];
                         _output[4].setData(_powerSystemData4);
                     }
                     lock (_output[5].Lock)
                     {
-                        _powerSystemData5 = (CDouble)tempPowerData[5];
+                        _powerSystemData5 = tempPowerData[5];
                         _output[5].setData(_powerSystemData5);
                     }
                     // Bad robot data forces confidence 0 on output 6.
@@ -673,10 +673,10 @@ namespace Selnovia.Devices.Robots
         /// <summary>
         /// Confidence defaults to 100 until input 0 supplies a value.
         /// </summary>
-        private CDouble _prob = (CDouble)100;
-        private CDouble _zeroProb = (CDouble)0;
+        private CDouble _prob = 100;
+        private CDouble _zeroProb = 0;
         private double _scanRate = 0.1;
-        private CInt _infraredData = (CInt)0;
+        private CInt _infraredData = 0;
 
         public CreateRemoteControlCommand(Create robot)
         {
@@ -717,7 +717,7 @@ namespace Selnovia.Devices.Robots
                         if (data != null)
                         {
                             //save the input data
-                            _prob = (CDouble)(((CVar)data).ToDouble());
+                            _prob = ((CVar)data).ToDouble();
                         }
                     }
                 }
@@ -727,7 +727,7 @@ namespace Selnovia.Devices.Robots
                 {
                     lock (_output[0].Lock)
                     {
-                        _infraredData = (CInt)_CreateRobot.InfraredCommand;
+                        _infraredData = _CreateRobot.InfraredCommand;
                         _output[0].setData(_infraredData);
 
                     }
@@ -778,12 +778,12 @@ namespace Selnovia.Devices.Robots
         /// <summary>
         /// Confidence defaults to 100 and keeps the last value read from input 0.
         /// </summary>
-        private CDouble _prob = (CDouble)100;
-        private CDouble _zeroProb = (CDouble)0;
+        private CDouble _prob = 100;
+        private CDouble _zeroProb = 0;
         private Create _CreateRobot;
         private string _debugText;
         private double _scanRate = 0.1;
-        private CBool _buttonData = (CBool)false;
+        private CBool _buttonData = false;
         private Object data;
         public CreateButton(Create robot)
         {
@@ -824,7 +824,7 @@ namespace Selnovia.Devices.Robots
                         if (data != null)
                         {
                             //save the input data
-                            _prob = (CDouble)(((CVar)data).ToDouble());
+                            _prob = ((CVar)data).ToDouble();
                         }
                     }
                 }
@@ -836,11 +836,11 @@ namespace Selnovia.Devices.Robots
                         // Sensor number 0 reads button 0; every other value reads button 1.
                         if (_sensorNumber == 0)
                         {
-                            _buttonData = (CBool)(_CreateRobot.Buttons[0]);
+                            _buttonData = _CreateRobot.Buttons[0];
                         }
                         else
                         {
-                            _buttonData = (CBool)(_CreateRobot.Buttons[1]);
+                            _buttonData = _CreateRobot.Buttons[1];
                         }
                         _output[0].setData(_buttonData);
 

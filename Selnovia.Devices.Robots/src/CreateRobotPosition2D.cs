@@ -77,9 +77,9 @@ namespace Selnovia.Devices.Robots
                     this._CreateRobot.DeltaPosition[0] = 0;
                     this._CreateRobot.DeltaPosition[1] = 0;
                     if (this._CreateRobot.DataInteg == false)
-                        this._output[1].setData((CVar)this._zeroProb);
+                        this._output[1].setData(this._zeroProb);
                     else
-                        this._output[1].setData((CVar)this._prob);
+                        this._output[1].setData(this._prob);
                 }
 
                 // Get Reset inputs

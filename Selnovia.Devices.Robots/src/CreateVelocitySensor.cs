@@ -49,18 +49,18 @@ namespace Selnovia.Devices.Robots
                     {
                         // Any value other than 0 or 1 selects index 2.
                         if (this._sensorNumber == 0)
-                            this._velocityData = (CDouble)this._CreateRobot.Velocity[0];
+                            this._velocityData = this._CreateRobot.Velocity[0];
                         else if (this._sensorNumber == 1)
-                            this._velocityData = (CDouble)this._CreateRobot.Velocity[1];
+                            this._velocityData = this._CreateRobot.Velocity[1];
                         else
-                            this._velocityData = (CDouble)this._CreateRobot.Velocity[2];
-                        this._output[0].setData((CVar)this._velocityData);
+                            this._velocityData = this._CreateRobot.Velocity[2];
+                        this._output[0].setData(this._velocityData);
                     }
 
                     if (this._CreateRobot.DataInteg == false)
-                        this._output[1].setData((CVar)this._zeroProb);
+                        this._output[1].setData(this._zeroProb);
                     else
-                        this._output[1].setData((CVar)this._prob);
+                        this._output[1].setData(this._prob);
                 }
 
             }//timing If

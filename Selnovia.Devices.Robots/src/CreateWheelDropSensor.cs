@@ -53,13 +53,13 @@ namespace Selnovia.Devices.Robots
                             this._dropData = this._CreateRobot.WheelDrops[1];
                         else
                             this._dropData = this._CreateRobot.WheelDrops[2];
-                        this._output[0].setData((CVar)this._dropData);
+                        this._output[0].setData(this._dropData);
                     }
 
                     if (this._CreateRobot.DataInteg == false)
-                        this._output[1].setData((CVar)this._zeroProb);
+                        this._output[1].setData(this._zeroProb);
                     else
-                        this._output[1].setData((CVar)this._prob);
+                        this._output[1].setData(this._prob);
                 }
             }// Timing if
             base.setDebugText(ref this._debugText, 2, "");

@@ -60,7 +60,7 @@ public class Roomba : Robot
     _scanRate = 0.1;
     // Time in seconds: Ticks are 100 ns units, so 1e-7 turns them into seconds, e.g. 12,000,000
     // ticks becomes 1.2 s.
-    _previousScanTime = ((Double)DateTime.Now.Ticks)*1e-7d;
+    _previousScanTime = DateTime.Now.Ticks*1e-7d;
   }
 
   /// <summary>
@@ -69,9 +69,9 @@ public class Roomba : Robot
   /// </summary>
   public void activate()
   {
-    if (Math.Abs(_previousScanTime - ((Double)DateTime.Now.Ticks)*1e-7d) >= _scanRate)
+    if (Math.Abs(_previousScanTime - DateTime.Now.Ticks*1e-7d) >= _scanRate)
     {
-      _previousScanTime = ((Double)DateTime.Now.Ticks)*1e-7d;
+      _previousScanTime = DateTime.Now.Ticks*1e-7d;
       updateIO(); // Call the update function to refresh the IO for the device
     }
   }
@@ -98,7 +98,7 @@ public class Roomba : Robot
     
     _serialPort = new SerialPort();
     _serialPort.PortName = device;
-    _serialPort.BaudRate = (long)speed;
+    _serialPort.BaudRate = speed;
     // Reads give up after 500 ms. updateIO relies on the timeout exception to enter its recovery
     // path.
     _serialPort.ReadTimeout = 500;
@@ -206,12 +206,12 @@ public class Roomba : Robot
       { 
         // Byte 0 is a bit field: bits 4 to 2 are the wheel drops and bits 1 to 0 are the bumps.
         // The other bits are ignored.
-        _wheelDrops[0] = ((byte) 16 & _sensorData[0]) != 0;
-        _wheelDrops[1] = ((byte) 8 & _sensorData[0]) != 0;
-        _wheelDrops[2] = ((byte) 4 & _sensorData[0]) != 0;
+        _wheelDrops[0] = (16 & _sensorData[0]) != 0;
+        _wheelDrops[1] = (8 & _sensorData[0]) != 0;
+        _wheelDrops[2] = (4 & _sensorData[0]) != 0;
         
-        _bumpSensors[0] = ((byte) 2 & _sensorData[0]) != 0;
-        _bumpSensors[1] = ((byte) 1 & _sensorData[0]) != 0;
+        _bumpSensors[0] = (2 & _sensorData[0]) != 0;
+        _bumpSensors[1] = (1 & _sensorData[0]) != 0;
         
         _wallData = (_sensorData[1] != 0);
         
@@ -222,50 +222,50 @@ public class Roomba : Robot
         
         _virtualWall = (_sensorData[6] != 0);
         
-        _motorOverCurrents[0] = ((byte) 16 & _sensorData[7]) != 0;
-        _motorOverCurrents[1] = ((byte) 8 & _sensorData[7]) != 0;
-        _motorOverCurrents[2] = ((byte) 4 & _sensorData[7]) != 0;
-        _motorOverCurrents[3] = ((byte) 2 & _sensorData[7]) != 0;
-        _motorOverCurrents[4] = ((byte) 1 & _sensorData[7]) != 0;
+        _motorOverCurrents[0] = (16 & _sensorData[7]) != 0;
+        _motorOverCurrents[1] = (8 & _sensorData[7]) != 0;
+        _motorOverCurrents[2] = (4 & _sensorData[7]) != 0;
+        _motorOverCurrents[3] = (2 & _sensorData[7]) != 0;
+        _motorOverCurrents[4] = (1 & _sensorData[7]) != 0;
         
         _dirtDetectors[0] = _sensorData[8];
         _dirtDetectors[1] = _sensorData[9];
         
         _remoteCommand = _sensorData[10];
         
-        _buttons[0] = ((byte) 8 & _sensorData[11]) != 0;
-        _buttons[1] = ((byte) 4 & _sensorData[11]) != 0;
-        _buttons[2] = ((byte) 2 & _sensorData[11]) != 0;
-        _buttons[3] = ((byte) 1 & _sensorData[11]) != 0;
+        _buttons[0] = (8 & _sensorData[11]) != 0;
+        _buttons[1] = (4 & _sensorData[11]) != 0;
+        _buttons[2] = (2 & _sensorData[11]) != 0;
+        _buttons[3] = (1 & _sensorData[11]) != 0;
         
         // Signed 16-bit big-endian value, e.g. bytes 0xFF,0x9C give -100. The high byte goes
         // through sbyte so the sign carries into the int. It is scaled by 1/1000 and added to the
         // running total, e.g. -100 adds -0.1.
         temp = unchecked((sbyte) _sensorData[12]); temp = temp << 8; temp = temp + _sensorData[13]; 
-        _dPos[0] = _dPos[0]  + (((Double) temp)/1000.0d);
+        _dPos[0] = _dPos[0]  + temp/1000.0d;
         
         temp = unchecked((sbyte) _sensorData[14]); temp = temp << 8; temp = temp + _sensorData[15]; 
         // The angle counter is scaled by 2/258, the same 258 that setDriveSpeed uses, e.g. 129
         // adds 1.0. Like _dPos[0] it keeps adding until DeltaPosition is reset by the caller.
-        _dPos[1] = _dPos[1]  + (((Double) temp)*2.0d/258.0d);
+        _dPos[1] = _dPos[1]  + temp*2.0d/258.0d;
         
         _powerSystem[0] = _sensorData[16];
         // Bytes 17-18, 22-23 and 24-25 are unsigned big-endian (no sbyte cast). Bytes 19-20 are
         // signed. Each is scaled by 1/1000, e.g. 0x3A,0x98 = 15000 gives 15.0.
         temp = _sensorData[17]; temp = temp << 8; temp = temp + _sensorData[18]; 
-        _powerSystem[1] = (((Double)temp)/1000.0d);
+        _powerSystem[1] = temp/1000.0d;
         
         temp = unchecked((sbyte) _sensorData[19]); temp = temp << 8; temp = temp + _sensorData[20]; 
-        _powerSystem[2] = (((Double) temp)/1000.0d);
+        _powerSystem[2] = temp/1000.0d;
         
         // Single signed byte, kept unscaled, e.g. 0xF6 gives -10.
         _powerSystem[3] = unchecked((sbyte) _sensorData[21]);
         
         temp = _sensorData[22]; temp = temp << 8; temp = temp + _sensorData[23]; 
-        _powerSystem[4] = (((Double) temp)/1000.0d);
+        _powerSystem[4] = temp/1000.0d;
         
         temp = _sensorData[24]; temp = temp << 8; temp = temp + _sensorData[25]; 
-        _powerSystem[5] = (((Double) temp)/1000.0d);
+        _powerSystem[5] = temp/1000.0d;
       } // End Update
     }
     
@@ -290,7 +290,7 @@ public class Roomba : Robot
   private void stopActuators()
   {// Basic stop method for the robot, just some convenience for craeting clean environemnts
     setDriveSpeed(0.0d, 0.0d);
-    setMotors(Convert.ToByte(0));
+    setMotors(0);
     setLEDS(false,false,false,false);
   }
   

@@ -38,8 +38,8 @@ namespace Selnovia.Devices.Robots
 			if (System.Math.Abs(_previousScanTime - System.DateTime.Now.Ticks*1e-7) >= this._scanRate)
 			{
 				_previousScanTime = System.DateTime.Now.Ticks*1e-7;
-				if (_input[(int) 0] != null) {
-					lock (_input[(int) 0].Lock) {
+				if (_input[0] != null) {
+					lock (_input[0].Lock) {
 						data = readInputNoLock(0);
 				        if (data != null) {
 				            _eStop = ((CVar) data).ToBool();
@@ -47,8 +47,8 @@ namespace Selnovia.Devices.Robots
 					}
 				}
 					
-				if (_input[(int) 1] != null) {
-					lock (_input[(int) 1].Lock) {
+				if (_input[1] != null) {
+					lock (_input[1].Lock) {
 						data = readInputNoLock(1);
 						if (data != null) {
 							// Null input keeps the previous clean command.
@@ -61,10 +61,10 @@ namespace Selnovia.Devices.Robots
 					_roombaRobot.CleanMotors = 0;
 			     }
 				else if (_cleanCommand) {
-					_roombaRobot.CleanMotors = (int)7;
+					_roombaRobot.CleanMotors = 7;
 				}
 				else {
-					_roombaRobot.CleanMotors = (int)0;
+					_roombaRobot.CleanMotors = 0;
 				}
 			}
    				setDebugText (ref _debugText, 0, "");

@@ -39,16 +39,16 @@ namespace Selnovia.Devices.Robots
 			if (System.Math.Abs(_previousScanTime - System.DateTime.Now.Ticks*1e-7) >= this._scanRate)
 			{
 				_previousScanTime = System.DateTime.Now.Ticks*1e-7;
-				if (_input[(int) 0] != null) {
-					lock (_input[(int) 0].Lock) {
+				if (_input[0] != null) {
+					lock (_input[0].Lock) {
 						data = readInputNoLock (0);
 						if (data != null) {
 							_eStop = ((CVar) data).ToBool();
 						}
 					}
 				}
-				if (_input[(int) 1] != null) {
-					lock (_input[(int) 1].Lock) {
+				if (_input[1] != null) {
+					lock (_input[1].Lock) {
 						data = readInputNoLock (1);
 						if (data != null) {
 							_ledSP = ((CVar) data).ToBool();

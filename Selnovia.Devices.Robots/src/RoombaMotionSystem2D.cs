@@ -41,8 +41,8 @@ namespace Selnovia.Devices.Robots
 			if (System.Math.Abs(_previousScanTime - System.DateTime.Now.Ticks*1e-7) >= _scanRate)
 			{
 				_previousScanTime = System.DateTime.Now.Ticks*1e-7;
-				if (_input[(int) 0] != null) {
-					lock (_input[(int) 0].Lock) {
+				if (_input[0] != null) {
+					lock (_input[0].Lock) {
 						data = readInputNoLock(0);
 				        if (data != null) {
 				            // A null read keeps the last eStop value, so a latched stop stays in
@@ -51,8 +51,8 @@ namespace Selnovia.Devices.Robots
 						}   
 					}
 				}
-				if (_input[(int) 1] != null) {
-					lock (_input[(int) 1].Lock) {
+				if (_input[1] != null) {
+					lock (_input[1].Lock) {
 						data = readInputNoLock(1);
 						if (data != null) {
 							((SixDOF) data).copyTo (_motionData);

@@ -32,7 +32,7 @@ namespace Selnovia.Devices.Robots
         {
             // Ticks are 100 ns units, so multiplying by 1E-07 gives seconds. For example,
             // 10,000,000 ticks becomes 1.0 s, which is the unit _scanRate is compared in.
-            _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+            _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
             _type = "RobotPosition2D";
             _roombaRobot = robot;
             // The robot's own scan rate is the floor; configure can only slow this module down
@@ -58,9 +58,9 @@ namespace Selnovia.Devices.Robots
             // The absolute difference means a clock stepped backwards by at least _scanRate also
             // triggers a scan instead of stalling until the clock catches up. With _scanRate 0.1,
             // calls 0.05 s apart are skipped and the outputs keep their last values.
-            if (Math.Abs(_previousScanTime - (double)(System.DateTime.Now.Ticks * 1E-07)) >= _scanRate)
+            if (Math.Abs(_previousScanTime - System.DateTime.Now.Ticks * 1E-07) >= _scanRate)
             {
-                _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+                _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
                 if (_input[0] != null)
                 {
                     // readInputNoLock expects the caller to hold the input's lock, so the read
@@ -271,7 +271,7 @@ namespace Selnovia.Devices.Robots
         
         public RoombaBumperSensor(Roomba robot)
         {
-            _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+            _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
             _type = "BumperSensor";
             _roombaRobot = robot;
             _scanRate = _roombaRobot.ScanRate;
@@ -284,9 +284,9 @@ namespace Selnovia.Devices.Robots
         public override void activate()
         {
 
-            if (Math.Abs(_previousScanTime - (double)(System.DateTime.Now.Ticks * 1E-07)) >= _scanRate)
+            if (Math.Abs(_previousScanTime - System.DateTime.Now.Ticks * 1E-07) >= _scanRate)
             {
-                _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+                _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
                 if (_input[0] != null)
                 {
                     lock (_input[0].Lock)
@@ -352,7 +352,7 @@ namespace Selnovia.Devices.Robots
 
         public RoombaWheelDropSensor(Roomba robot)
         {
-            _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+            _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
             _type = "WheelDropSensor";
             _roombaRobot = robot;
             _scanRate = _roombaRobot.ScanRate;
@@ -365,9 +365,9 @@ namespace Selnovia.Devices.Robots
         public override void activate()
         {
 
-            if (Math.Abs(_previousScanTime - (double)(System.DateTime.Now.Ticks * 1E-07)) >= _scanRate)
+            if (Math.Abs(_previousScanTime - System.DateTime.Now.Ticks * 1E-07) >= _scanRate)
             {
-                _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+                _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
                 if (_input[0] != null)
                 {
                     lock (_input[0].Lock)
@@ -434,7 +434,7 @@ namespace Selnovia.Devices.Robots
 
         public RoombaCliffSensor(Roomba robot)
         {
-            _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+            _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
             _type = "CliffSensor";
             _roombaRobot = robot;
             _scanRate = _roombaRobot.ScanRate;
@@ -447,9 +447,9 @@ namespace Selnovia.Devices.Robots
         public override void activate()
         {
 
-            if (Math.Abs(_previousScanTime - (double)(System.DateTime.Now.Ticks * 1E-07)) >= _scanRate)
+            if (Math.Abs(_previousScanTime - System.DateTime.Now.Ticks * 1E-07) >= _scanRate)
             {
-                _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+                _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
                 if (_input[0] != null)
                 {
                     lock (_input[0].Lock)
@@ -518,7 +518,7 @@ namespace Selnovia.Devices.Robots
 
         public RoombaDirtSensor(Roomba robot)
         {
-            _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+            _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
             _type = "DirtSensor";
             _roombaRobot = robot;
             _scanRate = _roombaRobot.ScanRate;
@@ -531,9 +531,9 @@ namespace Selnovia.Devices.Robots
         public override void activate()
         {
 
-            if (Math.Abs(_previousScanTime - (double)(System.DateTime.Now.Ticks * 1E-07)) >= _scanRate)
+            if (Math.Abs(_previousScanTime - System.DateTime.Now.Ticks * 1E-07) >= _scanRate)
             {
-                _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+                _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
                 if (_input[0] != null)
                 {
                     lock (_input[0].Lock)
@@ -598,7 +598,7 @@ namespace Selnovia.Devices.Robots
 
         public RoombaWallSensor(Roomba robot)
         {
-            _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+            _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
             _type = "WallSensor";
             _roombaRobot = robot;
             _scanRate = _roombaRobot.ScanRate;
@@ -611,9 +611,9 @@ namespace Selnovia.Devices.Robots
         public override void activate()
         {
 
-            if (Math.Abs(_previousScanTime - (double)(System.DateTime.Now.Ticks * 1E-07)) >= _scanRate)
+            if (Math.Abs(_previousScanTime - System.DateTime.Now.Ticks * 1E-07) >= _scanRate)
             {
-                _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+                _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
                 if (_input[0] != null)
                 {
                     lock (_input[0].Lock)
@@ -679,7 +679,7 @@ namespace Selnovia.Devices.Robots
 
         public RoombaMotorOverCurrentSensor(Roomba robot)
         {
-            _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+            _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
             _type = "MotorOverCurrentSensor";
             _roombaRobot = robot;
             _scanRate = _roombaRobot.ScanRate;
@@ -696,9 +696,9 @@ namespace Selnovia.Devices.Robots
         public override void activate()
         {
 
-            if (Math.Abs(_previousScanTime - (double)(System.DateTime.Now.Ticks * 1E-07)) >= _scanRate)
+            if (Math.Abs(_previousScanTime - System.DateTime.Now.Ticks * 1E-07) >= _scanRate)
             {
-                _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+                _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
                 if (_input[0] != null)
                 {
                     lock (_input[0].Lock)
@@ -796,7 +796,7 @@ namespace Selnovia.Devices.Robots
 
         public RoombaPowerSystem(Roomba robot)
         {
-            _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+            _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
             _type = "PowerSystem";
             _roombaRobot = robot;
             _scanRate = _roombaRobot.ScanRate;
@@ -814,9 +814,9 @@ namespace Selnovia.Devices.Robots
         public override void activate()
         {
 
-            if (Math.Abs(_previousScanTime - (double)(System.DateTime.Now.Ticks * 1E-07)) >= _scanRate)
+            if (Math.Abs(_previousScanTime - System.DateTime.Now.Ticks * 1E-07) >= _scanRate)
             {
-                _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+                _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
                 if (_input[0] != null)
                 {
                     lock (_input[0].Lock)
@@ -913,7 +913,7 @@ namespace Selnovia.Devices.Robots
 
         public RoombaRemoteControlCommand(Roomba robot)
         {
-            _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+            _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
             _type = "RemoteControlCommand";
             _roombaRobot = robot;
             _scanRate = _roombaRobot.ScanRate;
@@ -926,9 +926,9 @@ namespace Selnovia.Devices.Robots
         public override void activate()
         {
 
-            if (Math.Abs(_previousScanTime - (double)(System.DateTime.Now.Ticks * 1E-07)) >= _scanRate)
+            if (Math.Abs(_previousScanTime - System.DateTime.Now.Ticks * 1E-07) >= _scanRate)
             {
-                _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+                _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
                 if (_input[0] != null)
                 {
                     lock (_input[0].Lock)
@@ -991,7 +991,7 @@ namespace Selnovia.Devices.Robots
 
         public RoombaButton(Roomba robot)
         {
-            _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+            _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
             _type = "Button";
             _roombaRobot = robot;
             _scanRate = _roombaRobot.ScanRate;
@@ -1004,9 +1004,9 @@ namespace Selnovia.Devices.Robots
         public override void activate()
         {
 
-            if (Math.Abs(_previousScanTime - (double)(System.DateTime.Now.Ticks * 1E-07)) >= _scanRate)
+            if (Math.Abs(_previousScanTime - System.DateTime.Now.Ticks * 1E-07) >= _scanRate)
             {
-                _previousScanTime = (double)(System.DateTime.Now.Ticks * 1E-07);
+                _previousScanTime = System.DateTime.Now.Ticks * 1E-07;
                 if (_input[0] != null)
                 {
                     lock (_input[0].Lock)

@@ -299,23 +299,23 @@ namespace Selnovia.Devices.Robots
         // Sends Drive Speed command to Create
         public void setDriveSpeed(double distSpeed, double angleSpeed)
         {
-            byte temp, hTemp, lTemp;
-            temp = 0;
-            hTemp = 0;
-            lTemp = 0;
-            byte dirTemp = 0;
-            double angTemp = 0;
+            byte velMSB, velLSB, radLSB;
+            velMSB = 0;
+            velLSB = 0;
+            radLSB = 0;
+            byte radMSB = 0;
+            double computedRadius = 0;
 
             if (angleSpeed == 0)
             {  // straight case
                 // The radius bytes 0x80,0x00 (-32768) are used here to request straight driving.
-                dirTemp = 128; // send max value
-                lTemp = 0;
+                radMSB = 128; // send max value
+                radLSB = 0;
                 distSpeed = distSpeed * 1000;
                 distSpeed = Math.Min(500, distSpeed);
                 distSpeed = Math.Max(-500, distSpeed);
-                temp = (byte)((int)distSpeed >> 8);
-                hTemp = (byte)((int)distSpeed & 0xFF);
+                velMSB = (byte)((int)distSpeed >> 8);
+                velLSB = (byte)((int)distSpeed & 0xFF);
             }
             else if (distSpeed == 0)
             {       // Spin in place
@@ -324,17 +324,17 @@ namespace Selnovia.Devices.Robots
                 distSpeed = 258.0 * Math.Abs(angleSpeed) / 2;
                 distSpeed = Math.Min(500, distSpeed);
                 distSpeed = Math.Max(-500, distSpeed);
-                temp = (byte)((int)distSpeed >> 8);
-                hTemp = (byte)((int)distSpeed & 0xFF);
+                velMSB = (byte)((int)distSpeed >> 8);
+                velLSB = (byte)((int)distSpeed & 0xFF);
                 if (angleSpeed < 0)
                 {
-                    dirTemp = 255;
-                    lTemp = 255; // turns CCW
+                    radMSB = 255;
+                    radLSB = 255; // turns CCW
                 }
                 else
                 {
-                    dirTemp = 0;
-                    lTemp = 1;
+                    radMSB = 0;
+                    radLSB = 1;
                 }
             }
             else
@@ -343,22 +343,22 @@ namespace Selnovia.Devices.Robots
                 distSpeed = Math.Min(500, distSpeed);
                 distSpeed = Math.Max(-500, distSpeed);
 
-                temp = (byte)((int)distSpeed >> 8);
-                hTemp = (byte)((int)distSpeed & 0xFF);
+                velMSB = (byte)((int)distSpeed >> 8);
+                velLSB = (byte)((int)distSpeed & 0xFF);
                 // Radius = speed / rate, clamped to ±2000. Both values keep their sign, so
                 // negative speeds or rates flip the radius sign.
-                angTemp = distSpeed / angleSpeed;
-                angTemp = Math.Min(2000, angTemp);
-                angTemp = Math.Max(-2000, angTemp);
-                dirTemp = (byte)((int)angTemp >> 8);
-                lTemp = (byte)((int)angTemp & 0xFF);
+                computedRadius = distSpeed / angleSpeed;
+                computedRadius = Math.Min(2000, computedRadius);
+                computedRadius = Math.Max(-2000, computedRadius);
+                radMSB = (byte)((int)computedRadius >> 8);
+                radLSB = (byte)((int)computedRadius & 0xFF);
 
             }
             this._command[0] = 137;
-            this._command[1] = temp;
-            this._command[2] = hTemp;
-            this._command[3] = dirTemp;
-            this._command[4] = lTemp;
+            this._command[1] = velMSB;
+            this._command[2] = velLSB;
+            this._command[3] = radMSB;
+            this._command[4] = radLSB;
 
             try
             {

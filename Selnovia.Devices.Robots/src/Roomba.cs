@@ -82,7 +82,7 @@ public class Roomba : Robot
     // 128 afterwards puts it back in passive mode before the port closes.
     stopActuators();
 
-    _command[0] = 128;
+    _command[0] = (byte)Opcodes.START;
     Thread.Sleep(30);
     try { _serialPort.Write(_command, 0, 1); } catch {Console.WriteLine(" Serial Write error:: Serial Port not communicating");}
     
@@ -109,7 +109,7 @@ public class Roomba : Robot
     
     // Start (128), then 130, then 132, each followed by a 30 ms pause so the robot can switch
     // modes before the next byte arrives. Keep this order.
-    _command[0] = 128;
+    _command[0] = (byte)Opcodes.START;
     try { _serialPort.Write(_command, 0, 1); } catch {Console.WriteLine(" Serial Write error:: Serial Port not communicating");}
     Thread.Sleep(30);
     
@@ -126,7 +126,7 @@ public class Roomba : Robot
   {
     // 142 followed by packet id 0 asks for the full 26-byte sensor group that the decoder below
     // expects.
-    _command[0] = 142;
+    _command[0] = (byte)Opcodes.SENSORS;
     _command[1] = 0;
     
     try { _serialPort.Write(_command, 0, 2); } catch {Console.WriteLine(" Serial Write error:: Serial Port not communicating"); }
@@ -300,7 +300,7 @@ public class Roomba : Robot
   /// </summary>
   private void setLEDS(Boolean spot, Boolean clean, Boolean max, Boolean dirt)
   {
-    _command[0] = 139;
+    _command[0] = (byte)Opcodes.LEDS;
     _command[2] = 0;
     _command[3] = 255;
     
@@ -378,7 +378,7 @@ public class Roomba : Robot
       
     }
     
-    _command[0] = 137;
+    _command[0] = (byte)Opcodes.DRIVE;
     _command[1] = velMSB;
     _command[2] = velLSB;
     _command[3] = radMSB;
@@ -392,7 +392,7 @@ public class Roomba : Robot
   /// </summary>
   private void setMotors(Byte cleanMotors)
   {
-    _command[0] = 138;
+    _command[0] = (byte)Opcodes.MOTORS;
     _command[1] = cleanMotors;
     try { _serialPort.Write(_command, 0, 2); } catch {Console.WriteLine(" Serial Write error:: Serial Port not communicating"); }
   }

@@ -304,13 +304,13 @@ public class Roomba : Robot
     _command[2] = 0;
     _command[3] = 255;
     
-    int choiceMatrix = 0;
-    choiceMatrix = choiceMatrix + (spot  ? 8:0);
-    choiceMatrix = choiceMatrix + (clean ? 4:0);
-    choiceMatrix = choiceMatrix + (max ? 2:0);
-    choiceMatrix = choiceMatrix + (dirt ? 1:0);
+    int ledBits = 0;
+    ledBits = ledBits + (spot  ? 8:0);
+    ledBits = ledBits + (clean ? 4:0);
+    ledBits = ledBits + (max ? 2:0);
+    ledBits = ledBits + (dirt ? 1:0);
     
-    _command[1] = (Byte) choiceMatrix;
+    _command[1] = (Byte) ledBits;
     
     try { _serialPort.Write(_command, 0, 4); } catch {Console.WriteLine(" Serial Write error:: Serial Port not communicating"); }
   }

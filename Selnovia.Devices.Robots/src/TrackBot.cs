@@ -181,11 +181,9 @@ namespace Selnovia.Devices.Robots
       _command [3] = 0x52; // R
       _command [5] = 0x0D; // CR
 
-      int rangeSetByte = range;
-
       // Range values other than 1 or 2, including 0, send the highest step '3'; sensorNumber is
       // not used.
-      switch (rangeSetByte) {
+      switch (range) {
         case 1:
           _command [4] = 0x31; // 1
           break;
